@@ -1,0 +1,12 @@
+namespace Prinera.ClientServerShared.ClientAuthenticationService
+{
+    /// <summary>
+    /// Same shape as SigninResponse, kept as its own type for the OAuth sign-in operation.
+    /// </summary>
+    public class OAuthSignInResponse : SigninResponse
+    {
+        public OAuthSignInResponse()
+        {
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using System;
+using System.ServiceModel;
+using System.ServiceModel.Web;
+using Prinera.ClientServerShared.TrackingService.DataContracts;
+using Prinera.ClientServerShared.ServiceResponse;
+
+namespace Prinera.ClientServerShared.TrackingService
+{
+    [ServiceContract]
+    public interface ITrackingService
+    {
+        /// <summary>
+        /// Without OperationContract this method is not exposed as a service operation, even with
+        /// WebGet.
+        /// </summary>
+        [WebGet(BodyStyle = WebMessageBodyStyle.WrappedRequest, UriTemplate = "ping?pingContext={pingContext}")]
+        SimpleServiceResponse Ping(string pingContext);
+
+        [OperationContract]
+        [WebInvoke(Method = "POST", UriTemplate = "authorize")]
+        AccessTokenResponse Authorize(AccessRequest request);
+
+        [OperationContract]
+        [WebInvoke(Method = "POST", UriTemplate = "track")]
+        SimpleServiceResponse Track(TrackingRequest request);
+    }
+}

@@ -1,0 +1,12 @@
+namespace Prinera.Contracts.Interfaces.Authentication
+{
+    /// <summary>
+    /// Init comes before Authenticate.
+    /// </summary>
+    public interface IAuthenticateUser
+    {
+        void Init();
+        AuthenticationBlob Authenticate();
+        void Logout();
+    }
+}

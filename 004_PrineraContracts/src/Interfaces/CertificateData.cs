@@ -1,0 +1,11 @@
+using Prinera.Contracts.Interfaces.Authentication;
+using Prinera.ClientServerShared.MediaService.DataContracts;
+
+namespace Prinera.Contracts.Interfaces
+{
+    public class CertificateData
+    {
+        public string ClientId { get;set;}
+        public string PublicKey { get; set; }
+    }
+}

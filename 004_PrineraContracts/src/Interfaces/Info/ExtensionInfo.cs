@@ -1,0 +1,8 @@
+namespace Prinera.Contracts.Interfaces.Info
+{
+    public class ExtensionInfo
+    {
+        public string Partner { get; set; }
+        public int APIVersion { get; set; }
+    }
+}

@@ -1,0 +1,17 @@
+namespace Prinera.Contracts.Metadata
+{
+    /// <summary>
+    /// Serialized; append new members instead of reordering.
+    /// </summary>
+    [System.Serializable]
+    public enum MediaType
+    {
+        None,
+        Screen,
+        ScreenWebcam,
+        Audio,
+        Webcam,
+        MultiVideo,
+		Presentation
+    }
+}

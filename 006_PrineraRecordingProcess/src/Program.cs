@@ -1,0 +1,17 @@
+using System;
+using System.Windows.Forms;
+
+namespace Prinera.RecordingProcess
+{
+	internal static class Program
+	{
+		[STAThread]
+		private static void Main()
+		{
+			System.Windows.Forms.Application.EnableVisualStyles();
+			System.Windows.Forms.Application.SetCompatibleTextRenderingDefault(false);
+			// Runs until Form1 closes, which happens when the parent process exits.
+			System.Windows.Forms.Application.Run(new Form1());
+		}
+	}
+}

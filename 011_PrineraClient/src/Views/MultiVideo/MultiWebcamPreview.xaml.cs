@@ -1,0 +1,16 @@
+using Prinera.Client.Dpi;
+using Prinera.Client.ViewModel.MultiVideo;
+using Prinera.UI.Core.Helpers;
+using Prinera.WebcamController;
+using System.Windows.Controls;
+
+namespace Prinera.Client.Views.MultiVideo
+{
+  public partial class MultiWebcamPreview : UserControl
+  {
+    public MultiWebcamPreview()
+    {
+      InitializeComponent();
+    }
+  }
+}

@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace Prinera.Client.Views.MultiVideo
+{
+  public partial class PresentationWebcams : UserControl
+  {
+    public PresentationWebcams()
+    {
+      InitializeComponent();
+    }
+  }
+}
