@@ -1,6 +1,7 @@
 namespace Prinera.DI
 {
     using System;
+    using System.Linq;
     using Microsoft.Practices.Unity;
 
     public class Injector
@@ -31,7 +32,7 @@ namespace Prinera.DI
         /// </summary>
         public object Resolve(Type type, ParameterOverrides parameterOverrides)
         {
-            return ComposerInstance.Resolve(type, parameterOverrides);
+            return ComposerInstance.Resolve(type, null, parameterOverrides.OfType<Unity.Resolution.ResolverOverride>().ToArray());
         }
 
         public T Resolve<T>()
@@ -41,7 +42,7 @@ namespace Prinera.DI
 
         public object Resolve(Type type)
         {
-            return ComposerInstance.Resolve(type, string.Empty);
+            return ComposerInstance.Resolve(type, (string)null);
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Prinera.ClientServerShared.Licensing.DataContracts;
 using System.Web.Script.Serialization;
 
 namespace Prinera.Contracts.Licensing

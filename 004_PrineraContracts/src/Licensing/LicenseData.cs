@@ -1,4 +1,3 @@
-using Prinera.ClientServerShared.Licensing.DataContracts;
 using Prinera.Contracts.Utilities;
 
 namespace Prinera.Contracts.Licensing

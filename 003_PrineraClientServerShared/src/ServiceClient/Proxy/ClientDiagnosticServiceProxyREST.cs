@@ -3,12 +3,9 @@ using System.IO;
 using System.Text;
 using Prinera.ClientServerShared.ClientDiagnosticService;
 using Prinera.ClientServerShared.ClientDiagnosticService.MessageContract;
-using Prinera.ClientServerShared.Diagnostics;
-using Prinera.ClientServerShared.ServiceClient.RESTHelper;
 using Prinera.ClientServerShared.ServiceResponse;
 using Prinera.ClientServerShared.Utilities;
-using Prinera.ClientServerShared.Utilities.REST;
-using Prinera.ClientServerShared.ServiceClient.Json;
+using static Prinera.ClientServerShared.Utilities.REST;
 
 namespace Prinera.ClientServerShared.ServiceClient.Proxy
 {

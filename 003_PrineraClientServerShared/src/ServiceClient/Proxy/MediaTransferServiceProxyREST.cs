@@ -5,7 +5,7 @@ using Prinera.ClientServerShared.MediaService.DataContracts;
 using Prinera.ClientServerShared.MediaService.MessageContracts;
 using Prinera.ClientServerShared.ServiceResponse;
 using Prinera.ClientServerShared.Utilities;
-using Prinera.ClientServerShared.Utilities.REST;
+using static Prinera.ClientServerShared.Utilities.REST;
 
 namespace Prinera.ClientServerShared.ServiceClient.Proxy
 {
@@ -131,7 +131,7 @@ namespace Prinera.ClientServerShared.ServiceClient.Proxy
                 string dataArray;
                 // dataArray is an output of the serializer and is not used; only the XML string is
                 // sent as the POST body.
-                string xmlRequest = Serialization.SerializeXMLWithContractSerializer(authorizedRequest, out dataArray);
+                string xmlRequest = Serialization.SerializeXMLWithContractSerializer<AuthorizedRequest>(authorizedRequest, out dataArray);
 
                 var proxy = new ServiceProxyBaseREST<AuthorizedRequest, MediaStorageStatus>(ServiceEndpountUri + "/mediastatus");
                 CurrentProxy = proxy;
@@ -241,7 +241,7 @@ namespace Prinera.ClientServerShared.ServiceClient.Proxy
                 // Add sends the request as an XML POST body, while Remove below sends it as a
                 // DELETE header. The two calls hit the same route, and the HTTP method picks the
                 // action.
-                string xmlRequest = Serialization.SerializeXMLWithContractSerializer(mediaToChannelRequest, out dataArray);
+                string xmlRequest = Serialization.SerializeXMLWithContractSerializer<MediaToChannelRequest>(mediaToChannelRequest, out dataArray);
 
                 var proxy = new ServiceProxyBaseREST<MediaToChannelRequest, SimpleServiceResponse>(ServiceEndpountUri + "/mediatochannel");
                 CurrentProxy = proxy;

@@ -1,6 +1,6 @@
 using Ionic.Zip;
 using System.IO;
-using System.IO.Compression;
+using ZipFile = Ionic.Zip.ZipFile;
 
 namespace Prinera.ClientServerShared.Utilities.Compression
 {
