@@ -56,6 +56,7 @@ namespace Prinera.Logger
                 _trace = delegate { /* do not log */ };
             }
             UseTimestamps = true;
+            IsUninitialized = false;
             CheckLogFolder(userWorkingDirectory);
             // This builds the same unpadded year-month-day name that DiagnosticLogger reads back.
             _logFileName = string.Format(FileNameFormat, DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day) + ".txt";

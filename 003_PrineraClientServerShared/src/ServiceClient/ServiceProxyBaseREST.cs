@@ -123,7 +123,7 @@ namespace Prinera.ClientServerShared.ServiceClient
                     }
                 }
             }
-            catch (WebException webException)
+            catch (WebException webException) when (webException.Response != null)
             {
                 using (Stream myStream = webException.Response.GetResponseStream())
                 {
@@ -175,7 +175,7 @@ namespace Prinera.ClientServerShared.ServiceClient
                 }
 
             }
-            catch (WebException webException)
+            catch (WebException webException) when (webException.Response != null)
             {
                 using (Stream myStream = webException.Response.GetResponseStream())
                 {

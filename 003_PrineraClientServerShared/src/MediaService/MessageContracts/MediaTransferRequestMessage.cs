@@ -12,7 +12,6 @@ namespace Prinera.ClientServerShared.MediaService.MessageContracts
 	/// </summary>
 	[MessageContract]
 	[KnownType(typeof(UploadMediaRequestMessage))]
-	[KnownType(typeof(FileStream))]
 	public class MediaTransferRequestMessage : AuthorizedRequestMessage
 			{
 		#region Properties

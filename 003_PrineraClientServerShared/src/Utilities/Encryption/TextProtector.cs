@@ -173,10 +173,10 @@ namespace Prinera.ClientServerShared.Utilities.Encryption
                             break;
                         case ProtectionAlgorithm.FixedKey:
                             {
-                                //Add passphrase (encrypted) as the first line and salt (encrypted) as the second line
+                                //Add password (encrypted with the passphrase) as the first line and salt (encrypted with the passphrase) as the second line
                                 string lPassphrase = algorithmData.ToString();
                                 TextProtector lFixedKeyTextProtector = new TextProtector(algorithm, lPassphrase, null);
-                                writer.WriteLine(lFixedKeyTextProtector.Encrypt(lPassphrase));
+                                writer.WriteLine(lFixedKeyTextProtector.Encrypt(protector.Password));
                                 writer.WriteLine(lFixedKeyTextProtector.Encrypt(Convert.ToBase64String(protector.Salt)));                                
                             }
                             break;
