@@ -116,7 +116,7 @@ namespace Prinera.ClientServerShared.ProductService
     {
         [LocalizedDescription("Trial", typeof(EnumStrings))]
         Trial = 1,
-        [LocalizedDescription("Subscription", typeof(EnumStrings))]
+        [LocalizedDescription("Subsciption", typeof(EnumStrings))]
         Subscription,
         [LocalizedDescription("Perpetual", typeof(EnumStrings))]
         Perpetual
