@@ -9,7 +9,6 @@ using Amazon.S3.Transfer;
 using Amazon.S3.Model;
 using Prinera.ClientServerShared.MediaService;
 using Prinera.Utilities.General;
-using AWSProtocol = Amazon.S3.Model.Protocol;
 
 
 namespace Prinera.RemoteStorage
@@ -81,14 +80,14 @@ namespace Prinera.RemoteStorage
         {
             // The same 24-hour value is used for both the request timeout and the read/write
             // timeout.
-            PutObjectRequest request = new PutObjectRequest().WithBucketName(BucketName).WithTimeout(_writeTimeoutMillisec).WithKey(remoteFileName);
+            PutObjectRequest request = new PutObjectRequest() { BucketName = BucketName, Timeout = TimeSpan.FromMilliseconds(_writeTimeoutMillisec), Key = remoteFileName };
             switch (accessMode)
             {
                 case RemoteStoragePermission.ReadOnly:
-                    request.AddHeader("x-amz-acl", "public-read");
+                    request.CannedACL = S3CannedACL.PublicRead;
                     break;
                 case RemoteStoragePermission.ReadAndWrite:
-                    request.AddHeader("x-amz-acl", "public-write");
+                    request.CannedACL = S3CannedACL.PublicReadWrite;
                     break;
                 // NoAccess sends no x-amz-acl header, so the bucket's default ACL applies.
                 case RemoteStoragePermission.NoAccess:
@@ -98,7 +97,7 @@ namespace Prinera.RemoteStorage
                     throw new ArgumentOutOfRangeException("accessMode");
             }
 
-            request.ReadWriteTimeout = _writeTimeoutMillisec;
+            request.ReadWriteTimeout = TimeSpan.FromMilliseconds(_writeTimeoutMillisec);
             // The caller's stream is wrapped so that the SDK sees streamLength as Length. The
             // request body is only as correct as that number.
             request.InputStream = new SizableNetworkStream(inputStream, streamLength);
@@ -120,14 +119,14 @@ namespace Prinera.RemoteStorage
         {
             Prinera.Utilities.General.ArgumentHelper.CheckNotNullOrEmpty("remoteFileName", remoteFileName);
 
-            TransferUtilityOpenStreamRequest request = new TransferUtilityOpenStreamRequest().WithBucketName(BucketName).WithKey(remoteFileName);
+            TransferUtilityOpenStreamRequest request = new TransferUtilityOpenStreamRequest() { BucketName = BucketName, Key = remoteFileName };
             return _awsTransferUtility.OpenStream(request);
         }
 
 
         public MediaStorageFileInfo GetMediaInfo(string remoteFileName)
         {
-            GetObjectMetadataRequest request = new GetObjectMetadataRequest().WithBucketName(BucketName).WithKey(remoteFileName);
+            GetObjectMetadataRequest request = new GetObjectMetadataRequest() { BucketName = BucketName, Key = remoteFileName };
             GetObjectMetadataResponse response = _awsTransferUtility.S3Client.GetObjectMetadata(request);
 
             // S3 returns the ETag in quotes, so one surrounding pair is stripped; for example
@@ -165,7 +164,7 @@ namespace Prinera.RemoteStorage
                 // to http://docs.amazonwebservices.com/AmazonS3/2006-03-01/dev/ListingKeysHierarchy.html, and can still access the folders in the
                 // console for everyday use.
 
-                PutObjectRequest itemPut = new PutObjectRequest().WithBucketName(BucketName).WithKey(folderGuid.ToString());
+                PutObjectRequest itemPut = new PutObjectRequest() { BucketName = BucketName, Key = folderGuid.ToString() };
                 // An empty body gives a zero-length object, which ListFolderContents then skips
                 // because of its Size filter.
                 itemPut.InputStream = new MemoryStream();
@@ -189,7 +188,7 @@ namespace Prinera.RemoteStorage
         {
             ArgumentHelper.CheckNotNullOrEmpty("folderPath", folderPath);
 
-            ListObjectsRequest request = new ListObjectsRequest().WithBucketName(BucketName).WithPrefix(folderPath).WithDelimiter("/");
+            ListObjectsRequest request = new ListObjectsRequest() { BucketName = BucketName, Prefix = folderPath, Delimiter = "/" };
             IList<MediaStorageFileInfo> mediaStorageFileInfoList = new List<MediaStorageFileInfo>();
 
             ListObjectsResponse response;
@@ -294,8 +293,8 @@ namespace Prinera.RemoteStorage
         #region Private methods
 
         /// <summary>
-        /// Builds two clients, a ThreeSharp client and an S3 client, both using HTTPS and the
-        /// current credential properties. The credentials have to be set before this runs.
+        /// Builds two clients, a ThreeSharp client and an S3 client on the storage service URL setting,
+        /// both using the current credential properties. The credentials have to be set before this runs.
         /// </summary>
         private void Initialize()
         {
@@ -306,7 +305,8 @@ namespace Prinera.RemoteStorage
             _awsThreeSharpTransferAPI = new ThreeSharpQuery(awsThreeSharpTransferAPIConfig);
 
             AmazonS3Config awsS3Config = new AmazonS3Config();
-            awsS3Config.CommunicationProtocol = AWSProtocol.HTTPS;
+            awsS3Config.ServiceURL = Properties.Settings.Default.RemoteStorageServiceUrl;
+            awsS3Config.ForcePathStyle = true;
             // The buffer is 32 KB.
             awsS3Config.BufferSize = 32768;
 

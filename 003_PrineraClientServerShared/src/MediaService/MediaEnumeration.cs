@@ -37,7 +37,9 @@ namespace Prinera.ClientServerShared.MediaService
         WAV = 5,
         JPG = 6,
         PNG = 7,
-        ZIP = 8
+        ZIP = 8,
+        thumbnail = 9,
+        scrubbergram = 10
     }
 
     /// <summary>

@@ -1,0 +1,21 @@
+namespace Prinera.RemoteStorage.Properties {
+
+    internal sealed partial class Settings : global::System.Configuration.ApplicationSettingsBase {
+
+        private static Settings defaultInstance = ((Settings)(global::System.Configuration.ApplicationSettingsBase.Synchronized(new Settings())));
+
+        public static Settings Default {
+            get {
+                return defaultInstance;
+            }
+        }
+
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://127.0.0.1:4599/")]
+        public string RemoteStorageServiceUrl {
+            get {
+                return ((string)(this["RemoteStorageServiceUrl"]));
+            }
+        }
+    }
+}

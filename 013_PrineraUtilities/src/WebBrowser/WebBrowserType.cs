@@ -1,0 +1,9 @@
+namespace Prinera.Utilities.WebBrowser
+{
+    public enum WebBrowserType
+    {
+        IE,
+        FIREFOX,
+        CHROME
+    }
+}
