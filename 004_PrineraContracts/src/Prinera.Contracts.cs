@@ -231,6 +231,7 @@ namespace Prinera.Contracts
                     case "SHOW_EDIT_INTRO":
                     case "APP_CAN_DISBALE_EDIT_BRANDING":
                     case "APP_DONT_SCREEN_AREA_MSG":
+                    case "APP_SHOW_UPDATE_NOTICE":
                         Instance[x.Name.ToString()] = Convert.ToBoolean(x.Value);
                         break;
                 }
@@ -313,6 +314,7 @@ namespace Prinera.Contracts
                     case "SHOW_EDIT_INTRO":
                     case "APP_CAN_DISBALE_EDIT_BRANDING":
                     case "APP_DONT_SCREEN_AREA_MSG":
+                    case "APP_SHOW_UPDATE_NOTICE":
                         Instance[x.Name.ToString()] = Convert.ToBoolean(x.Value);
                         break;
                 }
@@ -603,6 +605,7 @@ namespace Prinera.Contracts
                     new XElement("APP_USER_AUTH_DATA", Instance.GetValue<string>("APP_USER_AUTH_DATA")),
                     new XElement("APP_CAN_DISBALE_EDIT_BRANDING", Instance.GetValue<bool>("APP_CAN_DISBALE_EDIT_BRANDING")),
                     new XElement("APP_DONT_SCREEN_AREA_MSG", Instance.GetValue<bool>("APP_DONT_SCREEN_AREA_MSG")),
+                    new XElement("APP_SHOW_UPDATE_NOTICE", Instance.GetValue<bool>("APP_SHOW_UPDATE_NOTICE")),
                     //multi-cam
                     new XElement("MV_CAM_1", Instance.GetValue<string>("MV_CAM_1")),
                     new XElement("MV_CAM_2", Instance.GetValue<string>("MV_CAM_2")),
@@ -696,6 +699,8 @@ namespace Prinera.Contracts
             // The default media folder sits under the system temp path.
             _store["MEDIA_STORAGE_LOCATION"] = Path.Combine(Path.GetTempPath(), "PrineraTemp");
             _store["APP_USER_AUTH_DATA"] = string.Empty;
+            // Seconds; the partner's own default for a plan without a limit is two hours.
+            _store["APP_USER_RECORD_TIME_LIMIT"] = 7200;
             _store["APP_CAN_DISBALE_EDIT_BRANDING"] = false;
             _store["APP_DONT_SCREEN_AREA_MSG"] = false;
             _store["MV_CAM_1"] = string.Empty;
@@ -739,6 +744,7 @@ namespace Prinera.Contracts
                 {"SHOW_EDIT_INTRO", true},
                 {"MEDIA_STORAGE_LOCATION", Path.Combine(Path.GetTempPath(), "PrineraTemp")},
                 {"APP_USER_AUTH_DATA", string.Empty},
+                {"APP_USER_RECORD_TIME_LIMIT", 7200},
                 {"APP_CAN_DISBALE_EDIT_BRANDING", false},
                 {"APP_DONT_SCREEN_AREA_MSG", false},
                 {"MV_CAM_1", string.Empty},

@@ -12,7 +12,7 @@ namespace Prinera.RecordingProcess
             var recSvc = new RecordingServer(handle);
 
             _recSvc = new ServiceHost(recSvc);
-            _recSvc.AddServiceEndpoint(typeof(IRecordingServer), new NetNamedPipeBinding(NetNamedPipeSecurityMode.None) { ReceiveTimeout = TimeSpan.MaxValue }, "net.pipe://localhost/PrineraRecServer_" + uid);
+            _recSvc.AddServiceEndpoint(typeof(IRecordingServer), new NetNamedPipeBinding(NetNamedPipeSecurityMode.None) { ReceiveTimeout = TimeSpan.FromMilliseconds(int.MaxValue), TransferMode = TransferMode.Streamed }, "net.pipe://localhost/PrineraRecServer_" + uid);
             _recSvc.Open();
         }
 

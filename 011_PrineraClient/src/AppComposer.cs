@@ -16,6 +16,7 @@ using Prinera.Contracts.Interfaces;
 using Prinera.DI;
 using Prinera.Logger;
 using Prinera.RemoteStorage;
+using Prinera.Security;
 using Prinera.Updater.Shared.Updater;
 using Prinera.Updater.Shared.Updater.Interfaces;
 using Prinera.UI.Core;
@@ -24,6 +25,7 @@ using System;
 using Microsoft.Practices.Unity;
 using System.Windows;
 using Prinera.Client.Views;
+using Prinera.Client.Utilities;
 
 namespace Prinera.Client
 {
@@ -64,7 +66,7 @@ namespace Prinera.Client
 
         public static object Resolve(Type type, ParameterOverrides parameterOverrides)
         {
-            return ComposerInstance.Resolve(type, parameterOverrides);
+            return _injector.Resolve(type, parameterOverrides);
         }
 
         public static T Resolve<T>()
@@ -74,9 +76,8 @@ namespace Prinera.Client
 
         public static object Resolve(Type type)
         {
-            // Resolves the unnamed registration; the string.Empty name passed here stands for the
-            // default mapping, as with Resolve<T>.
-            return ComposerInstance.Resolve(type, string.Empty);
+            // Resolves the unnamed registration (a null name), as with Resolve<T>.
+            return ComposerInstance.Resolve(type, (string)null);
         }
 
 
@@ -110,6 +111,10 @@ namespace Prinera.Client
             containerInstance.RegisterType<ILogger, FileLogger>(new ContainerControlledLifetimeManager());
             containerInstance.RegisterType<IInstrumentation, InstrumentationLogger>(new ContainerControlledLifetimeManager());
             containerInstance.RegisterType<IClientFeatureManager, ClientFeatureManager>(new ContainerControlledLifetimeManager());
+            containerInstance.RegisterType<IConnectionSettingsViewModel, ConnectionSettingsViewModel>();
+            var securityManager = new SecurityManager(WebServiceProxyHelper.GetProductServiceProxy);
+            containerInstance.RegisterInstance<ISecurityManager>(securityManager);
+            containerInstance.RegisterInstance<IUpdateMetadata>(new MediaMetadataUpdater(WebServiceProxyHelper.GetMediaMetadataService, securityManager));
 
            
         }

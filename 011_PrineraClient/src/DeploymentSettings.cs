@@ -12,7 +12,7 @@ namespace Prinera.Client
             // Plain names, so loading them depends on the lookup rules of whoever consumes them.
             ExtensionLibrary = "PartnerExtensions.Ixnelix.dll";
             ResourceLibrary = "Ixnelix.Resources";
-            ApplicationType = AppType.Installed;
+            ApplicationType = AppType.PersonalCapture;
             Partner = PartnerNames.Ixnelix;
         }
 

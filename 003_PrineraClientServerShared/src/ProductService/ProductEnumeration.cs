@@ -35,7 +35,13 @@ namespace Prinera.ClientServerShared.ProductService
         [LocalizedDescription("Edu", typeof(EnumStrings))]
         Edu,
         [LocalizedDescription("Enterprise", typeof(EnumStrings))]
-        Enterprise
+        Enterprise,
+        [LocalizedDescription("Plus", typeof(EnumStrings))]
+        Plus,
+        [LocalizedDescription("EnterpriseLimited", typeof(EnumStrings))]
+        EnterpriseLimited,
+        [LocalizedDescription("BusinessMonthly", typeof(EnumStrings))]
+        BusinessMonthly
     }
 
     /// <summary>

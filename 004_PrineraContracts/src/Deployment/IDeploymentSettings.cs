@@ -22,6 +22,16 @@ namespace Prinera.Contracts.Deployment
         Medial,
         Galrotia,
         Arc,
+        Sony,
+        Fluke,
+        NORRELIX,
+        Blackboard,
+        GlobalScholar,
+        Calnelix,
+        NorreNia,
+        Melnefen,
+        Callabex,
+        Other,
     }
 
     public interface IDeploymentSettings

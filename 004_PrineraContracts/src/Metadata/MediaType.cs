@@ -12,6 +12,11 @@ namespace Prinera.Contracts.Metadata
         Audio,
         Webcam,
         MultiVideo,
-		Presentation
+		Presentation,
+        GoToExternalWeb,
+        Image,
+        ClosedCaption,
+        Chat,
+        ActiveWindow
     }
 }

@@ -339,6 +339,7 @@ namespace Prinera.UI.Core.MediaManager
         public bool ExecuteMediaCommand(MediaPlayerMode playerMode)
         {
             bool isCompleted = false;
+            _mediaPlayerMode = playerMode;
             // Only Stop sets the cancel flag; every other command clears it. The flag is what lets
             // StartRecording abandon a countdown in progress.
             if (playerMode == MediaPlayerMode.Record)
@@ -505,7 +506,7 @@ namespace Prinera.UI.Core.MediaManager
         /// <returns>Returns media type of mediatype enumerator</returns>
         public Prinera.Contracts.Metadata.MediaType GetMediaType(string mediaFilename)
         {
-            Prinera.Contracts.Metadata.MediaType mediaType = Prinera.Contracts.Metadata.MediaType.Unknown;
+            Prinera.Contracts.Metadata.MediaType mediaType = Prinera.Contracts.Metadata.MediaType.None;
             if (!string.IsNullOrEmpty(mediaFilename))
             {
                 // The first token before the separator is parsed case-insensitively. If it is not
@@ -834,10 +835,9 @@ namespace Prinera.UI.Core.MediaManager
                 for (int x = 0; x < 1024; x++)
                 {
                     unManagedMemory[x] = Marshal.AllocHGlobal(512);
-                    // Each buffer is filled with the parameter struct before the array is
-                    // attached, so no slot holds uninitialised memory when the native side reads
-                    // it.
-                    Marshal.StructureToPtr(deviceParam, unManagedMemory[x], true);
+                    // Each buffer starts as an empty name before the array is attached, so no
+                    // slot holds uninitialised memory when the native side reads it.
+                    Marshal.WriteByte(unManagedMemory[x], 0);
                 }
 
                 deviceParam.DeviceNamePtrArray = unManagedMemory;
@@ -912,7 +912,7 @@ namespace Prinera.UI.Core.MediaManager
                 for (int x = 0; x < 1024; x++)
                 {
                     unManagedMemory[x] = Marshal.AllocHGlobal(512);
-                    Marshal.StructureToPtr(deviceParam, unManagedMemory[x], true);
+                    Marshal.WriteByte(unManagedMemory[x], 0);
                 }
 
                 deviceParam.DeviceNamePtrArray = unManagedMemory;
@@ -1069,7 +1069,7 @@ namespace Prinera.UI.Core.MediaManager
 
                     switch (mediaType)
                     {
-                        case Prinera.Contracts.Metadata.MediaType.Voice:
+                        case Prinera.Contracts.Metadata.MediaType.Audio:
                             // SelectedAudioDevice counts the "Default Device" entry from
                             // EnumerateAudioDevices as 0, so one is subtracted for the native
                             // index. List entry 0 becomes -1 and entry 1 becomes 0.
@@ -1102,7 +1102,7 @@ namespace Prinera.UI.Core.MediaManager
                                 // The preview is stopped before recording starts on the same
                                 // device, with the same resolution and the same window handle.
                                 PrineraAVSPInvoke.CL_WebCamStopPreview(SelectedVideoDevice);
-                                errorCode = PrineraAVSPInvoke.CL_WebCamStartRecording(_mediaPlayerClient.PreviewPlayer.PlayerHandle, _currentRecordedMediaFileName, CameraOutputResolution, SelectedVideoDevice, SelectedAudioDevice - 1, -1, false, 0, 1, null);
+                                errorCode = PrineraAVSPInvoke.CL_WebCamStartRecording(_mediaPlayerClient.PreviewPlayer.PlayerHandle, _currentRecordedMediaFileName, 0, CameraOutputResolution, SelectedVideoDevice, SelectedAudioDevice - 1, false, 0, 1, null);
                             }
                             break;
 
@@ -1131,11 +1131,11 @@ namespace Prinera.UI.Core.MediaManager
                             // and the whole selected screen is captured.
                             if (StartPoint.HasValue && EndPoint.HasValue)
                             {
-                                errorCode = PrineraAVSPInvoke.CL_ScreenStartRecording(System.IntPtr.Zero, _currentRecordedMediaFileName, Force720pResolution, frameRate, _currentAudioWavMediaFileName, SelectedScreen, displayRectangle, SelectedVideoDevice, SelectedAudioDevice - 1, -2, 1, false, null);
+                                errorCode = PrineraAVSPInvoke.CL_ScreenStartRecording(System.IntPtr.Zero, _currentRecordedMediaFileName, false, IsBaselineModeCapture ? 1 : 0, _currentAudioWavMediaFileName, SelectedScreen, displayRectangle, -1, SelectedAudioDevice - 1, Force720pResolution ? -1 : -2, 1, false, null);
                             }
                             else
                             {
-                                errorCode = PrineraAVSPInvoke.CL_ScreenStartRecording(System.IntPtr.Zero, _currentRecordedMediaFileName, Force720pResolution, frameRate, _currentAudioWavMediaFileName, SelectedScreen, null, SelectedVideoDevice, SelectedAudioDevice - 1, -2, 1, false, null);
+                                errorCode = PrineraAVSPInvoke.CL_ScreenStartRecording(System.IntPtr.Zero, _currentRecordedMediaFileName, false, IsBaselineModeCapture ? 1 : 0, _currentAudioWavMediaFileName, SelectedScreen, null, -1, SelectedAudioDevice - 1, Force720pResolution ? -1 : -2, 1, false, null);
                             }
 
                             if (frameRate == 1)
@@ -1144,7 +1144,7 @@ namespace Prinera.UI.Core.MediaManager
                             }
 
                             break;
-                        case Prinera.Contracts.Metadata.MediaType.WebcamScreen:
+                        case Prinera.Contracts.Metadata.MediaType.ScreenWebcam:
 
                             RaiseInformationMessageEvent(InformationMessageType.Log, "CL_ScreenStartRecording ScreenWebcam: frameRate = " + frameRate);
 
@@ -1169,11 +1169,11 @@ namespace Prinera.UI.Core.MediaManager
                             PrineraAVSPInvoke.LPRECT displayRectangleScreenWebCam = FillRectangle();
                             if (StartPoint.HasValue && EndPoint.HasValue)
                             {
-                                errorCode = PrineraAVSPInvoke.CL_ScreenStartRecording(_mediaPlayerClient.PreviewPlayer.PlayerHandle, _currentRecordedMediaFileName, Force720pResolution, frameRate, _currentAudioWavMediaFileName, SelectedScreen, displayRectangleScreenWebCam, SelectedVideoDevice, SelectedAudioDevice - 1, -2, 1, false, null);
+                                errorCode = PrineraAVSPInvoke.CL_ScreenStartRecording(_mediaPlayerClient.PreviewPlayer.PlayerHandle, _currentRecordedMediaFileName, false, IsBaselineModeCapture ? 1 : 0, _currentAudioWavMediaFileName, SelectedScreen, displayRectangleScreenWebCam, SelectedVideoDevice, SelectedAudioDevice - 1, Force720pResolution ? -1 : -2, 1, false, null);
                             }
                             else
                             {
-                                errorCode = PrineraAVSPInvoke.CL_ScreenStartRecording(_mediaPlayerClient.PreviewPlayer.PlayerHandle, _currentRecordedMediaFileName, Force720pResolution, frameRate, _currentAudioWavMediaFileName, SelectedScreen, null, SelectedVideoDevice, SelectedAudioDevice - 1, -2, 1, false, null);
+                                errorCode = PrineraAVSPInvoke.CL_ScreenStartRecording(_mediaPlayerClient.PreviewPlayer.PlayerHandle, _currentRecordedMediaFileName, false, IsBaselineModeCapture ? 1 : 0, _currentAudioWavMediaFileName, SelectedScreen, null, SelectedVideoDevice, SelectedAudioDevice - 1, Force720pResolution ? -1 : -2, 1, false, null);
                             }
 
                             if (frameRate == 1)
@@ -1411,7 +1411,7 @@ namespace Prinera.UI.Core.MediaManager
                 StopPreviewPlayer();
                 switch (mediaType)
                 {
-                    case Prinera.Contracts.Metadata.MediaType.Voice:
+                    case Prinera.Contracts.Metadata.MediaType.Audio:
                         errorCode = PrineraAVSPInvoke.CL_VoiceStopRecording();
                         break;
                     case Prinera.Contracts.Metadata.MediaType.Webcam:
@@ -1422,7 +1422,7 @@ namespace Prinera.UI.Core.MediaManager
                         _mediaPlayerClient.PreviewPlayer.ToggleWebCamPreview(false);
                         break;
                     case Prinera.Contracts.Metadata.MediaType.Screen:
-                    case Prinera.Contracts.Metadata.MediaType.WebcamScreen:
+                    case Prinera.Contracts.Metadata.MediaType.ScreenWebcam:
                         errorCode = PrineraAVSPInvoke.CL_ScreenStopRecording();
                         if (!isRecordingCancelled && SystemInformation.TerminalServerSession)
                         {
@@ -1686,7 +1686,7 @@ namespace Prinera.UI.Core.MediaManager
 
                     switch (mediaType)
                     {
-                        case Prinera.Contracts.Metadata.MediaType.Voice:
+                        case Prinera.Contracts.Metadata.MediaType.Audio:
                             errorCode = PrineraAVSPInvoke.CL_VoicePauseRecording();
                             
                             break;
@@ -1703,7 +1703,7 @@ namespace Prinera.UI.Core.MediaManager
                             // stop and resume.
                             errorCode = PrineraAVSPInvoke.CL_ScreenPauseRecording();
                             break;
-                        case Prinera.Contracts.Metadata.MediaType.WebcamScreen:
+                        case Prinera.Contracts.Metadata.MediaType.ScreenWebcam:
                             errorCode = PrineraAVSPInvoke.CL_ScreenPauseRecording();
                             break;
                     }
@@ -1813,7 +1813,7 @@ namespace Prinera.UI.Core.MediaManager
                     RaiseInformationMessageEvent(InformationMessageType.Log, string.Format(InformationMessage.GetMessage(InformationMessageKey.CurrentMediaInformation), CurrentMediaType.ToString(), CurrentRecordedMediaFileName));
                     switch (mediaType)
                     {
-                        case Prinera.Contracts.Metadata.MediaType.Voice:
+                        case Prinera.Contracts.Metadata.MediaType.Audio:
                             errorCode = PrineraAVSPInvoke.CL_VoiceResumeRecording();
                             break;
                         case Prinera.Contracts.Metadata.MediaType.Webcam:
@@ -1826,7 +1826,7 @@ namespace Prinera.UI.Core.MediaManager
                         case Prinera.Contracts.Metadata.MediaType.Screen:
                             errorCode = PrineraAVSPInvoke.CL_ScreenResumeRecording();
                             break;
-                        case Prinera.Contracts.Metadata.MediaType.WebcamScreen:
+                        case Prinera.Contracts.Metadata.MediaType.ScreenWebcam:
                             errorCode = PrineraAVSPInvoke.CL_ScreenResumeRecording();
                             break;
                     }

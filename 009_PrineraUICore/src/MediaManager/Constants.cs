@@ -68,7 +68,8 @@ namespace Prinera.UI.Core.MediaManager
         StartMediaTrimFailed,
         StopMediaTrimFailed,
         StartMediaAddSlideFailed,
-        StopMediaAddSlideFailed
+        StopMediaAddSlideFailed,
+        ShowFullmode
     }
 
     /// <summary>
@@ -89,6 +90,7 @@ namespace Prinera.UI.Core.MediaManager
         MediaAddSlideCallback,
         MediaVoiceOverCallback,
         MediaStartRecordingProgressCallback,
+        RecordingTime
     }
 
     public enum InternalConstantsKey
@@ -141,7 +143,8 @@ namespace Prinera.UI.Core.MediaManager
         Record,
         Preview,
         Pause,
-        Resume
+        Resume,
+        Stop
     }
 
     /// <summary>

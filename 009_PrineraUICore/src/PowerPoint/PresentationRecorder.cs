@@ -86,6 +86,24 @@ namespace Prinera.UI.Core.PowerPoint
             return IsDesktopCompositionEnabled() && !is2016;
         }
 
+        public void Run()
+        {
+            _presentation = OpenPresentation(_presentationFile);
+            _ppApp = _presentation.Application;
+            _is2007 = _ppApp.Version.StartsWith("12");
+            if (!_is2007)
+            {
+                _revertPresenterView = _presentation.SlideShowSettings.ShowPresenterView;
+                _presentation.SlideShowSettings.ShowPresenterView = MsoTriState.msoFalse;
+            }
+
+            // The show opens paused on its first slide; StartRecording sets it running.
+            SlideShowWindow window = _presentation.SlideShowSettings.Run();
+            window.View.State = PpSlideShowState.ppSlideShowPaused;
+            window.Activate();
+            _slideRecorder = new SlideRecorder(_ppApp, _presentation, _outputFolder, _dpi, _is2007);
+        }
+
         public void StartRecording()
         {
             _isRecording = true;

@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using Prinera.Client.Dpi;
+using Prinera.Utilities.UI;
 
 namespace Prinera.Client.Dpi
 {

@@ -9,8 +9,6 @@ using System.ServiceModel.Channels;
 using System.Threading;
 using Prinera.ClientServerShared;
 using Prinera.Utilities.PInvoke;
-using Prinera.Utilities.Security;
-using Prinera.Utilities.SerializeHelper;
 using Prinera.Utilities;
 
 namespace Prinera.Client.Model
@@ -164,7 +162,7 @@ namespace Prinera.Client.Model
 
                 // Infinite send and operation timeouts, because recording calls can block for the
                 // whole session.
-                var cf = new ChannelFactory<IRecordingServer>(new NetNamedPipeBinding(NetNamedPipeSecurityMode.None) {SendTimeout = TimeSpan.MaxValue},
+                var cf = new ChannelFactory<IRecordingServer>(new NetNamedPipeBinding(NetNamedPipeSecurityMode.None) {SendTimeout = TimeSpan.MaxValue, TransferMode = TransferMode.Streamed},
                      "net.pipe://localhost/PrineraRecServer_" + ID);
 
                 cf.Closed += (sender, args) =>

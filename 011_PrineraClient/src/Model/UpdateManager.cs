@@ -75,7 +75,7 @@ namespace Prinera.Client.Model
 
             // Only the Recorder app type checks for updates. Other types never start the monitor
             // or the idle timer.
-            if (appType == AppType.Recorder)
+            if (appType == AppType.PersonalCapture)
             {
                 if (Directory.Exists(_updateDirectory))
                 {

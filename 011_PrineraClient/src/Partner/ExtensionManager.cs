@@ -32,7 +32,7 @@ namespace Prinera.Client.Partner
             var logger = AppComposer.Resolve<ILogger>();
             // A missing or nonexistent path skips loading and is only logged; startup continues
             // without the extension.
-            string path = AppSettings.Instance.GetValue<string>("PARTNER_EXTENSION");
+            string path = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), AppSettings.Instance.GetValue<string>("PARTNER_EXTENSION"));
             
             if (File.Exists(path))
             {

@@ -80,8 +80,8 @@ namespace Prinera.Client.Update
 
                 cnMgr.Initialize(ServerEnvironmentType.Custom, connectionEndPoints);
                 var webServiceUri = cnMgr.GetWebServiceUri(
-                     WebServiceType.AuthenticationService,
-                     WebServiceProtocol.HttpRest,
+                     WebServiceType.ClientUpdates,
+                     WebServiceProtocol.REST,
                      false);
                 return webServiceUri;
             }
@@ -89,8 +89,8 @@ namespace Prinera.Client.Update
             {
                 var connMgr = AppComposer.Resolve<IServiceConnectionManager>();
                 var webServiceUri = connMgr.GetWebServiceUri(
-                    WebServiceType.AuthenticationService,
-                    WebServiceProtocol.HttpRest,
+                    WebServiceType.ClientUpdates,
+                    WebServiceProtocol.REST,
                     false);
                 return webServiceUri;
             }

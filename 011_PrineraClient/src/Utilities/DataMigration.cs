@@ -75,11 +75,11 @@ namespace Prinera.Client.Utilities
 
                     // Convert throws on text it cannot parse. The profile saved above then
                     // remains, and so does the legacy file.
-                    AppSettings.Instance[ "MV_CAM_1" ] =  Convert.ToInt32(legacySettings.CameraOutputResolution);
+                    AppSettings.Instance[ "CAMERA_RESOLUTION" ] =  Convert.ToInt32(legacySettings.CameraOutputResolution);
                     AppSettings.Instance[ "MV_CAM_1_RES"] = Convert.ToBoolean(legacySettings.Force720PResolution) ? -1 : -2;
                     AppSettings.Instance[ "DELETE_UPLOADED" ] = Convert.ToBoolean(legacySettings.DeleteMediaAfterUpload);
                     AppSettings.Instance[ "USE_BASELINE" ] = Convert.ToBoolean(legacySettings.UseBaselineCapture);
-                    AppSettings.Instance["SHOW_EDIT_INTRO"] = Convert.ToBoolean(legacySettings.SuppressEditMediaIntroduction);
+                    AppSettings.Instance["SHOW_EDIT_INTRO"] = !Convert.ToBoolean(legacySettings.SuppressEditMediaIntroduction);
                     // Both paths are trimmed of backslashes and compared ignoring case, so
                     // "...\Media\" matches "...\Media".
                     string defaultFolder = Path.Combine(new[] { Path.Combine(AppSettings.Instance.UserWorkingDirectory, "Media") }).Trim('\\');

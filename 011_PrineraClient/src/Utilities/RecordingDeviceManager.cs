@@ -7,14 +7,10 @@ using Prinera.Contracts;
 using Prinera.Contracts.Interfaces;
 using Prinera.Utilities.General;
 using Prinera.Utilities.PInvoke;
-using Prinera.Contracts.Enumerations;
 using System.Reflection;
 using System.IO;
 using System.Windows.Interop;
-using Prinera.Contracts.Events;
 using Prinera.Client.Utilities;
-using Prinera.Client.Utilities.Enumerations;
-using Prinera.Client.UI.Wpf;
 
 namespace Prinera.Client.Utilities
 {

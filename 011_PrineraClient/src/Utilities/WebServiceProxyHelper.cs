@@ -29,7 +29,7 @@ namespace Prinera.Client.Utilities
             // Only the Local environment asks for a plain-http login address; every other
             // environment gets the secured one.
             bool shouldUseUnsecuredHttpForLoginTestOnly =
-                connMgr.EnvironmentType == ServerEnvironmentType.Local;
+                connMgr.EnvironmentType == ServerEnvironmentType.Development;
 
             object clientAuthSvcProxy = AppComposer.Resolve<IClientAuthenticationService>();
 
@@ -41,8 +41,8 @@ namespace Prinera.Client.Utilities
             if (clientAuthenticationServiceProxy != null)
             {
                 string endPointAddress = connMgr.GetWebServiceUri(
-                    WebServiceType.ClientAuthenticationService,
-                    WebServiceProtocol.HttpWcf,
+                    WebServiceType.ClientAuthentication,
+                    WebServiceProtocol.SOAP,
                     shouldUseUnsecuredHttpForLoginTestOnly);
 
 
@@ -107,8 +107,8 @@ namespace Prinera.Client.Utilities
             // regardless of environment, and no security mode is set here.
             clientDiagnosticSvcProxy.ServiceEndpountUri =
                 connMgr.GetWebServiceUri(
-                    WebServiceType.ClientDiagnosticsService,
-                    WebServiceProtocol.HttpRest,
+                    WebServiceType.ClientDiagnostics,
+                    WebServiceProtocol.REST,
                     false);
 
             return clientDiagnosticSvcProxy;
@@ -130,8 +130,8 @@ namespace Prinera.Client.Utilities
             if (mediaMetadataServiceProxy != null)
             {
                 string endPointAddress = connMgr.GetWebServiceUri(
-                    WebServiceType.MediaMetadataService,
-                    WebServiceProtocol.HttpWcf,
+                    WebServiceType.MediaMetadata,
+                    WebServiceProtocol.SOAP,
                     true);
 
                 mediaMetadataServiceProxy.EndpointAddress = endPointAddress;
@@ -173,8 +173,8 @@ namespace Prinera.Client.Utilities
                 // Set the correct wcf service endpoint uri
                 (mediaMetadataSvcProxy as ServiceProxyBase<IMediaTransferService>)
                     .EndpointAddress = connMgr.GetWebServiceUri(
-                    WebServiceType.MediaTransferService,
-                    WebServiceProtocol.HttpWcf,
+                    WebServiceType.MediaTransfer,
+                    WebServiceProtocol.SOAP,
                     false);
             }
             // If the proxy instance is REST based one, then use the below options
@@ -183,8 +183,8 @@ namespace Prinera.Client.Utilities
                 // Set the correct REST based service endpoint uri
                 (mediaMetadataSvcProxy as MediaTransferServiceProxyREST)
                    .ServiceEndpountUri = connMgr.GetWebServiceUri(
-                   WebServiceType.MediaTransferService,
-                   WebServiceProtocol.HttpRest,
+                   WebServiceType.MediaTransfer,
+                   WebServiceProtocol.REST,
                    true);
             }
 
@@ -207,8 +207,8 @@ namespace Prinera.Client.Utilities
             {
                 // Set the correct wcf service endpoint uri
                 string endPointAddress = connMgr.GetWebServiceUri(
-                    WebServiceType.ProductService,
-                    WebServiceProtocol.HttpWcf,
+                    WebServiceType.Product,
+                    WebServiceProtocol.SOAP,
                     true);
 
                 (productSvcProxy as ServiceProxyBase<IProductService>).EndpointAddress = endPointAddress;
@@ -225,8 +225,8 @@ namespace Prinera.Client.Utilities
                 // Set the correct REST based service endpoint uri
                 (productSvcProxy as ProductServiceProxyREST)
                    .ServiceEndpountUri = connMgr.GetWebServiceUri(
-                   WebServiceType.ProductService,
-                   WebServiceProtocol.HttpRest,
+                   WebServiceType.Product,
+                   WebServiceProtocol.REST,
                    true);
             }
 

@@ -80,7 +80,7 @@ namespace Prinera.Client.ViewModel
                     DispatcherPriority.Background);
             };
 
-            Controller.Cancelled += (sender, args) => MainViewModel.Current.NavigateToView(ViewType.Source, null);
+            Controller.Cancelled += (sender, args) => MainViewModel.Current.NavigateToView((int)ViewNavigationId.MainLaunchView, null);
 
             Controller.Notify += (sender, arg) => MainViewModel.Current.ShowModalNotification(arg);
             Controller.Saved += (sender, args) =>
@@ -89,7 +89,7 @@ namespace Prinera.Client.ViewModel
                     new RecordingSessionMetadata()
                     {
                         SessionID = _session.Session,
-                        Title = MediaType.Camera + " - " + DateTime.Now.ToString("yyyy MMM dd hh:mm:ss"),
+                        Title = MediaType.Audio + " - " + DateTime.Now.ToString("yyyy MMM dd hh:mm:ss"),
                         MetadataVersion = 1,
                         CapturedOn = DateTime.Now,
                         LastModified = DateTime.Now,
@@ -99,7 +99,7 @@ namespace Prinera.Client.ViewModel
                             ID = x.RecordingID,
                             DeviceName = x.DeviceName,
                             MediaType = x.MediaType,
-                            UploadState = UploadState.None,
+                            UploadState = UploadState.NotUploaded,
                             RelativePath = Path.Combine(_session.Session, Path.GetFileName(x.OutputFile)),
                         }).ToArray(),
                         ClientData = new RecordingSessionClientMetaData
@@ -113,7 +113,7 @@ namespace Prinera.Client.ViewModel
                     Duration = (int)Controller.RecordingDuration.TotalSeconds,
                     Slides = 0,
                     Streams = 1,
-                    VideoType = MediaType.Camera.ToString()
+                    VideoType = MediaType.Audio.ToString()
                 });
 
                 // The metadata file is saved as the session GUID plus .xml in the storage location
@@ -135,7 +135,7 @@ namespace Prinera.Client.ViewModel
                 if (RecordingStarted) return;
 
                 _timer.Stop();
-                MainViewModel.Current.NavigateToView(ViewType.Source, null);
+                MainViewModel.Current.NavigateToView((int)ViewNavigationId.MainLaunchView, null);
             });
 
             // timer handler

@@ -7,7 +7,6 @@ using System.Windows.Input;
 using Prinera.Client.Commands;
 using Prinera.Client.ViewModel.Abstraction;
 using Prinera.Client.ViewModel.Base;
-using Prinera.UI.Core.Components;
 using Prinera.Utilities.DrawToolsLib;
 using Prinera.Utilities.Localization;
 using System.Windows.Media;

@@ -6,7 +6,6 @@ using Prinera.ClientServerShared.ClientDiagnosticService;
 using Prinera.Contracts;
 using Prinera.Contracts.Interfaces;
 using Prinera.Contracts.Interfaces.Info;
-using Prinera.Contracts.Package;
 using Prinera.Logger;
 using Prinera.Utilities.Localization;
 using Prinera.Utilities.WebService;

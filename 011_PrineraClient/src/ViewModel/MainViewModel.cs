@@ -17,12 +17,9 @@ namespace Prinera.Client.ViewModel
     using Prinera.ClientServerShared.ServiceClient.MediaTransferManager;
     using Prinera.ClientServerShared.Utilities;
     using Prinera.Contracts;
-    using Prinera.Contracts.Common;
-    using Prinera.Contracts.Entity;
     using Prinera.Contracts.Interfaces;
     using Prinera.Contracts.Metadata;
     using Prinera.Contracts.Deployment;
-    using Prinera.Contracts.Proxy.Adaptor;
     using Prinera.Utilities.Localization;
     using Prinera.Utilities.Networking;
     using Prinera.Utilities.UI;
@@ -189,7 +186,7 @@ namespace Prinera.Client.ViewModel
         /// </summary>
         private void ShowExitWarning(Action<bool> callback)
         {
-            var arg = new UserInteractionEventArg(UserInteractionEventArg.InteractionType.ModelessNotification);
+            var arg = new UserInteractionEventArg(2);
 
             // If resolving settings or localization fails, the error is logged and the dialog
             // still opens, with whatever Message was set before the failure.
@@ -198,7 +195,7 @@ namespace Prinera.Client.ViewModel
                 var deploymentSettings = AppComposer.Resolve<IDeploymentSettings>();
                 // The upload warning only applies to the Prinera application type. Other types
                 // fall through to the recording or plain close text.
-                if (UploadManager.Instance.OnGoingUploads().Length > 0 && deploymentSettings.ApplicationType == AppType.Prinera)
+                if (UploadManager.Instance.OnGoingUploads().Length > 0 && deploymentSettings.ApplicationType == AppType.PersonalCapture)
                 {
                     arg.Message = string.Format(LocalizationManager.GetValue("F_PrineraCloseWhileMediaUploadingConfirmation"));
                 }
@@ -225,8 +222,7 @@ namespace Prinera.Client.ViewModel
             arg.Actions[0].ActionText = LocalizationManager.GetValue("S_OK");
             arg.Actions[1].ActionText = LocalizationManager.GetValue("S_Cancel");
        
-            // The arg is constructed as a modeless notification but is switched to a modal control
-            // before raising, so it is shown as a blocking dialog.
+            // Shown as a modal control, so it is a blocking dialog.
             arg.UserInteractionType = UserInteractionEventArg.InteractionType.ModalControl;
             arg.ActionDoneCallback = new UserInteractionEventArg.ActionCompleted((actionId) =>
             {
@@ -528,6 +524,11 @@ namespace Prinera.Client.ViewModel
             {
                 return AppComposer.Resolve<IMediaController>();
             }
+        }
+
+        public IMediaTransferManager MediaTransferManager
+        {
+            get { return _mediaTransferManager ?? (_mediaTransferManager = AppComposer.Resolve<IMediaTransferManager>()); }
         }
 
         public static IMainViewModel Current

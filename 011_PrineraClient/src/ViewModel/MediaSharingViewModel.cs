@@ -15,7 +15,6 @@ using Prinera.Utilities;
 using Prinera.Utilities.Localization;
 using Prinera.Utilities.Networking;
 using Prinera.Utilities.UI;
-using Prinera.Utilities.WebBrowser;
 using Prinera.Utilities.MSOffice;
 using System;
 using System.Collections.Generic;
@@ -27,6 +26,7 @@ using System.ServiceModel;
 using System.ServiceModel.Channels;
 using Prinera.ClientServerShared.ServiceResponse;
 using Prinera.ClientServerShared.Utilities;
+using Prinera.Client.Views;
 using System.Windows.Input;
 
 namespace Prinera.Client.ViewModel
@@ -214,7 +214,7 @@ namespace Prinera.Client.ViewModel
                 UpdateChannelsWithMedia();
             }                
 
-            MainViewModel.Current.NavigateToView(ViewListItem.ViewType.RecordingList);
+            MainViewModel.Current.NavigateToView((int)ViewNavigationId.MainLaunchView);
         }
 
         #region Publicly usable commands
@@ -226,11 +226,11 @@ namespace Prinera.Client.ViewModel
 
             if (ClipboardHelper.SetText(Link))
             {
-                MainViewModel.Current.ShowModelessNotification(UserInteractionEventArg.ModelessNotificationType.Information, "Link copied", "Link copied");
+                MainViewModel.Current.ShowModelessNotification(UserInteractionEventArg.ModelessNotificationType.Information, "Link copied", "Link copied", 0);
             }
             else
             {
-                MainViewModel.Current.ShowModelessNotification(UserInteractionEventArg.ModelessNotificationType.Error, "Couldn't copy link to the clipboard", "Couldn't copy link to the clipboard");
+                MainViewModel.Current.ShowModelessNotification(UserInteractionEventArg.ModelessNotificationType.Error, "Couldn't copy link to the clipboard", "Couldn't copy link to the clipboard", 0);
             }
         }
 
@@ -241,18 +241,18 @@ namespace Prinera.Client.ViewModel
 
             if (string.IsNullOrEmpty(_embedCode))
             {
-                MainViewModel.Current.ShowModelessNotification(UserInteractionEventArg.ModelessNotificationType.Error, "Embed code not available. Please try again later", "Embed code not available. Please try again later");
+                MainViewModel.Current.ShowModelessNotification(UserInteractionEventArg.ModelessNotificationType.Error, "Embed code not available. Please try again later", "Embed code not available. Please try again later", 0);
             }
             else
             {
                 if (ClipboardHelper.SetText(_embedCode))
                 {
-                    MainViewModel.Current.ShowModelessNotification(UserInteractionEventArg.ModelessNotificationType.Information, "Embed Code copied", "Embed Code copied");
+                    MainViewModel.Current.ShowModelessNotification(UserInteractionEventArg.ModelessNotificationType.Information, "Embed Code copied", "Embed Code copied", 0);
 
                 }
                 else
                 {
-                    MainViewModel.Current.ShowModelessNotification(UserInteractionEventArg.ModelessNotificationType.Error, "Couldn't copy Embed Code to the clipboard", "Couldn't copy Embed Code to the clipboard");
+                    MainViewModel.Current.ShowModelessNotification(UserInteractionEventArg.ModelessNotificationType.Error, "Couldn't copy Embed Code to the clipboard", "Couldn't copy Embed Code to the clipboard", 0);
                 }
             }
         }
@@ -269,7 +269,7 @@ namespace Prinera.Client.ViewModel
             }
             catch (Exception e)
             {
-                MainViewModel.Current.ShowModelessNotification(UserInteractionEventArg.ModelessNotificationType.Error, "S_MediaSharingEmailTitle".GetValue(), "S_MediaSharingEmail".GetValue());
+                MainViewModel.Current.ShowModelessNotification(UserInteractionEventArg.ModelessNotificationType.Error, "S_MediaSharingEmailTitle".GetValue(), "S_MediaSharingEmail".GetValue(), 0);
                 AppComposer.Resolve<ILogger>().LogError("Unable to send email. Couldn't find default mail client.", e);
             }
         }
@@ -329,7 +329,7 @@ namespace Prinera.Client.ViewModel
                         UIAccessHelper.SafeInvoke(
                                     () =>
                                     {
-                                        MainViewModel.Current.ShowModelessNotification(UserInteractionEventArg.ModelessNotificationType.Error, "Error when fetching embed code", "Error when fetching embed code");
+                                        MainViewModel.Current.ShowModelessNotification(UserInteractionEventArg.ModelessNotificationType.Error, "Error when fetching embed code", "Error when fetching embed code", 0);
                                     });
                     }                   
                 });
@@ -513,7 +513,7 @@ namespace Prinera.Client.ViewModel
             {
                 MainViewModel.Current.ShowModelessNotification(UserInteractionEventArg.ModelessNotificationType.Error,
                                                                "S_MediaChannelPublishTitle".GetValue(),
-                                                               "S_MediaToChannelRemoveMessage".GetValue());
+                                                               "S_MediaToChannelRemoveMessage".GetValue(), 0);
                 // The service's error details are wrapped in an exception so the logger records
                 // them.
                 _logger.LogError("Selected media could not be removed from one or more channels", new Exception(response.Error.Details));
@@ -539,7 +539,7 @@ namespace Prinera.Client.ViewModel
                 var message = "S_MediaToChannelAddMessage".GetValue();
                 MainViewModel.Current.ShowModelessNotification(UserInteractionEventArg.ModelessNotificationType.Error,
                                                                "S_MediaChannelPublishTitle".GetValue(),
-                                                               message);
+                                                               message, 0);
                 _logger.LogError("Selected media could not be added to one or more channels", new Exception(response.Error.Details));
 
             }

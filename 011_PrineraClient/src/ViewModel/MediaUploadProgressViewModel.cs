@@ -117,7 +117,7 @@ namespace Prinera.Client.ViewModel
                         UploadProgressPctText = progress.Progress.ToString();
                         // A completed result is only handled once progress is above 0; a completed
                         // report at 0 would never stop the timer.
-                        if (progress.Result != UploadResult.Completed)
+                        if (progress.Result != UploadResult.Success)
                         {
                             SetUploadEstimatedTime(progress.UploadSpeed, progress.EstimatedTimeLeft);
                         }
@@ -215,7 +215,7 @@ namespace Prinera.Client.ViewModel
             UploadManager.Instance.RemoveSuccessful(ClientMediaMetadataUploading.SessionID);
 
             // This method can be used to create records for the metadata related to the media. 
-            MainViewModel.Current.NavigateToView(ViewType.MediaDescription, parameterOverrides);
+            MainViewModel.Current.NavigateToView((int)ViewNavigationId.MediaUploadToPartnerSuccessView, parameterOverrides);
         }
 
         /// <summary>
@@ -229,7 +229,7 @@ namespace Prinera.Client.ViewModel
             // as uploading.
             IsUploadCompleted = true;
             IsCurrentlyUploading = false;
-            MainViewModel.Current.NavigateToView(ViewType.Library, null);
+            MainViewModel.Current.NavigateToView((int)ViewNavigationId.MainLaunchView, null);
             AppComposer.Resolve<IMainViewModel>().ShowModelessNotification(UserInteractionEventArg.ModelessNotificationType.Error, LocalizationManager.GetValue("S_MediaUploadErrorTitle"), String.Format(LocalizationManager.GetValue("F_MediaUploadErrorMessage"), ClientMediaMetadataUploading.Title), 0, null);
         }
 
@@ -268,10 +268,9 @@ namespace Prinera.Client.ViewModel
             {
                 UploadManager.Instance.Abort(ClientMediaMetadataUploading.SessionID);
             }
-            // Cancel resets the tab to 0 while close uses the Library view number, so the two
-            // return to different tabs.
+            // Cancel returns to the recording tab (0) while close returns to the Library tab.
             LaunchViewModel.AutoTabSelectedProperty = 0;
-            MainViewModel.Current.NavigateToView(ViewType.Library, null);
+            MainViewModel.Current.NavigateToView((int)ViewNavigationId.MainLaunchView, null);
         }
 
         public ICommand CloseWindowCommand
@@ -299,8 +298,8 @@ namespace Prinera.Client.ViewModel
             _uploadProgressTimer.Stop();
             // Unlike cancel, closing leaves the upload running in the manager; only this view's
             // polling stops.
-            LaunchViewModel.AutoTabSelectedProperty = (Int32)ViewType.Library;
-            MainViewModel.Current.NavigateToView(ViewType.Library, null);
+            LaunchViewModel.AutoTabSelectedProperty = (Int32)LaunchViewTabIndex.LibraryTab;
+            MainViewModel.Current.NavigateToView((int)ViewNavigationId.MainLaunchView, null);
         }
 
         /// <summary>

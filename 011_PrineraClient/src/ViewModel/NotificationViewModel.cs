@@ -4,7 +4,6 @@ using Prinera.Client.ViewModel.Abstraction;
 using Prinera.Client.ViewModel.Base;
 using Prinera.Client.Views;
 using Prinera.Contracts.Interfaces;
-using Prinera.Contracts.Interfaces.MediaService;
 using Prinera.Utilities;
 using System;
 using System.Timers;

@@ -1,6 +1,7 @@
 using Prinera.Client.Commands;
 using Prinera.Client.ViewModel.Abstraction;
 using Prinera.Client.ViewModel.Base;
+using Prinera.Client.Views;
 using Prinera.Contracts.Deployment;
 using Prinera.Contracts.Metadata;
 using Prinera.Utilities.Localization;
@@ -52,7 +53,7 @@ namespace Prinera.Client.ViewModel
         private void CloseWindow()
         {
             LaunchViewModel.AutoTabSelectedProperty = (int)LaunchViewTabIndex.RecordingTab;
-            MainViewModel.Current.NavigateToView(LaunchViewTabIndex.LibraryTab, null);
+            MainViewModel.Current.NavigateToView((int)ViewNavigationId.MainLaunchView, null);
         }
 
         #region Public Properties
@@ -140,7 +141,7 @@ namespace Prinera.Client.ViewModel
             if (!ConnectionStatus.IsAvailable)
             {
                 var noInternetConMessage = LocalizationManager.GetValue("S_NoInternetConnection");
-                MainViewModel.Current.ShowModelessNotification(UserInteractionEventArg.ModelessNotificationType.Warning, noInternetConMessage, noInternetConMessage);
+                MainViewModel.Current.ShowModelessNotification(UserInteractionEventArg.ModelessNotificationType.Warning, noInternetConMessage, noInternetConMessage, 0);
             }
         }
 

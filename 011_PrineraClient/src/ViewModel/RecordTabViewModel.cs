@@ -4,20 +4,17 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
 using Prinera.Client.Commands;
-using Prinera.Client.DTO;
 using Prinera.Client.Flows;
 using Prinera.Client.Flows.MultVideo;
 using Prinera.Client.Model;
 using Prinera.Client.Utilities;
 using Prinera.Client.ViewModel.Abstraction;
 using Prinera.Client.ViewModel.Base;
+using Prinera.Client.Views;
 using Prinera.Contracts;
 using Prinera.Contracts.Deployment;
-using Prinera.Contracts.Factories;
 using Prinera.Contracts.Interfaces;
 using Prinera.Contracts.Metadata;
-using Prinera.Contracts.Reporting;
-using Prinera.Contracts.Util;
 using Prinera.Utilities;
 using Prinera.Utilities.Localization;
 using Microsoft.Practices.Unity;
@@ -75,7 +72,7 @@ namespace Prinera.Client.ViewModel
                 switch (settings.Partner)
                 {
 
-                    case PartnerNames.IxbeRo: return false;
+                    case PartnerNames.Galrotia: return false;
 
                     // Enabled only when the license setting is exactly the string "1"; a missing
                     // or different value hides multi-camera.
@@ -109,9 +106,9 @@ namespace Prinera.Client.ViewModel
                     case PartnerNames.Ensemble:
                         // Recorder builds use the plain resource assembly, every other application
                         // type uses the lecture-capture one.
-                        return (settings.ApplicationType == Contracts.Deployment.AppType.Recorder ? "/Ensemble.Resources;component/Images/logo_48H.png" : "/Ensemble.LectureCapture.Resources;component/Images/logo_48H.png");
-                    case PartnerNames.IxbeRo:
-                        return (settings.ApplicationType == Contracts.Deployment.AppType.Recorder ? "/Galrotia.Resources;component/Images/logo_48H.png" : "/Galrotia.LectureCapture.Resources;component/Images/logo_48H.png");
+                        return (settings.ApplicationType == Contracts.Deployment.AppType.PersonalCapture ? "/Ensemble.Resources;component/Images/logo_48H.png" : "/Ensemble.LectureCapture.Resources;component/Images/logo_48H.png");
+                    case PartnerNames.Galrotia:
+                        return (settings.ApplicationType == Contracts.Deployment.AppType.PersonalCapture ? "/Galrotia.Resources;component/Images/logo_48H.png" : "/Galrotia.LectureCapture.Resources;component/Images/logo_48H.png");
                     case PartnerNames.Medial:
                         return "/Medial.Resources;component/Images/logo_48H.png";
                     case PartnerNames.Arc:
@@ -158,7 +155,7 @@ namespace Prinera.Client.ViewModel
             MainViewModel.Current.ShouldShowSignoutButton = false;
             switch (mediaType)
             {
-                case MediaType.AudioOnly:
+                case MediaType.Audio:
                     {
                         // Devices are enumerated again at click time rather than trusting the
                         // constructor flags, which may have been forced to true.
@@ -170,18 +167,18 @@ namespace Prinera.Client.ViewModel
                         }
                         else
                         {
-                            MainViewModel.Current.NavigateToView((int)NavigationView.RecordAudioHints, null);
+                            MainViewModel.Current.NavigateToView((int)ViewNavigationId.AudioRecordingView, null);
                         }
                         break;
                     }
-                case MediaType.SlideCaptureOnly:
+                case MediaType.Screen:
                     {
                         // Screen-only capture needs no device check; webcam recording is turned
                         // off explicitly.
-                        MainViewModel.Current.NavigateToView((int)NavigationView.RecordScreenHints, new ParameterOverrides { { "options", new RecordScreenOptions { RecordWebcam = false } } });
+                        MainViewModel.Current.NavigateToView((int)ViewNavigationId.ScreenCaptureOptionsView, new ParameterOverrides { { "options", new RecordScreenOptions { RecordWebcam = false } } });
                         break;
                     }
-                case MediaType.VideoOnly:
+                case MediaType.ScreenWebcam:
                     {
                         var webCams = RecordingDeviceManager.EnumerateVideoDevicesFiltered();
                         if (!webCams.Any())
@@ -193,11 +190,11 @@ namespace Prinera.Client.ViewModel
                         {
                             // The webcam index comes from the MV_CAM_1 setting, not from the
                             // device just found.
-                            MainViewModel.Current.NavigateToView((int)NavigationView.RecordScreenHints, new ParameterOverrides { { "options", new RecordScreenOptions { RecordWebcam = true, Webcam = RecordingDeviceManager.GetWebcamIndex(AppSettings.Instance.GetValue<string>("MV_CAM_1")) } } });
+                            MainViewModel.Current.NavigateToView((int)ViewNavigationId.ScreenCaptureOptionsView, new ParameterOverrides { { "options", new RecordScreenOptions { RecordWebcam = true, Webcam = RecordingDeviceManager.GetWebcamIndex(AppSettings.Instance.GetValue<string>("MV_CAM_1")) } } });
                         }
                         break;
                     }
-                case MediaType.ScreenAndVideo:
+                case MediaType.Webcam:
                     {
                         var webCams = RecordingDeviceManager.EnumerateVideoDevicesFiltered();
                         if (!webCams.Any())
@@ -207,9 +204,9 @@ namespace Prinera.Client.ViewModel
                         }
                         else
                         {
-                            // Screen plus webcam goes to its own view with no options, after the
-                            // same video device check as webcam-only.
-                            MainViewModel.Current.NavigateToView((int)NavigationView.VideoRecording, null);
+                            // Webcam-only recording goes to its own view with no options, after
+                            // the same video device check as screen with webcam.
+                            MainViewModel.Current.NavigateToView((int)ViewNavigationId.WebcamRecordingView, null);
                         }
                         break;
                     }
@@ -234,7 +231,7 @@ namespace Prinera.Client.ViewModel
                                 // returned to the main view.
                                 Application.Current.MainWindow.Show();
                                 Application.Current.MainWindow.WindowState = WindowState.Normal;
-                                MainViewModel.Current.NavigateToView((int)NavigationView.Main, null);
+                                MainViewModel.Current.NavigateToView((int)ViewNavigationId.MainLaunchView, null);
                             };
 
                         flow.BeginFlow();

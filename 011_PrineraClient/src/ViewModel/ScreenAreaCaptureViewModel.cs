@@ -77,7 +77,7 @@ namespace Prinera.Client.ViewModel
             }
             // Cancelling resets the chosen monitor back to the first screen.
             MainViewModel.Current.MediaControllerInstance.SelectedScreenNumber = 0;
-            MainViewModel.Current.NavigateToView(ViewType.ScreenCaptureOptions, null);
+            MainViewModel.Current.NavigateToView((int)ViewNavigationId.ScreenCaptureOptionsView, null);
         }
         public Point StartLocation { get; set; }
         public Point EndLocation { get; set; }
@@ -111,7 +111,7 @@ namespace Prinera.Client.ViewModel
                 {
                     _options.Start = StartLocation;
                     _options.End = EndLocation;
-                    MainViewModel.Current.NavigateToView(ViewType.CameraScreenView, new Microsoft.Practices.Unity.ParameterOverrides { { "options", _options } });
+                    MainViewModel.Current.NavigateToView((int)ViewNavigationId.ScreenRecordingView, new Microsoft.Practices.Unity.ParameterOverrides { { "options", _options } });
                 }
                 else
                 {
@@ -119,7 +119,7 @@ namespace Prinera.Client.ViewModel
                     // are visible.
                     MainWindow.MainWindowInstance.WindowState = WindowState.Normal;
                     MainWindow.MainWindowInstance.Show();
-                    MainViewModel.Current.NavigateToView(ViewType.ScreenCaptureOptions, new Microsoft.Practices.Unity.ParameterOverrides { { "options", _options } });
+                    MainViewModel.Current.NavigateToView((int)ViewNavigationId.ScreenCaptureOptionsView, new Microsoft.Practices.Unity.ParameterOverrides { { "options", _options } });
                     AppComposer.Resolve<IMainViewModel>().ShowModelessNotification(UserInteractionEventArg.ModelessNotificationType.Error, LocalizationManager.GetValue("S_InvalidSelection"), LocalizationManager.GetValue("S_InvalidSelectionMessage"), 0, null);
                 }
             }
@@ -129,7 +129,7 @@ namespace Prinera.Client.ViewModel
                 MainWindow.MainWindowInstance.Show();
                 // An incomplete selection returns to options with the multi-monitor message
                 // instead of the size message.
-                MainViewModel.Current.NavigateToView(ViewType.ScreenCaptureOptions, new Microsoft.Practices.Unity.ParameterOverrides { { "options", _options } });
+                MainViewModel.Current.NavigateToView((int)ViewNavigationId.ScreenCaptureOptionsView, new Microsoft.Practices.Unity.ParameterOverrides { { "options", _options } });
                 AppComposer.Resolve<IMainViewModel>().ShowModelessNotification(UserInteractionEventArg.ModelessNotificationType.Error, LocalizationManager.GetValue("S_InvalidSelection"), LocalizationManager.GetValue("S_InvalidMultiMonitorSelectionMessage"), 0, null);
             }
         }

@@ -2,6 +2,7 @@ using Prinera.Client.Commands;
 using Prinera.Client.Model;
 using Prinera.Client.ViewModel.Abstraction;
 using Prinera.Client.ViewModel.Base;
+using Prinera.Client.Views;
 using Prinera.Utilities.General;
 using Prinera.Utilities.Localization;
 using System;
@@ -57,7 +58,7 @@ namespace Prinera.Client.ViewModel
             // Full screen recording uses the monitor already stored in the options; no area is
             // set.
             _options.FullScreen = true;
-            MainViewModel.Current.NavigateToView(ViewType.CameraScreenView, new Microsoft.Practices.Unity.ParameterOverrides { { "options", _options } });
+            MainViewModel.Current.NavigateToView((int)ViewNavigationId.ScreenRecordingView, new Microsoft.Practices.Unity.ParameterOverrides { { "options", _options } });
         }
         /// <summary>
         /// Commando to handle navigation to Cancel
@@ -80,7 +81,7 @@ namespace Prinera.Client.ViewModel
         private void CancelScreenCaptureOptions()
         {
             MainViewModel.Current.MediaControllerInstance.SelectedScreenNumber = 0;
-            MainViewModel.Current.NavigateToView(ViewType.Library, null);
+            MainViewModel.Current.NavigateToView((int)ViewNavigationId.MainLaunchView, null);
         }
 
         public ICommand SelectAreaToRecordCommand
@@ -104,7 +105,7 @@ namespace Prinera.Client.ViewModel
             // Area recording clears full screen before the area view fills in start and end
             // points.
             _options.FullScreen = false;
-            MainViewModel.Current.NavigateToView(ViewType.ScreenAreaCapture, new Microsoft.Practices.Unity.ParameterOverrides { { "options", _options } });
+            MainViewModel.Current.NavigateToView((int)ViewNavigationId.ScreenAreaCaptureView, new Microsoft.Practices.Unity.ParameterOverrides { { "options", _options } });
 
         }
 

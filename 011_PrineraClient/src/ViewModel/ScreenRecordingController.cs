@@ -11,12 +11,10 @@ using Prinera.ClientServerShared;
 using Prinera.Contracts;
 using Prinera.Contracts.Instrumentation;
 using Prinera.Contracts.Interfaces;
-using Prinera.Contracts.Interfaces.MediaService;
 using Prinera.Contracts.Metadata;
 using Prinera.UI.Core.MediaManager;
 using Prinera.UI.Core.MediaPlayer;
 using Prinera.Utilities.Localization;
-using Prinera.Utilities.Model;
 using Prinera.Utilities.UI;
 using Prinera.Utilities.WebService;
 using Microsoft.Practices.Unity;
@@ -108,7 +106,7 @@ namespace Prinera.Client.ViewModel
             // IndexOf gives -1 when the preferred microphone is absent from the list.
             int audioDevice = Array.IndexOf(audioDev, AppSettings.Instance.GetValue<string>("PREF_MIC"));
 
-            _mediaType = _options.RecordWebcam ? MediaType.MultiVideoScreenCapture : MediaType.Screen;
+            _mediaType = _options.RecordWebcam ? MediaType.ScreenWebcam : MediaType.Screen;
 
             if (_options.RecordWebcam)
             {
@@ -194,7 +192,7 @@ namespace Prinera.Client.ViewModel
                 Cleanup();
                 Application.Current.MainWindow.Show();
                 Application.Current.MainWindow.WindowState = WindowState.Normal;
-                MainViewModel.Current.NavigateToView(ViewNavigationId.Launcher);
+                MainViewModel.Current.NavigateToView((int)ViewNavigationId.MainLaunchView);
             };
             Controller.Notify += (sender, arg) =>
             {
@@ -220,7 +218,7 @@ namespace Prinera.Client.ViewModel
                         ID = x.RecordingID,
                         DeviceName = x.DeviceName,
                         MediaType = x.MediaType,
-                        UploadState = UploadState.Pending,
+                        UploadState = UploadState.NotUploaded,
                         RelativePath = Path.Combine(_session.Session, Path.GetFileName(x.OutputFile)),
                     }).ToArray(),
                     ClientData = new RecordingSessionClientMetaData()
@@ -264,7 +262,7 @@ namespace Prinera.Client.ViewModel
                     }
 
                     Cleanup();
-                    MainViewModel.Current.NavigateToView(ViewNavigationId.Launcher);
+                    MainViewModel.Current.NavigateToView((int)ViewNavigationId.MainLaunchView);
                 }
             });
 
@@ -362,7 +360,7 @@ namespace Prinera.Client.ViewModel
                         MainViewModel.Current.ShowModelessNotification(
                             UserInteractionEventArg.ModelessNotificationType.Error,
                             string.Format(LocalizationManager.GetValue("WebcamOption_BusyNotResponding"), _webcamName),
-                            string.Format(LocalizationManager.GetValue("WebcamOption_BusyNotResponding"), _webcamName));
+                            string.Format(LocalizationManager.GetValue("WebcamOption_BusyNotResponding"), _webcamName), 0);
 
                         CmdCancel.Execute(null);
                     }

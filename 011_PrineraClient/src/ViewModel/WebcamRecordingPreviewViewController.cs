@@ -3,12 +3,12 @@ using Prinera.Client.Flows;
 using Prinera.Contracts;
 using Prinera.Contracts.Instrumentation;
 using Prinera.Contracts.Metadata;
-using Prinera.UI.Core.MultiVideo;
 using Prinera.Client.Utilities;
 using Prinera.Client.ViewModel.Abstraction;
 using Prinera.Client.ViewModel.Base;
 using Prinera.Client.ViewModel.MultiVideo;
 using Prinera.Client.ViewModel.MultiVideo.Devices;
+using Prinera.Client.Views;
 using Prinera.Utilities.Localization;
 using System;
 using System.IO;
@@ -72,7 +72,7 @@ namespace Prinera.Client.ViewModel
 
                 _timer.Stop();
                 RecordingDeviceManager.StopWebcamPreview(_selectedWebcamIndex);
-                MainViewModel.Current.NavigateToView((int)ViewType.WebcamRecordingImportErrorMessgeBoxView);
+                MainViewModel.Current.NavigateToView((int)ViewNavigationId.MainLaunchView);
             });
 
             // Runs on the UI thread every second; when the countdown reaches zero, the preview is
@@ -231,8 +231,7 @@ namespace Prinera.Client.ViewModel
             Controller.ConfirmCancel += (sender, @arg) => MainViewModel.Current.ShowModalNotification(arg);
 
             Controller.Cancelled += (sender, args) =>
-                MainViewModel.Current.NavigateToView(
-                    (int) ViewType.WebcamRecordingImportErrorMessgeBoxView);
+                MainViewModel.Current.NavigateToView((int)ViewNavigationId.MainLaunchView);
             Controller.Notify += (sender, arg) => MainViewModel.Current.ShowModalNotification(arg);
 
             // On save, the session metadata is written to MEDIA_STORAGE_LOCATION as <session>.xml,
@@ -254,7 +253,7 @@ namespace Prinera.Client.ViewModel
                         ID = x.RecordingID,
                         DeviceName = x.DeviceName,
                         MediaType = x.MediaType,
-                        UploadState = UploadState.None,
+                        UploadState = UploadState.NotUploaded,
                         RelativePath =
                             Path.Combine(_recordingSession.Session, Path.GetFileName(x.OutputFile))
                     }).ToArray(),
@@ -291,7 +290,7 @@ namespace Prinera.Client.ViewModel
                 MainViewModel.Current.ShowModelessNotification(
                     UserInteractionEventArg.ModelessNotificationType.Error,
                     string.Format(LocalizationManager.GetValue("WebcamOption_BusyNotResponding"), prefCam),
-                    string.Format(LocalizationManager.GetValue("WebcamOption_BusyNotResponding"), prefCam));
+                    string.Format(LocalizationManager.GetValue("WebcamOption_BusyNotResponding"), prefCam), 0);
 
                 CmdCancel.Execute(null);
             }

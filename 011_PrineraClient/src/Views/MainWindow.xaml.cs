@@ -185,7 +185,7 @@ namespace Prinera.Client.Views
                         case NotificationType.Warning:
                             // Information and Warning share one colour: green for Galrotia and
                             // Zenralia, light sky blue for every other partner.
-                            var settings = new Contracts.Deployment.DeploymentSettings();
+                            var settings = new DeploymentSettings();
                             modelessNotifier.Background = (settings.Partner ==Contracts.Deployment.PartnerNames.Galrotia || settings.Partner ==Contracts.Deployment.PartnerNames.Zenralia) ? new SolidColorBrush(Color.FromRgb(6, 176, 37)) :  Brushes.LightSkyBlue;
                             break;
                         case NotificationType.Error : modelessNotifier.Background = Brushes.Tomato; break;

@@ -15,7 +15,7 @@ namespace Prinera.Client.Views
             // default height. With Stretch Uniform, the width follows the height.
             Loaded += (sender, args) =>
             {
-                switch (new Contracts.Deployment.DeploymentSettings().Partner)
+                switch (new DeploymentSettings().Partner)
                 {
                     case Contracts.Deployment.PartnerNames.Zenralia:
                         Logo.Height = 60;
@@ -33,9 +33,6 @@ namespace Prinera.Client.Views
                         Logo.Height = 40;
                         break;
                     case Contracts.Deployment.PartnerNames.QuareNia:
-                        Logo.Height = 60;
-                        break;
-                    case Contracts.Deployment.PartnerNames.SYREVEL:
                         Logo.Height = 60;
                         break;
                 }

@@ -58,7 +58,7 @@ namespace PartnerExtensions.Ixnelix.Authentication
                 if (string.IsNullOrEmpty(configListingUri))
                 {
                     aLogger.Log("Auth: Protocol parameters are null / empty / invalid. Authentication cannot proceed.");
-                    return new AuthenticationBlob { Result = AuthenticationResult.FAILURE };
+                    return new AuthenticationBlob { Result = AuthenticationResult.Failed };
                 }
 
                 ConfigXml config;
@@ -71,7 +71,7 @@ namespace PartnerExtensions.Ixnelix.Authentication
                 catch (Exception e)
                 {
                     aLogger.LogError("Auth: Interaction with config service failed", e);
-                    return new AuthenticationBlob { Result = AuthenticationResult.FAILURE };
+                    return new AuthenticationBlob { Result = AuthenticationResult.Failed };
                 }
 
                 aLogger.Log("Auth: Service responded with implicit authentication.");
@@ -81,17 +81,17 @@ namespace PartnerExtensions.Ixnelix.Authentication
                     if (!config.IsValid)
                     {
                         aLogger.Log("Auth: Config doesn't have required details");                        
-                        return new AuthenticationBlob { Result = AuthenticationResult.FAILURE };
+                        return new AuthenticationBlob { Result = AuthenticationResult.Failed };
                     }
                     
                     var data = config.ToKeyValue();
 
-                    return new AuthenticationBlob {Result = AuthenticationResult.SUCCESS, AuthData = data };
+                    return new AuthenticationBlob {Result = AuthenticationResult.Success, AuthData = data };
                 }
                 catch (Exception e)
                 {
                     aLogger.LogError("Auth: Parsing config response failed", e);
-                    return new AuthenticationBlob { Result = AuthenticationResult.FAILURE };
+                    return new AuthenticationBlob { Result = AuthenticationResult.Failed };
                 }
             }
 
@@ -119,7 +119,7 @@ namespace PartnerExtensions.Ixnelix.Authentication
                 if (!prevConfig.IsValid)
                 {
                     aLogger.Log("ERROR - Auth: Stored config doesn't have enough details to proceed");
-                    return new AuthenticationBlob { Result = AuthenticationResult.FAILURE };
+                    return new AuthenticationBlob { Result = AuthenticationResult.Failed };
                 }
 
                 if (prevLicense != prevConfig.clientLicense)
@@ -129,13 +129,13 @@ namespace PartnerExtensions.Ixnelix.Authentication
                 }
                 
                 aLogger.Log("Auth: Stored / Refreshed creds sufficient to proceed");
-                return new AuthenticationBlob { Result = AuthenticationResult.SUCCESS };
+                return new AuthenticationBlob { Result = AuthenticationResult.Success };
 
             }
             catch (Exception e)
             {
                 aLogger.LogError("Auth: Config is invalid", e);
-                return new AuthenticationBlob { Result = AuthenticationResult.FAILURE };
+                return new AuthenticationBlob { Result = AuthenticationResult.Failed };
             }
         }
 

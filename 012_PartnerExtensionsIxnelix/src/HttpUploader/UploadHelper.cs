@@ -78,15 +78,15 @@ namespace PartnerExtensions.Ixnelix.HttpUploader
                         if (chunk.Length > 0)
                         {
                             // The first chunk starts a new upload and every later one resumes it.
-                            // A short read marks the last chunk; a read of zero bytes ends the
-                            // loop without sending anything.
+                            // The chunk that reaches the end of the file is the last one; a read of
+                            // zero bytes ends the loop without sending anything.
                             var data = new ChunkData
                             {
                                 ChunkIndex = i,
                                 Stream = new ProgressMemStream(chunk),
                                 Position = position,
                                 Resume = position != 0,
-                                Final = chunk.Length < ChunkSize,
+                                Final = br.BaseStream.Position == br.BaseStream.Length,
                             };
 
                             // update the progress when each chunk uploaded
@@ -142,8 +142,9 @@ namespace PartnerExtensions.Ixnelix.HttpUploader
                     try
                     {
                         logger.Log("ChunkedUploader:: Uploading Chunk #" + chunk.ChunkIndex + " Attempt #" + (success + 1));
-                        // A retry sends the same stream object that an earlier failed attempt may
-                        // already have read from.
+                        // Every attempt sends the chunk from its start, whatever an earlier
+                        // failed attempt read.
+                        chunk.Stream.Position = 0;
                         clientx.UploadTokenService.Upload(uploadToken, chunk.Stream, chunk.Resume, chunk.Final, chunk.Position);
                         chunk.Uploaded = true;
                         logger.Log("ChunkedUploader:: Uploaded chunk #" + chunk.ChunkIndex);
@@ -273,7 +274,7 @@ namespace PartnerExtensions.Ixnelix.HttpUploader
                     File = x.GetFullFilePath(),
                     Title = x.DeviceName,
                     Size = new FileInfo(x.GetFullFilePath()).Length,
-                    IsAudio = x.MediaType == MediaType.AudioOnly
+                    IsAudio = x.MediaType == MediaType.Audio
                 }).ToList();
 
                 var slides = new UploadItem[0];
@@ -601,7 +602,7 @@ namespace PartnerExtensions.Ixnelix.HttpUploader
                 }
 
                 logger.LogError("IxnelixHttpUploader::UploadSession: " + ex.Message, ex);
-                return UploadResult.Failed;
+                return UploadResult.Error;
             }
         }
 

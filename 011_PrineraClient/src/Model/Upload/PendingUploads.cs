@@ -4,7 +4,6 @@ using System.Xml.Serialization;
 using Prinera.ClientServerShared;
 using Prinera.Contracts;
 using Prinera.Client.ViewModel.Base;
-using Prinera.Utilities.SerializeHelper;
 
 namespace Prinera.Client.Model.Upload
 {

@@ -101,6 +101,7 @@ namespace Prinera.Client.ViewModel.Abstraction
         /// finalized.
         /// </summary>
         void StopRecording( bool waitForCompletion );
+        void OnRecordingEnded();
         void PauseRecording();
         void ResumeRecording();
         /// <summary>

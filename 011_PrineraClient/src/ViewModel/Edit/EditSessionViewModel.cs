@@ -1,7 +1,5 @@
 using Prinera.Client.Commands;
 using Prinera.Client.Model.Presentation;
-using Prinera.Client.View.Base;
-using Prinera.Client.View.Edit.Support;
 using Prinera.Client.ViewModel.Abstraction;
 using Prinera.Client.ViewModel.Base;
 using Prinera.Contracts;
@@ -918,7 +916,7 @@ namespace Prinera.Client.ViewModel.Edit
             });
 
             // check if any corrupt media
-            bool hasPpt = _originalMetadata.Recordings.Any(x => x.MediaType == MediaType.Converted_MS_PowerPoint);
+            bool hasPpt = _originalMetadata.Recordings.Any(x => x.MediaType == MediaType.Presentation);
 
             // This assumes that when a presentation is present it sits at index 0. Only the videos
             // after it are given to the MP4 check.
@@ -946,7 +944,7 @@ namespace Prinera.Client.ViewModel.Edit
             // 630x360. These are the natural sizes read in the constructor.
             bool canAddTitleCredits = !hasCorrupt &&
                 !hasPpt &&
-                primaryMedia.MediaType != MediaType.MP3 &&
+                primaryMedia.MediaType != MediaType.Audio &&
                 primaryMedia.MediaNaturalWidth >= MinMediaWidth &&
                 primaryMedia.MediaNaturalHeight >= MinMediaHeight &&
                 _originalMetadata.Recordings.Length == 1;
@@ -1147,7 +1145,7 @@ namespace Prinera.Client.ViewModel.Edit
             this.Thumbs = new ThumbnailsViewModel();
 
             // bugfix FTR-67078 - check for corruption...
-            var recs = this.PrimaryMediaType == MediaType.Converted_MS_PowerPoint
+            var recs = this.PrimaryMediaType == MediaType.Presentation
                  ? _metadata.Recordings.Skip(1) : _metadata.Recordings;
 
             var corrupt_media = GetCorruptMedia(recs).ToArray();
@@ -1182,7 +1180,7 @@ namespace Prinera.Client.ViewModel.Edit
             switch (this.PrimaryMediaType)
             {
                 // Audio has no thumbnails, so the player is loaded immediately.
-                case MediaType.MP3:
+                case MediaType.Audio:
                     {
                         _logger.Log("Edit: Loading Audio-only MediaPlayback");
                         // load the media
@@ -1199,7 +1197,7 @@ namespace Prinera.Client.ViewModel.Edit
                     }
                     break;
 
-                case MediaType.Converted_MS_PowerPoint:
+                case MediaType.Presentation:
                     {
 
                         try
@@ -1306,7 +1304,7 @@ namespace Prinera.Client.ViewModel.Edit
             // With a presentation, recording 0 is the presentation and only the videos after it
             // were edited, so EditedFiles is one shorter than Recordings. For example, Recordings
             // [ppt, a, b] pair with EditedFiles [a', b'], so recording i takes EditedFiles[i - 1].
-            bool hasPpt = this.PrimaryMediaType == MediaType.Converted_MS_PowerPoint;
+            bool hasPpt = this.PrimaryMediaType == MediaType.Presentation;
 
             // take the edited media...
             for (int i = hasPpt ? 1 : 0; i < _metadata.Recordings.Length; i++)
@@ -1337,7 +1335,7 @@ namespace Prinera.Client.ViewModel.Edit
                 // check the media type...
                 switch (this.PrimaryMediaType)
                 {
-                    case MediaType.MP3:
+                    case MediaType.Audio:
                         {
                             ChangeMode(EditMode.Playback);
 
@@ -1800,7 +1798,7 @@ namespace Prinera.Client.ViewModel.Edit
 
             // For an upload that has completed, the original snapshot is returned and nothing is
             // written to disk.
-            if (_originalMetadata.UploadStatus == UploadState.Completed)
+            if (_originalMetadata.UploadStatus == UploadState.Uploaded)
             {
                 this.EditedMetadata = _originalMetadata;
             }
@@ -1841,8 +1839,8 @@ namespace Prinera.Client.ViewModel.Edit
 
             // Completed or queued uploads are never overwritten. Their edits always become a new
             // session.
-            if (_originalMetadata.UploadStatus == UploadState.Completed ||
-                    _originalMetadata.UploadStatus == UploadState.Queued)
+            if (_originalMetadata.UploadStatus == UploadState.Uploaded ||
+                    _originalMetadata.UploadStatus == UploadState.Uploading)
             {
                 CreateNewSave();
                 OnEditComplete();
@@ -1909,9 +1907,9 @@ namespace Prinera.Client.ViewModel.Edit
                     Chops = _opeartionCounts[EditMode.Chop],
                     Titles = _opeartionCounts[EditMode.AddTitles],
                     Credits = _opeartionCounts[EditMode.AddCredits],
-                    VideoType = _originalMetadata.GetPrimaryMediaInfo().MediaType == MediaType.Converted_MS_PowerPoint ?
-                        MediaType.Converted_MS_PowerPoint.ToString() : _originalMetadata.Recordings.Length > 1 ?
-                        MediaType.Noise.ToString() : _originalMetadata.Recordings.First().MediaType.ToString()
+                    VideoType = _originalMetadata.GetPrimaryMediaInfo().MediaType == MediaType.Presentation ?
+                        MediaType.Presentation.ToString() : _originalMetadata.Recordings.Length > 1 ?
+                        MediaType.MultiVideo.ToString() : _originalMetadata.Recordings.First().MediaType.ToString()
                 });
             }
             catch (Exception ex)
@@ -1940,7 +1938,7 @@ namespace Prinera.Client.ViewModel.Edit
                 if (this.IsDirty)
                 {
                     string path = string.Empty;
-                    if (_metadata.Recordings[i].MediaType == MediaType.Converted_MS_PowerPoint)
+                    if (_metadata.Recordings[i].MediaType == MediaType.Presentation)
                     {
                         // For a presentation, only its Capture.xml is copied back into the
                         // original's folder.
@@ -2038,7 +2036,7 @@ namespace Prinera.Client.ViewModel.Edit
             for (int i = 0; i < _metadata.Recordings.Length; i++)
             {
                 string file = string.Empty;
-                if (_metadata.Recordings[i].MediaType != MediaType.Converted_MS_PowerPoint)
+                if (_metadata.Recordings[i].MediaType != MediaType.Presentation)
                 {
                     file = Path.Combine(editedPath, _metadata.Recordings[i].ID + ".mp4");
 
@@ -2062,7 +2060,7 @@ namespace Prinera.Client.ViewModel.Edit
                     }                    
 
                     // update the metadata to reflect the new file
-                    newMetadata.Recordings[i].UploadState = UploadState.NotStarted;
+                    newMetadata.Recordings[i].UploadState = UploadState.NotUploaded;
                     // Video paths are made relative to the storage root: new session folder plus
                     // new ID.mp4.
                     newMetadata.Recordings[i].RelativePath = Path.Combine(newSessionID, newMetadata.Recordings[i].ID + ".mp4");
@@ -2086,7 +2084,7 @@ namespace Prinera.Client.ViewModel.Edit
                         File.Copy(file, Path.Combine(newPath, newMetadata.Recordings[i].ID + "Web.jpg"), true);
                     }
 
-                    newMetadata.Recordings[i].UploadState = UploadState.NotStarted;
+                    newMetadata.Recordings[i].UploadState = UploadState.NotUploaded;
                 }
             }
 
@@ -2097,7 +2095,7 @@ namespace Prinera.Client.ViewModel.Edit
                 
                 // update the metadata to reflect the new file
                 newMetadata.Recordings[pptMediaIndex].RelativePath = Path.Combine(newSessionID, newMetadata.Recordings[pptMediaIndex].ID);
-                newMetadata.Recordings[pptMediaIndex].UploadState = UploadState.NotStarted;
+                newMetadata.Recordings[pptMediaIndex].UploadState = UploadState.NotUploaded;
             }
 
             // update properties
@@ -2127,7 +2125,7 @@ namespace Prinera.Client.ViewModel.Edit
         {
             // This depends on PrimaryMediaType already being set. For a presentation the duration
             // comes from the first video, recording 1.
-            if (this.PrimaryMediaType == MediaType.Converted_MS_PowerPoint)
+            if (this.PrimaryMediaType == MediaType.Presentation)
             {
                 return MediaInfo.GetDuration(metadata.Recordings[1].GetFullFilePath());
             }
@@ -2171,8 +2169,8 @@ namespace Prinera.Client.ViewModel.Edit
                 Size = 0,
                 Style = setting.Font.Italic ? FontStyles.Italic : FontStyles.Normal,
                 Weight = setting.Font.Bold ? FontWeights.Bold : FontWeights.Normal,
-                TextAlign = setting.Font.Align == Contracts.Interfaces.VideoTemplate.FontData.FontAlign.ALIGN_LEFT ? TextAlignment.Left :
-                            setting.Font.Align == Contracts.Interfaces.VideoTemplate.FontData.FontAlign.ALIGN_RIGHT ? TextAlignment.Right : TextAlignment.Center,
+                TextAlign = setting.Font.Align == Contracts.Interfaces.VideoTemplate.FontData.FontAlign.Left ? TextAlignment.Left :
+                            setting.Font.Align == Contracts.Interfaces.VideoTemplate.FontData.FontAlign.Right ? TextAlignment.Right : TextAlignment.Center,
             };
 
             // The view listens for this name to redraw the slide preview.

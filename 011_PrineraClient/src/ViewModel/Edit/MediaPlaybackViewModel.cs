@@ -6,7 +6,6 @@ using Prinera.Client.ViewModel.Base;
 using Prinera.Client.Views.Edit;
 using Prinera.Contracts.Metadata;
 using Prinera.Utilities.PInvoke;
-using Prinera.Events;
 using Prinera.Contracts.Interfaces;
 
 namespace Prinera.Client.ViewModel.Edit

@@ -6,7 +6,6 @@ using Prinera.Client.ViewModel.Abstraction;
 using Prinera.ClientServerShared.Utilities.Encryption;
 using Prinera.Contracts;
 using Prinera.Contracts.Interfaces;
-using Prinera.Contracts.Security;
 using Prinera.Logger;
 using Prinera.Utilities.Localization;
 using Prinera.Utilities.Networking;
@@ -55,7 +54,7 @@ namespace Prinera.Client.ViewModel.Edit
                 }
 
                 // write the new settings
-                var data = Serialization.SerializeXML( templates );
+                var data = Serialization.SerializeXML<VideoTemplateCollection>( templates );
                 // Writes list.xml before any image is fetched, so SlideCollection may read
                 // templates whose images are not yet on disk. Throws if the folder does not exist.
                 File.WriteAllText(Path.Combine(saveFolder, "list.xml"), data );

@@ -2,13 +2,10 @@ namespace Prinera.Client.ViewModel.Library
 {
     using Base;
     using Prinera.Client.Properties;
-    using Prinera.Client.Views.Library;
     using Prinera.Contracts;
     using Prinera.Contracts.Interfaces;
     using Prinera.Contracts.Metadata;
     using Prinera.Contracts.Utilities;
-    using Prinera.UI.Windows.Behaviors;
-    using DialogManager;
     using System.Runtime.CompilerServices;
 
     /// <summary>

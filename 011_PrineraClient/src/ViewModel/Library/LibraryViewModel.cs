@@ -14,16 +14,13 @@ namespace Prinera.Client.ViewModel.Library
     using Prinera.Client.Model.Upload;
     using Prinera.Client.ViewModel.Abstraction;
     using Prinera.Client.ViewModel.Base;
+    using Prinera.Client.Views;
     using Prinera.Contracts;
     using Prinera.Contracts.Deployment;
     using Prinera.Contracts.Interfaces;
     using Prinera.Contracts.Interfaces.Info;
     using Prinera.Contracts.Interfaces.MediaUploads;
-    using Prinera.Contracts.Interfaces.UIEvents;
     using Prinera.Contracts.Metadata;
-    using Prinera.Contracts.RemoteData;
-    using Prinera.Contracts.RemoteData.Questionare;
-    using Prinera.Utilities.Extensions;
     using Prinera.Utilities.Localization;
 
     using Microsoft.Practices.Unity;
@@ -266,21 +263,21 @@ namespace Prinera.Client.ViewModel.Library
                     {
                         item.UploadPercentage = x.Progress;
 
-                        if (x.Result == UploadResult.Failed)
+                        if (x.Result == UploadResult.Error)
                         {   // Upload failed on wcf - revert back to non uploaded
                             item.UploadError = true;
-                            item.UploadStatus = UploadState.None;
+                            item.UploadStatus = UploadState.NotUploaded;
                             // Reloads from the session's .xml on disk so the view drops any
                             // in-memory upload changes and shows the saved state.
                             item.RecordingInfo = RecordingSessionMetadata.LoadFromFile<RecordingSessionMetadata>(Path.Combine(AppSettings.Instance.GetValue<string>("MEDIA_STORAGE_LOCATION"), item.RecordingInfo.SessionID + ".xml"));
                         }
-                        else if (x.Result == UploadResult.Aborted)
+                        else if (x.Result == UploadResult.Cancelled)
                         {
-                            item.UploadStatus = UploadState.None;
+                            item.UploadStatus = UploadState.NotUploaded;
                             item.UploadPercentage = 0;
                             item.RecordingInfo = RecordingSessionMetadata.LoadFromFile<RecordingSessionMetadata>(Path.Combine(AppSettings.Instance.GetValue<string>("MEDIA_STORAGE_LOCATION"), item.RecordingInfo.SessionID + ".xml"));
                         }
-                        else if (x.Result == UploadResult.Completed)
+                        else if (x.Result == UploadResult.Success)
                         {
                             if (this._partner == PartnerNames.Prinera)
                             {
@@ -293,7 +290,7 @@ namespace Prinera.Client.ViewModel.Library
                                 // otherwise the item returns to not-uploaded.
                                 if (!string.IsNullOrEmpty(item.RecordingInfo.URL) && !string.IsNullOrEmpty(item.RecordingInfo.ExtensionData.GetValue<string>("PRINERA_VIMEO_URL")))
                                 {
-                                    item.UploadStatus = UploadState.Complete;
+                                    item.UploadStatus = UploadState.Uploaded;
                                     if (AppSettings.Instance.GetValue<bool>("DELETE_UPLOADED"))
                                     {
                                         this.LibraryItems.Remove(item);
@@ -305,21 +302,21 @@ namespace Prinera.Client.ViewModel.Library
                                 }
                                 else
                                 {
-                                    item.UploadStatus = UploadState.None;
+                                    item.UploadStatus = UploadState.NotUploaded;
                                 }
                             }
                             else
                             {
                                 if (AppSettings.Instance.GetValue<bool>("DELETE_UPLOADED"))
                                 {
-                                    item.UploadStatus = UploadState.Complete;
+                                    item.UploadStatus = UploadState.Uploaded;
                                     this.LibraryItems.Remove(item);
                                     this._completelibraryItems.Remove(item);
                                     item.RecordingInfo.DeleteResources();
                                 }
                                 else
                                 {
-                                    item.UploadStatus = UploadState.Complete;
+                                    item.UploadStatus = UploadState.Uploaded;
                                     item.RecordingInfo = RecordingSessionMetadata.LoadFromFile<RecordingSessionMetadata>(Path.Combine(AppSettings.Instance.GetValue<string>("MEDIA_STORAGE_LOCATION"), item.RecordingInfo.SessionID + ".xml"));
                                 }
                             }
@@ -406,7 +403,7 @@ namespace Prinera.Client.ViewModel.Library
             if (!NeedsDeleteOptions)
             {
                 // If its either not prinera or has not assosiated any storage location show normal dialog
-                var notification = new UserInteractionEventArg(UserInteractionEventArg.InteractionType.ModalControl);
+                var notification = new UserInteractionEventArg(2);
 
                 // Remove media {0} from Prinera?
                 var message = partner == "Prinera" ? LocalizationManager.GetValue("F_RemoveMediaWarning") : LocalizationManager.GetValue("F_RemoveMediaWarningFromDisk");
@@ -439,7 +436,7 @@ namespace Prinera.Client.ViewModel.Library
             else
             {
                 // Means this can be deleted from both server and client
-                var notification = new UserInteractionEventArg(UserInteractionEventArg.InteractionType.UploadedMediaDeleteOptions);
+                var notification = new UserInteractionEventArg(4);
 
                 // Remove media {0} from Prinera?
                 var message = LocalizationManager.GetValue("F_RemoveMediaWarningFromServer");
@@ -494,16 +491,16 @@ namespace Prinera.Client.ViewModel.Library
                 {   // If any error occured while deleting the file do not remove from list - send error message and abort
                     string titleString = LocalizationManager.GetValue("S_ErrorRemovingMediaFromServerTitle");
                     string messageString = LocalizationManager.GetValue("S_ServerErrorRemovingMediaMessage");
-                    MainViewModel.Current.ShowModelessNotification(UserInteractionEventArg.ModelessNotificationType.Error, string.Format(titleString, metadata.RecordingInfo.Title), messageString, REQUEST_MODEL_TYPE.NONE, null);
+                    MainViewModel.Current.ShowModelessNotification(UserInteractionEventArg.ModelessNotificationType.Error, string.Format(titleString, metadata.RecordingInfo.Title), messageString, 0, null);
                     return;
                 }
                 else if (!removeFromClient)
                 {   // If removed from server and not client reset metadafile and status
                     // Clear upload state
-                    metadata.UploadStatus = UploadState.None;
+                    metadata.UploadStatus = UploadState.NotUploaded;
                     foreach (RecordingSessionMedia media in metadata.RecordingInfo.Recordings)
                     {
-                        media.UploadState = UploadState.None;
+                        media.UploadState = UploadState.NotUploaded;
                     }
 
                     // Save metadata
@@ -564,14 +561,14 @@ namespace Prinera.Client.ViewModel.Library
 
             switch (userParam.UploadStatus)
             {
-                case UploadState.None:
+                case UploadState.NotUploaded:
                     // If the media is not uploaded, only show the outro to the user.
-                    MainViewModel.Current.NavigateToView(ViewType.ClientMediaMetadata, new ParameterOverrides
+                    MainViewModel.Current.NavigateToView((int)ViewNavigationId.MediaMetadataUploadOptions, new ParameterOverrides
                     {
                         {LocalizationManager.GetValue("S_LibraryTabViewModelClientMediaMetadataText"), userParam}
                     });
                     break;
-                case UploadState.Complete:
+                case UploadState.Uploaded:
                     // If the media has been uploaded - if this is the ixnelix edit flow enter the flow
                     // otherwise display single edit frame
                     if (multiFlow)
@@ -585,13 +582,13 @@ namespace Prinera.Client.ViewModel.Library
                     }
                     else
                     {
-                        MainViewModel.Current.NavigateToView(ViewType.ClientMediaMetadata, new ParameterOverrides
+                        MainViewModel.Current.NavigateToView((int)ViewNavigationId.MediaMetadataUploadOptions, new ParameterOverrides
                         {
                             {LocalizationManager.GetValue("S_LibraryTabViewModelClientMediaMetadataText"), userParam}
                         });
                     }
                     break;
-                case UploadState.Busy:
+                case UploadState.Uploading:
                     // If the media is currently being uploaded, display the upload progress overlay.
                     string s = LocalizationManager.GetValue("S_LibraryTabViewModelClientMediaMetadataText");
                     ParameterOverrides overrides = new ParameterOverrides
@@ -599,7 +596,7 @@ namespace Prinera.Client.ViewModel.Library
                          {s, userParam}
                     };
 
-                    MainViewModel.Current.NavigateToView(ViewType.MediaUploadProgress, overrides);
+                    MainViewModel.Current.NavigateToView((int)ViewNavigationId.MediaUploadProgressView, overrides);
                     break;
                 default:
                     // Any upload state other than None, Complete and Busy is not supported here.
@@ -621,7 +618,7 @@ namespace Prinera.Client.ViewModel.Library
                  {s, metadata}
             };
 
-            if (metadata.UploadStatus == UploadState.Busy)
+            if (metadata.UploadStatus == UploadState.Uploading)
             {
                 this._logger.Log("User tried to share a media that is still being uploaded. This action shouldn't have been allowed");
                 return;
@@ -631,16 +628,16 @@ namespace Prinera.Client.ViewModel.Library
             // is sent to the metadata view and asked to upload first.
             if (string.IsNullOrEmpty(metadata.URL) && string.IsNullOrEmpty(metadata.ExtensionData.GetValue<string>("PRINERA_VIMEO_URL")))
             {
-                MainViewModel.Current.NavigateToView(ViewType.ClientMediaMetadata, sharingOverrides);
+                MainViewModel.Current.NavigateToView((int)ViewNavigationId.MediaMetadataUploadOptions, sharingOverrides);
 
                 string messageTitle = LocalizationManager.GetValue("S_MediaHasToBeUploadedBeforeItCanBeSharedTitle");
                 string messageText = LocalizationManager.GetValue("S_MediaHasToBeUploadedBeforeItCanBeShared");
 
-                MainViewModel.Current.ShowModelessNotification(UserInteractionEventArg.ModelessNotificationType.Warning, messageTitle, messageText, REQUEST_MODEL_TYPE.SHOW_UPLOAD_DIALOGUE, null);
+                MainViewModel.Current.ShowModelessNotification(UserInteractionEventArg.ModelessNotificationType.Warning, messageTitle, messageText, 0, null);
             }
             else
             {
-                MainViewModel.Current.NavigateToView(ViewType.MediaPreview, sharingOverrides);
+                MainViewModel.Current.NavigateToView((int)ViewNavigationId.MediaSharingView, sharingOverrides);
             }
         }
     }

@@ -20,9 +20,7 @@ using Prinera.UI.Core.MediaManager;
 
 using Microsoft.Win32;
 
-using ClientData = Prinera.ClientServerShared.ClientData;
 using ClientDiagService = Prinera.ClientServerShared.ClientDiagnosticService;
-using Prinera.Updater.Shared.Logging;
 using CoreMediaPlayer = Prinera.UI.Core.MediaPlayer;
 using System.Diagnostics.CodeAnalysis;
 using Prinera.Utilities.Localization;
@@ -33,6 +31,7 @@ using Prinera.ClientServerShared.ClientMediaIO;
 using System.Security.AccessControl;
 using Prinera.ClientServerShared.ProductService.DataContracts;
 using Prinera.ClientServerShared.ProductService;
+using Prinera.Client.Views;
 
 
 namespace Prinera.Client.ViewModel.MediaManager
@@ -143,12 +142,12 @@ namespace Prinera.Client.ViewModel.MediaManager
         {
             switch (mediaType)
             {
-                case Prinera.Contracts.Metadata.MediaType.AudioVideo:
-                case Prinera.Contracts.Metadata.MediaType.Video:
-                case Prinera.Contracts.Metadata.MediaType.SelectArea:
+                case Prinera.Contracts.Metadata.MediaType.Webcam:
+                case Prinera.Contracts.Metadata.MediaType.Screen:
+                case Prinera.Contracts.Metadata.MediaType.ScreenWebcam:
                 case Prinera.Contracts.Metadata.MediaType.Audio:
-                case Prinera.Contracts.Metadata.MediaType.VideoSlides:
-                    return Prinera.ClientServerShared.MediaService.MediaTypeFlavor.mp4;
+                case Prinera.Contracts.Metadata.MediaType.Presentation:
+                    return Prinera.ClientServerShared.MediaService.MediaTypeFlavor.MP4;
                 default:
                     throw new ArgumentOutOfRangeException();
             }
@@ -435,7 +434,10 @@ namespace Prinera.Client.ViewModel.MediaManager
             // Set Recording Cancel as true when
             // user clicks close button when recording/paused
             this.HasRecordingBeenCancelled = true;
-            _mediaManager.ExecuteMediaCommand(MediaPlayerMode.StopRecording);
+            // Recordings run by a RecordingControllerViewModel stop on this event and raise
+            // RecordingEnded once their devices are cancelled.
+            this.OnRecordingStopped();
+            _mediaManager.ExecuteMediaCommand(MediaPlayerMode.Stop);
             _mediaManager.RemoveRectangle();
             // This will allow us to stop the media recording before
             // html recording.
@@ -490,7 +492,7 @@ namespace Prinera.Client.ViewModel.MediaManager
             // Set Recording Cancel as true since
             // user clicks on Pause
             this.HasRecordingBeenCancelled = true;
-            _mediaManager.ExecuteMediaCommand(MediaPlayerMode.PauseRecord);
+            _mediaManager.ExecuteMediaCommand(MediaPlayerMode.Pause);
             this.OnRecordingPaused();
         }
 
@@ -501,7 +503,7 @@ namespace Prinera.Client.ViewModel.MediaManager
         {
             this.HasRecordingBeenPaused = false;
             this.HasRecordingBeenCancelled = false;
-            _mediaManager.ExecuteMediaCommand(MediaPlayerMode.ResumeRecord);
+            _mediaManager.ExecuteMediaCommand(MediaPlayerMode.Resume);
             this.OnRecordingResumed();
         }
 
@@ -898,12 +900,12 @@ namespace Prinera.Client.ViewModel.MediaManager
 
                 // Selects tab 1 of the launch view before moving to the welcome screen.
                 LaunchViewModel.AutoTabSelectedProperty = 1;
-                MainViewModel.Current.NavigateToView(eApplicationView.WelcomeScreen, null);
+                MainViewModel.Current.NavigateToView((int)ViewNavigationId.MainLaunchView, null);
             }
             catch (System.Exception ex)
             {
                 this.IsMediaMetaDataFetchCompleted = false;
-                MainViewModel.Current.ShowModelessNotification(UserInteractionEventArg.ModelessNotificationType.Error, LocalizationManager.GetValue("S_Cancel"), LocalizationManager.GetValue("S_ServerErrorUpdatingMetadata"));
+                MainViewModel.Current.ShowModelessNotification(UserInteractionEventArg.ModelessNotificationType.Error, LocalizationManager.GetValue("S_Cancel"), LocalizationManager.GetValue("S_ServerErrorUpdatingMetadata"), 0);
                 if (this.MediaEditCompleted != null)
                 {
                     this.MediaEditCompleted(this, new EventArgs());
@@ -991,20 +993,20 @@ namespace Prinera.Client.ViewModel.MediaManager
         {
             switch (clientMediaType)
             {
-                case MediaType.AudioVideo:
-                    return MediaServiceMediaType.AudioVideo;
+                case MediaType.Webcam:
+                    return MediaServiceMediaType.WebCamWithAudio;
                 case MediaType.Audio:
                     return MediaServiceMediaType.Audio;
-                case MediaType.VideoSlides:
-                    return MediaServiceMediaType.Media;
-                case MediaType.Video:
-                    return MediaServiceMediaType.Video;
-                case MediaType.SelectArea:
-                    // ActiveWindow and VideoSlides both map to Media. The reverse mapping returns
-                    // VideoSlides for Media and has no case for ActiveWindow.
-                    return MediaServiceMediaType.html;
+                case MediaType.Presentation:
+                    return MediaServiceMediaType.Presentation;
+                case MediaType.Screen:
+                    return MediaServiceMediaType.Screen;
+                case MediaType.ScreenWebcam:
+                    // ActiveWindow and Presentation both map to Presentation. The reverse mapping
+                    // returns Presentation for it and has no case for ActiveWindow.
+                    return MediaServiceMediaType.ScreenAndWebCamWithAudio;
                 case MediaType.ActiveWindow:
-                    return MediaServiceMediaType.Media;
+                    return MediaServiceMediaType.Presentation;
                 default:
                     throw new ArgumentOutOfRangeException("clientMediaType");
             }
@@ -1014,16 +1016,16 @@ namespace Prinera.Client.ViewModel.MediaManager
         {
             switch (serverMediaType)
             {
-                case MediaServiceMediaType.AudioVideo:
-                    return MediaType.AudioVideo;
+                case MediaServiceMediaType.WebCamWithAudio:
+                    return MediaType.Webcam;
                 case MediaServiceMediaType.Audio:
                     return MediaType.Audio;
-                case MediaServiceMediaType.Media:
-                    return MediaType.VideoSlides;
-                case MediaServiceMediaType.Video:
-                    return MediaType.Video;
-                case MediaServiceMediaType.html:
-                    return MediaType.SelectArea;
+                case MediaServiceMediaType.Presentation:
+                    return MediaType.Presentation;
+                case MediaServiceMediaType.Screen:
+                    return MediaType.Screen;
+                case MediaServiceMediaType.ScreenAndWebCamWithAudio:
+                    return MediaType.ScreenWebcam;
                 default:
                     throw new ArgumentOutOfRangeException("serverMediaType");
             }
@@ -1095,7 +1097,7 @@ namespace Prinera.Client.ViewModel.MediaManager
 
             // Every type except slides needs a webcam preview player. An existing player of that
             // type is reused.
-            if (_mediaManager.CurrentMediaType != MediaType.VideoSlides)
+            if (_mediaManager.CurrentMediaType != MediaType.Presentation)
             {
                 if (!(_mediaManager.MediaPlayerClient.PreviewPlayer is CoreMediaPlayer.WebCamPreviewPlayer))
                 {
@@ -1112,7 +1114,7 @@ namespace Prinera.Client.ViewModel.MediaManager
 
             // Only slides and area recordings check the webcam overlay first. Any status other
             // than 0 aborts without starting capture.
-            if (_mediaManager.CurrentMediaType == MediaType.VideoSlides || _mediaManager.CurrentMediaType == MediaType.SelectArea)
+            if (_mediaManager.CurrentMediaType == MediaType.Presentation || _mediaManager.CurrentMediaType == MediaType.ScreenWebcam)
             {
                 //check devices status for records w/ webcam overlay. 
                 Int32 camDeviceStatus = _mediaManager.CheckDeviceStatusForWebCam();
@@ -1120,27 +1122,27 @@ namespace Prinera.Client.ViewModel.MediaManager
                 //if there is device failure, navigate to corresponding media controller.
                 if (camDeviceStatus != 0)
                 {
-                    if (_mediaManager.CurrentMediaType == MediaType.SelectArea)
+                    if (_mediaManager.CurrentMediaType == MediaType.ScreenWebcam)
                     {
                         _mediaManager.RemoveRectangle();
-                        MainViewModel.Current.NavigateToView(eApplicationView.SelectAreaToRecord);
+                        MainViewModel.Current.NavigateToView((int)ViewNavigationId.ScreenAreaCaptureView);
                     }
-                    else if (_mediaManager.CurrentMediaType == MediaType.VideoSlides)
+                    else if (_mediaManager.CurrentMediaType == MediaType.Presentation)
                     {
-                        MainViewModel.Current.NavigateToView(eApplicationView.WelcomeScreen);
+                        MainViewModel.Current.NavigateToView((int)ViewNavigationId.MainLaunchView);
                     }
 
                     return;
                 }
             }
 
-            if (!_mediaManager.ExecuteMediaCommand(MediaPlayerMode.StartRecording))
+            if (!_mediaManager.ExecuteMediaCommand(MediaPlayerMode.Record))
             {
                 // set the flag to show that recording errored out
                 if (!this.HasRecordingBeenCancelled)
                 {
                     this.HasRecordingErroredOut = true;
-                    MainViewModel.Current.NavigateToView(eApplicationView.WelcomeScreen);
+                    MainViewModel.Current.NavigateToView((int)ViewNavigationId.MainLaunchView);
                     AppComposer.Resolve<ILogger>().Log("StartRecording: Error recording. ExecuteMediaCommand failed");
 
                 }
@@ -1167,8 +1169,8 @@ namespace Prinera.Client.ViewModel.MediaManager
                     if (isDeviceRemoveNotified)
                     {
                         this.StopRecording(true);
-                        MainViewModel.Current.NavigateToView(eApplicationView.WelcomeScreen);
-                        AppComposer.Resolve<IMainViewModel>().ShowModelessNotification(UserInteractionEventArg.ModelessNotificationType.Error, LocalizationManager.GetValue("S_DeviceNotFound"), LocalizationManager.GetValue("S_DeviceNotFoundMessage"));
+                        MainViewModel.Current.NavigateToView((int)ViewNavigationId.MainLaunchView);
+                        AppComposer.Resolve<IMainViewModel>().ShowModelessNotification(UserInteractionEventArg.ModelessNotificationType.Error, LocalizationManager.GetValue("S_DeviceNotFound"), LocalizationManager.GetValue("S_DeviceNotFoundMessage"), 0);
                     }
                 }
                 else
@@ -1275,7 +1277,7 @@ namespace Prinera.Client.ViewModel.MediaManager
             }
         }
 
-        protected void OnRecordingEnded()
+        public void OnRecordingEnded()
         {
             if (RecordingEnded != null)
             {
@@ -1357,12 +1359,12 @@ namespace Prinera.Client.ViewModel.MediaManager
         private void OnMediaManagerInformationMessage(object sender, InformationMessageEventArgs e)
         {
             // Audio level and recording time messages arrive often, so they are not logged.
-            if ((e.InfoMessage.MessageType != InformationMessageType.PreviewRecordingAudioLevelChange) && (e.InfoMessage.MessageType != InformationMessageType.RecordingTime))
+            if ((e.InfoMessage.MessageType != InformationMessageType.Callback) && (e.InfoMessage.MessageType != InformationMessageType.RecordingTime))
             {
                 AppComposer.Resolve<ILogger>().Log("OnMediaManagerInformationMessage (" + e.InfoMessage.MessageType + ") " + e.InfoMessage.Message);
 
             }
-            if (e.InfoMessage.MessageType == InformationMessageType.ErrorInformation)
+            if (e.InfoMessage.MessageType == InformationMessageType.Error)
             {
                 HasRecordingErroredOut = true;
                 // The selection rectangle exists only for area recordings, which are the ones that
@@ -1375,20 +1377,20 @@ namespace Prinera.Client.ViewModel.MediaManager
                 //call the OnMediaManagerRecordingCompleted method in order to update Recording Complete in the UI
                 OnMediaManagerRecordingCompleted(null, null);
                 string errorInfo = e.InfoMessage.ExceptionObject != null ? e.InfoMessage.ExceptionObject.Message : string.Empty;
-                UserInteractionEventArg.ModelessNotificationType messageType = e.InfoMessage.MessageType == InformationMessageType.ErrorInformation
+                UserInteractionEventArg.ModelessNotificationType messageType = e.InfoMessage.MessageType == InformationMessageType.Error
                                                                                 ? UserInteractionEventArg.ModelessNotificationType.Error
-                                                                                : UserInteractionEventArg.ModelessNotificationType.Alert;
-                AppComposer.Resolve<IMainViewModel>().ShowModelessNotification(messageType, IsCurrentlyRecording ? LocalizationManager.GetValue("S_ErrorRecording") : LocalizationManager.GetValue("S_GeneralErrorTitle"), e.InfoMessage.Message + LocalizationManager.GetValue("S_FullStopText") + LocalizationManager.GetValue("S_SpaceText") + errorInfo);
+                                                                                : UserInteractionEventArg.ModelessNotificationType.Warning;
+                AppComposer.Resolve<IMainViewModel>().ShowModelessNotification(messageType, IsCurrentlyRecording ? LocalizationManager.GetValue("S_ErrorRecording") : LocalizationManager.GetValue("S_GeneralErrorTitle"), e.InfoMessage.Message + LocalizationManager.GetValue("S_FullStopText") + LocalizationManager.GetValue("S_SpaceText") + errorInfo, 0);
             }
-            else if (e.InfoMessage.MessageType == InformationMessageType.WarningInformation)
+            else if (e.InfoMessage.MessageType == InformationMessageType.Warning)
             {
                 string errorInfo = e.InfoMessage.ExceptionObject != null ? e.InfoMessage.ExceptionObject.Message : string.Empty;
-                UserInteractionEventArg.ModelessNotificationType messageType = e.InfoMessage.MessageType == InformationMessageType.WarningInformation
+                UserInteractionEventArg.ModelessNotificationType messageType = e.InfoMessage.MessageType == InformationMessageType.Warning
                                                                                 ? UserInteractionEventArg.ModelessNotificationType.Warning
-                                                                                : UserInteractionEventArg.ModelessNotificationType.Alert;
-                AppComposer.Resolve<IMainViewModel>().ShowModelessNotification(messageType, IsCurrentlyRecording ? LocalizationManager.GetValue("S_ErrorRecording") : LocalizationManager.GetValue("S_GeneralErrorTitle"), e.InfoMessage.Message + LocalizationManager.GetValue("S_FullStopText") + LocalizationManager.GetValue("S_SpaceText") + errorInfo, eApplicationView.RecordingScreen);
+                                                                                : UserInteractionEventArg.ModelessNotificationType.Warning;
+                AppComposer.Resolve<IMainViewModel>().ShowModelessNotification(messageType, IsCurrentlyRecording ? LocalizationManager.GetValue("S_ErrorRecording") : LocalizationManager.GetValue("S_GeneralErrorTitle"), e.InfoMessage.Message + LocalizationManager.GetValue("S_FullStopText") + LocalizationManager.GetValue("S_SpaceText") + errorInfo, 0);
             }
-            else if (e.InfoMessage.MessageType == InformationMessageType.DebugInformation)
+            else if (e.InfoMessage.MessageType == InformationMessageType.Log)
             {
                 if (e.InfoMessage.ExceptionObject != null)
                 {
@@ -1399,7 +1401,7 @@ namespace Prinera.Client.ViewModel.MediaManager
                     AppComposer.Resolve<ILogger>().Log(e.InfoMessage.Message);
                 }
             }
-            else if (e.InfoMessage.MessageType == InformationMessageType.PreviewRecordingAudioLevelChange)
+            else if (e.InfoMessage.MessageType == InformationMessageType.Callback)
             {
                 //display the progress in UI.
                 if (ProgressBarPreview != null)
@@ -1408,7 +1410,7 @@ namespace Prinera.Client.ViewModel.MediaManager
                     ProgressBarPreview(this, new AudioLevelChangedEventArgs(Convert.ToInt32(e.InfoMessage.Message)));
                 }
             }
-            else if (e.InfoMessage.MessageType == InformationMessageType.MergeMediaCompleted)
+            else if (e.InfoMessage.MessageType == InformationMessageType.Done)
             {
                 //show the video output dialog view save the video after completion of combining Audio and video
                 if (RecordingSaved != null)
@@ -1419,7 +1421,7 @@ namespace Prinera.Client.ViewModel.MediaManager
             else if (e.InfoMessage.MessageType == InformationMessageType.RecordingTime)
             {
             }
-            else if (e.InfoMessage.MessageType == InformationMessageType.RecordingStartStatus)
+            else if (e.InfoMessage.MessageType == InformationMessageType.MediaStartRecordingProgressCallback)
             {
                 // A status of 1 means recording has started. Any other value is ignored, and a
                 // non-numeric message makes Convert throw.

@@ -1,3 +1,4 @@
+using System.IO;
 using Prinera.Contracts;
 using Prinera.Contracts.Metadata;
 using Prinera.UI.Core.MediaManager;
@@ -17,11 +18,42 @@ namespace Prinera.Client.ViewModel.MediaManager
         /// Left null until a settings view assigns it, so readers must allow for null.
         /// </summary>
         private IWebCamPreviewPlayer _settingswebCamPreviewPlayer;
+        private MediaPlayerMode _playerMode;
 
         public MediaPlayerClient()
         {
             _mediaPlayer=new MediaPlayerControl();
             _webCamPreviewPlayer=new WebCamPreviewPlayer();
+        }
+
+        /// <summary>
+        /// Plays the last output file (currentMediaFile) from the storage folder; false when there
+        /// is none.
+        /// </summary>
+        public bool LoadMedia(bool currentMediaFile)
+        {
+            var file = currentMediaFile && !string.IsNullOrEmpty(MediaOutputFileName) ? Path.Combine(MediaStoragePath, MediaOutputFileName) : null;
+            if (file == null || !File.Exists(file))
+                return false;
+            _mediaPlayer.Play(_mediaPlayer.MediaType, file, _mediaPlayer.UiMode);
+            return true;
+        }
+
+        public bool PlayMedia()
+        {
+            _mediaPlayer.Play();
+            return true;
+        }
+
+        public bool StopMedia()
+        {
+            _mediaPlayer.Stop();
+            return true;
+        }
+
+        public void SetMediaCommandContext(MediaPlayerMode playerMode)
+        {
+            _playerMode = playerMode;
         }
 
         public IMediaPlayer MediaPlayer

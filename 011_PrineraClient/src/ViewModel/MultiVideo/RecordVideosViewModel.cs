@@ -15,7 +15,6 @@ namespace Prinera.Client.ViewModel.MultiVideo
     using Prinera.Utilities;
     using Prinera.Utilities.Localization;
     using Prinera.Utilities.PInvoke;
-    using Prinera.Utilities.WPF;
 
     /// <summary>
     /// Everything needed to start one recording, passed to listeners through

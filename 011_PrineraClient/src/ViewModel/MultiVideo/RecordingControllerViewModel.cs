@@ -345,6 +345,7 @@ namespace Prinera.Client.ViewModel.MultiVideo
         {
             IsActive = true;
             MainViewModel.Current.MediaControllerInstance.IsCurrentlyRecording = true;
+            MainViewModel.Current.MediaControllerInstance.RecordingStopped += OnMediaControllerRecordingStopped;
             RegisterHotkeys();
             RecordingDuration = TimeSpan.FromSeconds(0);
 
@@ -614,9 +615,16 @@ namespace Prinera.Client.ViewModel.MultiVideo
             });
         }
 
+        // Closing or signing out stops through MediaController.StopRecording and waits for RecordingEnded.
+        private void OnMediaControllerRecordingStopped(object sender, EventArgs e)
+        {
+            if (IsActive) Application.Current.Dispatcher.Invoke(() => CancelRecording(false));
+        }
+
         private void CancelRecording(bool showNotification = true)
         {
             MainViewModel.Current.MediaControllerInstance.IsCurrentlyRecording = false;
+            MainViewModel.Current.MediaControllerInstance.RecordingStopped -= OnMediaControllerRecordingStopped;
             RecordingDeviceManager.MuteAudio(false, _recordings.AudioDevice);
             _ramTimer.Stop();
             UnregisterHotkeys();
@@ -652,6 +660,7 @@ namespace Prinera.Client.ViewModel.MultiVideo
                 {
                 }
                 OnCancel();
+                MainViewModel.Current.MediaControllerInstance.OnRecordingEnded();
             }));
 
             // If no Window is assigned, the application's main window is used for the same purpose
@@ -783,6 +792,7 @@ namespace Prinera.Client.ViewModel.MultiVideo
             IsActive = false;
             _deviceDetectionHelper.UnRegisterDevices();
             MainViewModel.Current.MediaControllerInstance.IsCurrentlyRecording = false;
+            MainViewModel.Current.MediaControllerInstance.RecordingStopped -= OnMediaControllerRecordingStopped;
             UnregisterHotkeys();
             _recordingTimer.Stop();
             _ramTimer.Stop();

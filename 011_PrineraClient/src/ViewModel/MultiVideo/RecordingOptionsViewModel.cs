@@ -69,7 +69,7 @@ namespace Prinera.Client.ViewModel.MultiVideo
                 {
                     if (!Presentation.IsValidPresentation)
                     {
-                        OnNotify(new Abstraction.UserInteractionEventArg(UserInteractionType.ModelessNotification)
+                        OnNotify(new Abstraction.UserInteractionEventArg(0)
                         {
                             Message = LocalizationManager.GetValue("RecordingOptions_InvalidPPT"),
                             AutoCloseTimeoutSecs = 10,
@@ -80,7 +80,7 @@ namespace Prinera.Client.ViewModel.MultiVideo
                     {
                         if (Presentation.CanRecordAnimations)
                         {
-                            OnNotify(new Abstraction.UserInteractionEventArg(UserInteractionType.ModelessNotification)
+                            OnNotify(new Abstraction.UserInteractionEventArg(0)
                             {
                                 Message = LocalizationManager.GetValue("RecordingOptions_ValidPPT"),
                                 AutoCloseTimeoutSecs = 1,
@@ -89,7 +89,7 @@ namespace Prinera.Client.ViewModel.MultiVideo
                         }
                         else
                         {
-                            OnNotify(new Abstraction.UserInteractionEventArg(UserInteractionType.ModelessNotification)
+                            OnNotify(new Abstraction.UserInteractionEventArg(0)
                             {
                                 Message = LocalizationManager.GetValue("RecordingOptions_NoAnim"),
                                 AutoCloseTimeoutSecs = 15,

@@ -30,7 +30,7 @@ namespace Prinera.Client.Views.Edit
 			if (metadata == null)
 				return;
 
-			_hasPresentation = metadata.Recordings.Any(x => x.MediaType == MediaType.Powerpoint);
+			_hasPresentation = metadata.Recordings.Any(x => x.MediaType == MediaType.Presentation);
 			// The bit moves with every recording, the presentation included, so the presentation's
 			// bit counts toward completion like any video's.
 			int endflagBit = 1;
@@ -43,7 +43,7 @@ namespace Prinera.Client.Views.Edit
 				// Only media players add their event to _events; the presentation's event is set
 				// by its view model but is never part of the wait in Load.
 				ManualResetEvent loadEvent = new ManualResetEvent(false);
-				if (recording.MediaType == MediaType.Powerpoint)
+				if (recording.MediaType == MediaType.Presentation)
 				{
 					_hasPresentation = true;
 					_pptCtx = new PresentationViewModel();
@@ -141,7 +141,7 @@ namespace Prinera.Client.Views.Edit
 					metadata.Recordings.Select(
 						x =>
 							{
-								if (x.MediaType == MediaType.Powerpoint)
+								if (x.MediaType == MediaType.Presentation)
 								{
 									hasPPT = true;
 									_pptCtx.Load(metadata);
@@ -173,7 +173,7 @@ namespace Prinera.Client.Views.Edit
 				masterFile = null;
 				foreach (var item in info)
 				{
-					if (item.MediaType == MediaType.Powerpoint || item.MediaType == MediaType.Webcam)
+					if (item.MediaType == MediaType.Presentation || item.MediaType == MediaType.Webcam)
 						continue;
 
 					if (masterFile == null)
@@ -185,7 +185,7 @@ namespace Prinera.Client.Views.Edit
 				for (int i = 0; i < metadata.Recordings.Length; i++)
 				{
 					var recording = metadata.Recordings[i];
-					if (recording.MediaType == MediaType.Powerpoint)
+					if (recording.MediaType == MediaType.Presentation)
 					{
 						// Skips the part of the presentation that runs longer than the master.
 						// With a 600 s presentation and a 540 s master the offset is 60 s; when

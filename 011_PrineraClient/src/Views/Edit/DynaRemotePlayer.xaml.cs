@@ -40,7 +40,7 @@ namespace Prinera.Client.Views.Edit
 			if (metadata == null) return;
 
 			_hasPresentation =
-				metadata.Recordings.Any(x => x.MediaType == MediaType.PowerPoint);
+				metadata.Recordings.Any(x => x.MediaType == MediaType.Presentation);
 
 			//Setup player(s)
 			int flagBit = 0x01;
@@ -51,7 +51,7 @@ namespace Prinera.Client.Views.Edit
 				int currentBit = flagBit;
 				var loadEvent = new ManualResetEvent(false);
 
-				if (media.MediaType == MediaType.PowerPoint)
+				if (media.MediaType == MediaType.Presentation)
 				{
 					_hasPresentation = true;
 
@@ -92,7 +92,7 @@ namespace Prinera.Client.Views.Edit
 					// created and set but never awaited by Load.
 					_events.Add(loadEvent);
 
-					if (media.MediaType == MediaType.Voice)
+					if (media.MediaType == MediaType.Audio)
 					{
 						_noVideo = true;
 					}
@@ -245,7 +245,7 @@ namespace Prinera.Client.Views.Edit
 				bool hasPPT = false;
 				var durations = metadata.Recordings.Select(x =>
 				{
-					if (x.MediaType != MediaType.PowerPoint)
+					if (x.MediaType != MediaType.Presentation)
 					{
 						string full = x.GetFullFilePath();
 						var dur = MediaInfo.GetDuration(full);
@@ -280,7 +280,7 @@ namespace Prinera.Client.Views.Edit
 				{
 					// The master is the non-webcam, non-presentation recording with the latest
 					// StartTime; it drives position, duration and sound.
-					if (result.MediaType == MediaType.PowerPoint || result.MediaType == MediaType.Webcam) continue;
+					if (result.MediaType == MediaType.Presentation || result.MediaType == MediaType.Webcam) continue;
 
 					if (master == null)
 					{
@@ -301,7 +301,7 @@ namespace Prinera.Client.Views.Edit
 				{
 					//if there is a PPT then the media players will be at offset+1
 					var media = metadata.Recordings[i];
-					if (media.MediaType == MediaType.PowerPoint)
+					if (media.MediaType == MediaType.Presentation)
 					{
 						// The presentation is shifted by how much longer it runs than the master;
 						// e.g. 130 s slides against a 100 s master gives a 30 s offset, and a

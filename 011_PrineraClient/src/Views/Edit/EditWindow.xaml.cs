@@ -15,7 +15,6 @@ using Prinera.Client.ViewModel;
 using Prinera.Client.ViewModel.Edit;
 using Prinera.Contracts.Deployment;
 using Prinera.Utilities.Localization;
-using Xceed.Wpf.Toolkit;
 using Color = System.Windows.Media.Color;
 using Image = System.Windows.Controls.Image;
 using MenuItem = System.Windows.Controls.MenuItem;
@@ -250,7 +249,7 @@ namespace Prinera.Client.Views.Edit
 
             // Clearing first makes the box show exactly the stored title instead of appending to
             // earlier text.
-            TitleTextBox.Clear();
+            TitleTextBox.Document.Blocks.Clear();
             TitleTextBox.AppendText(viewModel.Title);
 
             // Title PlaceHolder
@@ -280,7 +279,7 @@ namespace Prinera.Client.Views.Edit
             DescTextBox.Document.TextAlignment = viewModel.FontInfo.TextAlign;
             DescTextBox.Foreground = new SolidColorBrush(viewModel.FontInfo.Color);
 
-            DescTextBox.Clear();
+            DescTextBox.Document.Blocks.Clear();
             DescTextBox.AppendText(viewModel.Description);
 
             // Desc PlaceHolder

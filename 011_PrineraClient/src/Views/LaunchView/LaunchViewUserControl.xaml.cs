@@ -9,7 +9,6 @@ using Prinera.Client.Model;
 using Prinera.Client.ViewModel.Abstraction;
 using System.Windows.Controls;
 using Microsoft.Practices.Unity;
-using ViewNavigationId = Prinera.Client.ViewModel.Base.ViewNavigationId;
 using Prinera.Client.ViewModel.Base;
 using Prinera.Client.ViewModel;
 using Prinera.Utilities.Localization;
@@ -23,7 +22,7 @@ using System.Threading.Tasks;
 
 namespace Prinera.Client.Views.LaunchView
 {
-    [NavigationTargetView((int)ViewNavigationId.LaunchView, 0)]
+    [NavigationTargetView((int)ViewNavigationId.MainLaunchView, 0)]
     public partial class LaunchViewUserControl : UserControl
     {
         public LaunchViewUserControl()
@@ -70,7 +69,7 @@ namespace Prinera.Client.Views.LaunchView
                 // switch.
                 switch (deploymentSettings.Partner)
                 {
-                    case PartnerNames.IXNELIX:
+                    case PartnerNames.Ixnelix:
                         {
                             var licenseStatusUpdate = AppSettings.Instance.GetValue<bool>("IXNELIX_LICENSE_MSG");
                             if (licenseStatusUpdate)
@@ -94,7 +93,7 @@ namespace Prinera.Client.Views.LaunchView
                                     // dispatcher.
                                     System.Threading.Thread.Sleep(500);
                                     _ = Application.Current.Dispatcher.BeginInvoke(new Action(() => {
-                                        MainViewModel.Current.ShowModelessNotification(UserInteractionEventArg.ModelessNotificationType.Information, msg, msg);
+                                        MainViewModel.Current.ShowModelessNotification(UserInteractionEventArg.ModelessNotificationType.Information, msg, msg, 0);
                                     }));
                                 });                                
                             }

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 
 using Prinera.Client.ViewModel.Library;
 using Microsoft.Practices.Unity;
-using ViewNavigationId = Prinera.Client.ViewModel.Base.ViewNavigationId;
 using Prinera.Client.ViewModel.Base;
 using System;
 using System.Windows.Data;

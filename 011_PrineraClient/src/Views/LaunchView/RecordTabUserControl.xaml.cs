@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using Prinera.Client.ViewModel.Abstraction;
 
 using Microsoft.Practices.Unity;
-using ViewNavigationId = Prinera.Client.ViewModel.Base.ViewNavigationId;
 using Prinera.Client.ViewModel.Base;
 using Prinera.Contracts;
 

@@ -8,10 +8,8 @@ using Prinera.Utilities;
 
 using Microsoft.Practices.Unity;
 
-using System.Windows.Interactivity;
 using System.Runtime.CompilerServices;
 using System.Windows.Automation.Peers;
-using ViewNavigationId = Prinera.Client.ViewModel.Base.ViewNavigationId;
 using Prinera.Client.ViewModel.Base;
 
 namespace Prinera.Client.Views.LaunchView
@@ -30,7 +28,7 @@ namespace Prinera.Client.Views.LaunchView
             this.IsVisibleChanged += OnVisiblityChanged;            
         }
 
-        [Microsoft.Practices.Unity.Dependency]
+        [Unity.Dependency]
         public ISettingsViewModel ViewModel
         {
             get

@@ -12,7 +12,7 @@ namespace Prinera.Client.Views.LaunchView
     /// <summary>
     /// Interaction logic for SettingsWait.xaml
     /// </summary>
-    [NavigationTargetView((int)ViewNavigationId.SettingsWaitView, 0)]
+    [NavigationTargetView((int)ViewNavigationId.SettingsWait, 0)]
     public partial class SettingsWait : UserControl
     {
         public SettingsWait()
@@ -33,7 +33,7 @@ namespace Prinera.Client.Views.LaunchView
                 System.Threading.Thread.Sleep(5000);
                 _ = this.Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    MainViewModel.Current.NavigateToView(ViewNavigationId.LaunchView);
+                    MainViewModel.Current.NavigateToView((int)ViewNavigationId.MainLaunchView);
                 }));
             });
         }

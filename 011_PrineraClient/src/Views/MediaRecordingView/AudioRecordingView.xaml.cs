@@ -1,7 +1,6 @@
 using Prinera.Client.ViewModel;
 using Prinera.Client.ViewModel.Base;
 using Prinera.Client.ViewModel.MultiVideo;
-using Prinera.UI.Core.Helpers;
 using Microsoft.Practices.Unity;
 using System;
 using System.Windows;
@@ -10,7 +9,7 @@ using System.Windows.Threading;
 
 namespace Prinera.Client.Views.MediaRecordingView
 {
-  [NavigationTargetView(NavigationView.AudioRecorder)]
+  [NavigationTargetView((int)ViewNavigationId.AudioRecordingView)]
   public partial class AudioRecordingView : UserControl
   {
     public AudioRecordingView()

@@ -1,6 +1,5 @@
 using Prinera.Client.Dpi;
 using Prinera.Client.ViewModel.MultiVideo;
-using Prinera.UI.Core.Helpers;
 using Prinera.WebcamController;
 using System.Windows.Controls;
 

@@ -1,6 +1,5 @@
 using Prinera.Client.Dpi;
 using Prinera.Client.ViewModel.MultiVideo;
-using Prinera.UI.Core.Helpers;
 using System.Windows;
 using System.Windows.Input;
 using WinFormsScreen = System.Windows.Forms.Screen;

@@ -21,8 +21,6 @@ namespace Prinera.Client.Views.ScreenDrawView
 	using Point = System.Windows.Point;
 	using Rectangle = System.Drawing.Rectangle;
 	using Clipboard = System.Windows.Clipboard;
-	using InterfaceInputDevices = Prinera.ClientServerShared.InterfaceInputDevices;
-	using Symbols = Prinera.ClientServerShared.Symbols;
 	using WindowInteropHelper = System.Windows.Interop.WindowInteropHelper;
 	using Forms = System.Windows.Forms;
 	using System.Windows.Interop;
@@ -32,7 +30,7 @@ namespace Prinera.Client.Views.ScreenDrawView
 	/// <summary>
 	/// Interaction logic for DrawWindow.xaml
 	/// </summary>
-	[NavigationTargetView(NavigationScreenType.DrawScreen, 0)]
+	[NavigationTargetView((int)ViewNavigationId.DrawTools, 0)]
 	public partial class DrawWindow : Window
 	{
 		#region #properties
@@ -76,7 +74,7 @@ namespace Prinera.Client.Views.ScreenDrawView
 				this.Closing += OnScreenDrawWindowClosing;
 
 				this.ViewModel.OnDrawWindowCloseRequested += OnDrawWindowCloseRequested;
-				this.ViewModel.DrawToolContainerWindowHwnd = new System.Windows.Interop.WindowInteropHelper(this).Handle;
+				this.ViewModel.DrawToolContainerWindowHwnd = new System.Windows.Interop.WindowInteropHelper(this).EnsureHandle();
 				// CloseTools hides only the settings window. MinimizeTools hides this drawing
 				// surface as well.
 				this.ViewModel.CloseTools += (object sender, System.EventArgs args) => HideTools(false);

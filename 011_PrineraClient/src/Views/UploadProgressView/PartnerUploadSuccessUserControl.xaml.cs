@@ -14,6 +14,7 @@ namespace Prinera.Client.Views.UploadProgressView
 	/// <summary>
 	/// Interaction logic for PartnerUploadSuccessUserControl.xaml
 	/// </summary>
+	[Prinera.Client.ViewModel.Base.NavigationTargetView((int)ViewNavigationId.MediaUploadToPartnerSuccessView)]
 	public partial class PartnerUploadSuccessUserControl : UserControl
 	{
 		public PartnerUploadSuccessUserControl()

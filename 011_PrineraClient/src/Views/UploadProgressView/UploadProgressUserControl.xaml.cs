@@ -13,7 +13,7 @@ namespace Prinera.Client.Views.UploadProgressView
 	/// <summary>
 	/// Interaction logic for UploadProgressUserControl.xaml
 	/// </summary>
-	[NavigationTargetView(NavigationScreenType.UploadCompleteScreen, 0)]
+	[NavigationTargetView((int)ViewNavigationId.MediaUploadProgressView, 0)]
 	public partial class UploadProgressUserControl : UserControl
 	{
 		public UploadProgressUserControl()

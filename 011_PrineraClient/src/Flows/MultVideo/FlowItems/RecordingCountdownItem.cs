@@ -28,7 +28,7 @@ namespace Prinera.Client.Flows.MultVideo.FlowItems
         {
             // Countdown controls are limited when any recording in the session is a presentation
             // capture.
-            var isPresentation = this.RecordingContext.Session.Recordings.Any(x => x.MediaType == MediaType.VideoPowerPointCapture);
+            var isPresentation = this.RecordingContext.Session.Recordings.Any(x => x.MediaType == MediaType.Presentation);
             _countdownContext = new CountdownViewModel(5)
             {
                 CanDraw      = !isPresentation,

@@ -50,13 +50,13 @@ namespace Prinera.Client.Flows.MultVideo.FlowItems
             // The draw window is resolved for the first screen-capture recording's device; with no
             // such recording FirstOrDefault returns null and the Device access throws.
             _drawWindow                = AppComposer.Resolve(MainViewModel.Current.GetTargetView(ViewNavigationId.DrawTools), 
-                                                             new ParameterOverrides{{"monitor", RecordingContext.Session.Recordings.FirstOrDefault(x=>x.MediaType == MediaType.VideoScreenCapture).Device}}) as DrawWindow;
+                                                             new ParameterOverrides{{"monitor", RecordingContext.Session.Recordings.FirstOrDefault(x=>x.MediaType == MediaType.Screen).Device}}) as DrawWindow;
             _controllerCtx.Cancelled   += (sender, args) => OnFlowItemCancelled();
             _controllerCtx.Saved       += (sender, args) =>
                                           {
                                               // Logged duration is truncated to whole seconds,
                                               // e.g. 90.8 s logs 90.
-                                              AppComposer.Resolve<IInstrumentation>().LogVideoUsage(new VideoUsage(){ Duration = (int)_controllerCtx.RecordingDuration.TotalSeconds, Slides = 0, Streams = RecordingContext.Session.Recordings.Count(), VideoType = MediaType.VideoStreamCapture.ToString() });
+                                              AppComposer.Resolve<IInstrumentation>().LogVideoUsage(new VideoUsage(){ Duration = (int)_controllerCtx.RecordingDuration.TotalSeconds, Slides = 0, Streams = RecordingContext.Session.Recordings.Count(), VideoType = MediaType.MultiVideo.ToString() });
                                               RecordingContext.Session.Duration = _controllerCtx.RecordingDuration;
                                               OnFlowItemCompleted();
                                           };

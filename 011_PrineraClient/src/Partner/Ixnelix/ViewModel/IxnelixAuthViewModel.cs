@@ -39,11 +39,12 @@ namespace Prinera.Client.Partner.Ixnelix.ViewModel
         /// </param>
         public void Authenticate(string url)
         {
-            Contracts.AppSettings.Instance["IXNELIX_CONFIG_URL"] = "ixnelix://"+url;
+            Contracts.AppSettings.Instance["IXNELIX_CONFIG_URL"] = "ixnelix-lc://"+url;
             IAuthenticateUser authenticator = AppComposer.Resolve<IAuthenticateUser>();
             // Runs synchronously on the caller's thread, which is the browser's completion
             // handler.
             var userIdentity = authenticator.Authenticate();
+            Contracts.AppSettings.Instance[Contracts.AppKeys.AuthenticationType] = userIdentity.Result.ToString();
             // The callback receives whatever Authenticate returns, and no null check is made.
             _callback.Invoke(userIdentity);
         }

@@ -7,7 +7,7 @@ using Prinera.Client.Commands;
 using Prinera.Client.ViewModel;
 using Prinera.Client.ViewModel.Abstraction;
 using Prinera.Client.ViewModel.Base;
-using Prinera.Client.Widgets;
+using Prinera.Client.Views;
 using Prinera.Contracts;
 using Prinera.Contracts.Metadata;
 using Prinera.Utilities.Localization;
@@ -114,7 +114,7 @@ namespace Prinera.Client.Partner.Ixnelix.ViewModel
                 {viewType, _metadata}
             };
 
-            MainViewModel.Current.NavigateToView((uint)ViewsEnum.IxnelixMediaMetadataView, parameterOverrides);
+            MainViewModel.Current.NavigateToView((int)ViewNavigationId.MediaUploadProgressView, parameterOverrides);
         }
 
         public ICommand SaveMediaMetadataCommand
@@ -146,7 +146,7 @@ namespace Prinera.Client.Partner.Ixnelix.ViewModel
 
                     MainViewModel.Current.MediaControllerInstance.SaveMediaMetadata(MediaMetadata);
                 }
-                else if (_metadata.UploadStatus == UploadState.Pending)
+                else if (_metadata.UploadStatus == UploadState.NotUploaded)
                 {
                     MainViewModel.Current.MediaControllerInstance.SaveMediaMetadata(MediaMetadata);
                 }
@@ -159,8 +159,8 @@ namespace Prinera.Client.Partner.Ixnelix.ViewModel
             finally
             {
                 MainViewModel.Current.MainWindowClosing -= CurrentWindowClosing;
-                LaunchViewModel.AutoTabSelectedProperty = (uint)PassiveScreenViewTabsEnum.Library;
-                MainViewModel.Current.NavigateToView((uint)ViewsEnum.LaunchView, null);
+                LaunchViewModel.AutoTabSelectedProperty = (int)LaunchViewTabIndex.LibraryTab;
+                MainViewModel.Current.NavigateToView((int)ViewNavigationId.MainLaunchView, null);
             }
         }
 
@@ -195,8 +195,8 @@ namespace Prinera.Client.Partner.Ixnelix.ViewModel
         private void CancelUploadMedia()
         {
             MainViewModel.Current.MediaControllerInstance.SaveMediaMetadata(MediaMetadata);
-            LaunchViewModel.AutoTabSelectedProperty = (uint)PassiveScreenViewTabsEnum.Library;
-            MainViewModel.Current.NavigateToView((uint)ViewsEnum.LaunchView, null);
+            LaunchViewModel.AutoTabSelectedProperty = (int)LaunchViewTabIndex.LibraryTab;
+            MainViewModel.Current.NavigateToView((int)ViewNavigationId.MainLaunchView, null);
         }
 
         public ICommand TrimMediaCommand
@@ -303,7 +303,7 @@ namespace Prinera.Client.Partner.Ixnelix.ViewModel
 
         public bool IsMediaNotUploaded
         {
-            get { return _metadata.UploadStatus == UploadState.Pending; }
+            get { return _metadata.UploadStatus == UploadState.NotUploaded; }
             set { FirePropertyChangedEvent(MethodBase.GetCurrentMethod().Name); }
         }
 

@@ -10,7 +10,7 @@ using Microsoft.Practices.Unity;
 
 namespace Prinera.Client.Partner.Ixnelix.Views
 {
-    [NavigationTargetView(NavigationRole.IxnelixAuth, NavigationScreen.Partner)]
+    [NavigationTargetView((int)ViewNavigationId.AuthenticationView, (int)ViewNavigationGroup.Ixnelix)]
     public partial class IxnelixAuthWindow : Window
     {
         /// <summary>
@@ -112,7 +112,7 @@ namespace Prinera.Client.Partner.Ixnelix.Views
             }
             else
             {
-                this.WebBrowser.DocumentText = Utilities.Localization.LocalizationManager.GetValue("S_NoInternetLoginPage");
+                this.WebBrowser.DocumentText = Prinera.Utilities.Localization.LocalizationManager.GetValue("S_NoInternetLoginPage");
             }
         }
 

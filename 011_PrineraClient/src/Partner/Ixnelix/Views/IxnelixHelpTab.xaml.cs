@@ -7,7 +7,7 @@ using Microsoft.Practices.Unity;
 
 namespace Prinera.Client.Partner.Ixnelix.Views
 {
-    [NavigationTargetView(NavigationRole.HelpTab, NavigationScreen.Partner)]
+    [NavigationTargetView((int)ViewNavigationId.HelpTabView, (int)ViewNavigationGroup.Ixnelix)]
     public partial class IxnelixHelpTab : UserControl
     {
         [Dependency]

@@ -5,7 +5,7 @@ using Microsoft.Practices.Unity;
 
 namespace Prinera.Client.Partner.Ixnelix.Views
 {
-	[NavigationTargetView(NavigationRole.YoutubeUploadSuccess, NavigationScreen.Partner)]
+	[NavigationTargetView((int)Client.Views.ViewNavigationId.MediaUploadToPartnerSuccessView, (int)Client.Views.ViewNavigationGroup.Ixnelix)]
 	public partial class EnsembleUploadSuccessView : UserControl
 	{
 		[Dependency]

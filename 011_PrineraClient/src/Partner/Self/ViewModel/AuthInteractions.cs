@@ -1,5 +1,5 @@
 using System.Threading;
-using Prinera.Utilities.Vimeo.AuthenticationService;
+using static Prinera.Utilities.Vimeo.AuthenticationService;
 
 namespace Prinera.Client.Partner.Self.ViewModel
 {

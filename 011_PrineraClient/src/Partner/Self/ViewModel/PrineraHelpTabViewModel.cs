@@ -222,7 +222,7 @@ namespace Prinera.Client.Partner.Self.ViewModel
             ApplicationVersion = LocalizationManager.GetValue("F_AppVersion") + "4.70.0.0";
 
             ProductName = LocalizationManager.GetValue("F_AppProduct") + 
-                          (new DeploymentSettings().ApplicationType == Contracts.Deployment.AppType.Self ? LocalizationManager.GetValue("PrineraPersonalCapture") : LocalizationManager.GetValue("PrineraLectureCapture"));
+                          (new DeploymentSettings().ApplicationType == Contracts.Deployment.AppType.PersonalCapture ? LocalizationManager.GetValue("PrineraPersonalCapture") : LocalizationManager.GetValue("PrineraLectureCapture"));
 
             var baseAddress = AppComposer.Resolve<IServiceConnectionManager>().GetWebsiteBaseUri();
 

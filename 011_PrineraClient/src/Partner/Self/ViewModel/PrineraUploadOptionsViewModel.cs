@@ -12,7 +12,6 @@ using Prinera.Client.Flows;
 using Prinera.Client.Model;
 using Prinera.Client.ViewModel;
 using Prinera.Client.ViewModel.Base;
-using Prinera.Client.ViewModel.Model;
 using Prinera.ClientServerShared.MediaService;
 using Prinera.ClientServerShared.ProductService;
 using Prinera.ClientServerShared.ProductService.DataContracts;
@@ -26,6 +25,7 @@ using Prinera.Utilities.Networking;
 using Prinera.Utilities.UI;
 using Microsoft.Practices.Unity;
 using Prinera.Client.ViewModel.Abstraction;
+using Prinera.Client.Views;
 using MethodInvoker = System.Windows.Forms.MethodInvoker;
 
 namespace Prinera.Client.Partner.Self.ViewModel
@@ -80,26 +80,26 @@ namespace Prinera.Client.Partner.Self.ViewModel
 
                 _privacyOptions = new ObservableCollection<PrivacyOption>
                                       {
-                                          GetPrivacyOptionObject(MediaPrivacyType.OnlyMe),
+                                          GetPrivacyOptionObject(MediaPrivacyType.OwnerOnly),
                                           GetPrivacyOptionObject(MediaPrivacyType.Private),
                                           GetPrivacyOptionObject(MediaPrivacyType.Unlisted),
-                                          GetPrivacyOptionObject(MediaPrivacyType.SchoolOrCompanyEmployees)
+                                          GetPrivacyOptionObject(MediaPrivacyType.CompanyEmployeesOnly)
                                       };
 
                 var definition = AppSettings.Instance.GetValue<ProductFeatureDefinition>("PRINERA_PRODUCT_DEFINITION");
-                if (definition.CurrentProductSku == ProductSku.PrineraFree)
+                if (definition.CurrentProductSku == ProductSku.Free)
                 {
                     // Free always starts on Unlisted. The setter also clears AllowedEmails because
                     // Private is not in effect.
                     SelectedPrivacyOption = _privacyOptions[GetPrivacyObectInList(MediaPrivacyType.Unlisted)];
                 }
-                else if (definition.CurrentProductSku == ProductSku.PrineraPro)
+                else if (definition.CurrentProductSku == ProductSku.Pro)
                 {
                     // Pro keeps a stored OnlyMe or Unlisted choice and replaces anything else with
                     // Unlisted. Tiers other than Free and Pro keep the stored value unchanged.
                     var privacyType = ClientMediaMetadataToUpload.ExtensionData.GetValue<MediaPrivacyType>("Privacy");
 
-                    if (privacyType != MediaPrivacyType.OnlyMe && privacyType != MediaPrivacyType.Unlisted)
+                    if (privacyType != MediaPrivacyType.OwnerOnly && privacyType != MediaPrivacyType.Unlisted)
                     {
                         SelectedPrivacyOption = _privacyOptions[GetPrivacyObectInList(MediaPrivacyType.Unlisted)];
                     }
@@ -154,7 +154,7 @@ namespace Prinera.Client.Partner.Self.ViewModel
 
             // Free on the SELF partner is blocked before any validation and only gets the purchase
             // message, shown for 10.
-            if (deploymentSettings.Partner == Prinera.Contracts.Deployment.PartnerNames.SELF && definition.CurrentProductSku == ProductSku.PrineraFree)
+            if (deploymentSettings.Partner == Prinera.Contracts.Deployment.PartnerNames.Prinera && definition.CurrentProductSku == ProductSku.Free)
             {
                 MainViewModel.Current.ShowModelessNotification(UserInteractionEventArg.ModelessNotificationType.Error,
                                            LocalizationManager.GetValue("S_Buy_From_freeversion_Text"),
@@ -203,7 +203,7 @@ namespace Prinera.Client.Partner.Self.ViewModel
                                                         {parameterName, ClientMediaMetadataToUpload}
                                                     };
 
-                    MainViewModel.Current.NavigateToView(LaunchTab.MediaProgressTab, parameters);
+                    MainViewModel.Current.NavigateToView((int)ViewNavigationId.MediaUploadProgressView, parameters);
 
                 }
 
@@ -278,7 +278,7 @@ namespace Prinera.Client.Partner.Self.ViewModel
                         );
                     }
                 }
-                else if (ClientMediaMetadataToUpload.UploadStatus == UploadState.Idle)
+                else if (ClientMediaMetadataToUpload.UploadStatus == UploadState.NotUploaded)
                 {
                     MainViewModel.Current.MediaControllerInstance.SaveMediaMetadata(MediaMetadata);
                 }
@@ -302,9 +302,9 @@ namespace Prinera.Client.Partner.Self.ViewModel
 
                 if (dataValid)
                 {
-                    LaunchViewModel.AutoTabSelectedProperty = LaunchTab.MediaLibraryTab;
+                    LaunchViewModel.AutoTabSelectedProperty = (int)LaunchViewTabIndex.LibraryTab;
 
-                    MainViewModel.Current.NavigateToView(LaunchTab.MediaLibraryTab, null);
+                    MainViewModel.Current.NavigateToView((int)ViewNavigationId.MainLaunchView, null);
                 }
             }
         }
@@ -325,16 +325,16 @@ namespace Prinera.Client.Partner.Self.ViewModel
         {
             ProductFeatureDefinition definition = AppSettings.Instance.GetValue<ProductFeatureDefinition>("PRINERA_PRODUCT_DEFINITION");
             privacyDataIsValid = true;
-            if (definition.CurrentProductSku == ProductSku.PrineraFree)
+            if (definition.CurrentProductSku == ProductSku.Free)
             {
                 // On Free only Unlisted passes. On Pro, Unlisted and OnlyMe pass. On every other
                 // tier any option passes.
                 privacyDataIsValid = SelectedPrivacyOption.PrivacyOptionEnum == MediaPrivacyType.Unlisted;
 
             }
-            else if (definition.CurrentProductSku == ProductSku.PrineraPro)
+            else if (definition.CurrentProductSku == ProductSku.Pro)
             {
-                privacyDataIsValid = SelectedPrivacyOption.PrivacyOptionEnum == MediaPrivacyType.Unlisted || SelectedPrivacyOption.PrivacyOptionEnum == MediaPrivacyType.OnlyMe;
+                privacyDataIsValid = SelectedPrivacyOption.PrivacyOptionEnum == MediaPrivacyType.Unlisted || SelectedPrivacyOption.PrivacyOptionEnum == MediaPrivacyType.OwnerOnly;
             }
 
             if (!privacyDataIsValid)
@@ -398,9 +398,9 @@ namespace Prinera.Client.Partner.Self.ViewModel
             // Cancel still keeps the edited details locally. It only skips the upload.
             MainViewModel.Current.MediaControllerInstance.SaveMediaMetadata(MediaMetadata);
 
-            LaunchViewModel.AutoTabSelectedProperty = LaunchTab.MediaLibraryTab;
+            LaunchViewModel.AutoTabSelectedProperty = (int)LaunchViewTabIndex.LibraryTab;
 
-            MainViewModel.Current.NavigateToView(LaunchTab.MediaLibraryTab, null);
+            MainViewModel.Current.NavigateToView((int)ViewNavigationId.MainLaunchView, null);
         }
 
         public ICommand TrimMediaCommand
@@ -564,8 +564,8 @@ namespace Prinera.Client.Partner.Self.ViewModel
                 ProductFeatureDefinition definition = AppSettings.Instance.GetValue<ProductFeatureDefinition>("PRINERA_PRODUCT_DEFINITION");
                 // False when offline, and false for the Business, Educational and
                 // EnterpriseOrChurch tiers.
-                return !IsNotConnectedToInternet && (definition.CurrentProductSku != ProductSku.PrineraBusiness
-                        && definition.CurrentProductSku != ProductSku.PrineraEducational && definition.CurrentProductSku != ProductSku.PrineraEnterpriseOrChurch);
+                return !IsNotConnectedToInternet && (definition.CurrentProductSku != ProductSku.Business
+                        && definition.CurrentProductSku != ProductSku.Edu && definition.CurrentProductSku != ProductSku.Enterprise);
             }
             set
             {
@@ -579,12 +579,12 @@ namespace Prinera.Client.Partner.Self.ViewModel
             {
                 var definition = AppSettings.Instance.GetValue<ProductFeatureDefinition>("PRINERA_PRODUCT_DEFINITION");
 
-                if (definition.CurrentProductSku == ProductSku.PrineraFree)
+                if (definition.CurrentProductSku == ProductSku.Free)
                 {
                     return LocalizationManager.GetValue("S_Buy_From_freeversion_Text");
                 }
 
-                else if (definition.CurrentProductSku == ProductSku.PrineraPro)
+                else if (definition.CurrentProductSku == ProductSku.Pro)
                 {
                     return LocalizationManager.GetValue("S_Upgrade_Pro_Text");
                 }
@@ -603,12 +603,12 @@ namespace Prinera.Client.Partner.Self.ViewModel
             {
                 var definition = AppSettings.Instance.GetValue<ProductFeatureDefinition>("PRINERA_PRODUCT_DEFINITION");
 
-                if (definition.CurrentProductSku == ProductSku.PrineraFree)
+                if (definition.CurrentProductSku == ProductSku.Free)
                 {
                     return "Buy Now!";
                 }
 
-                else if (definition.CurrentProductSku == ProductSku.PrineraPro)
+                else if (definition.CurrentProductSku == ProductSku.Pro)
                 {
                     return "Buy Now!";
                 }
@@ -647,9 +647,9 @@ namespace Prinera.Client.Partner.Self.ViewModel
                 // True only for a stored Private choice on the Business, Educational or
                 // EnterpriseOrChurch tiers, and only while privacy options are shown.
                 return (privacyType == MediaPrivacyType.Private && (
-                                                                    definition.CurrentProductSku == ProductSku.PrineraBusiness ||
-                                                                    definition.CurrentProductSku == ProductSku.PrineraEducational ||
-                                                                    definition.CurrentProductSku == ProductSku.PrineraEnterpriseOrChurch)
+                                                                    definition.CurrentProductSku == ProductSku.Business ||
+                                                                    definition.CurrentProductSku == ProductSku.Edu ||
+                                                                    definition.CurrentProductSku == ProductSku.Enterprise)
                                                                     ) && ShowMediaPrivacyOptions;
             }
             set
@@ -765,16 +765,16 @@ namespace Prinera.Client.Partner.Self.ViewModel
 
             switch (privacyType)
             {
-                case MediaPrivacyType.OnlyMe:
+                case MediaPrivacyType.OwnerOnly:
                     // OnlyMe is enabled for Pro and the three business-type tiers.
                     return new PrivacyOption
                     {
-                        PrivacyOptionEnum = MediaPrivacyType.OnlyMe,
+                        PrivacyOptionEnum = MediaPrivacyType.OwnerOnly,
                         PrivacyOptionName = LocalizationManager.GetValue("S_PrivacyOptionOnlyMe"),
-                        IsPrivacyOptionEnabled = (definition.CurrentProductSku == ProductSku.PrineraBusiness
-                                                  || definition.CurrentProductSku == ProductSku.PrineraEducational
-                                                  || definition.CurrentProductSku == ProductSku.PrineraEnterpriseOrChurch)
-                                                 || definition.CurrentProductSku == ProductSku.PrineraPro ? true : false
+                        IsPrivacyOptionEnabled = (definition.CurrentProductSku == ProductSku.Business
+                                                  || definition.CurrentProductSku == ProductSku.Edu
+                                                  || definition.CurrentProductSku == ProductSku.Enterprise)
+                                                 || definition.CurrentProductSku == ProductSku.Pro ? true : false
                     };
 
                 case MediaPrivacyType.Private:
@@ -784,9 +784,9 @@ namespace Prinera.Client.Partner.Self.ViewModel
                     {
                         PrivacyOptionEnum = MediaPrivacyType.Private,
                         PrivacyOptionName = LocalizationManager.GetValue("S_PrivacyOptionPrivate"),
-                        IsPrivacyOptionEnabled = (definition.CurrentProductSku == ProductSku.PrineraBusiness
-                                                  || definition.CurrentProductSku == ProductSku.PrineraEducational) ||
-                                                 definition.CurrentProductSku == ProductSku.PrineraEnterpriseOrChurch
+                        IsPrivacyOptionEnabled = (definition.CurrentProductSku == ProductSku.Business
+                                                  || definition.CurrentProductSku == ProductSku.Edu) ||
+                                                 definition.CurrentProductSku == ProductSku.Enterprise
 
                                                  ? true : false
                     };
@@ -799,14 +799,14 @@ namespace Prinera.Client.Partner.Self.ViewModel
                         PrivacyOptionName = LocalizationManager.GetValue("S_PrivacyOptionUnlisted"),
                     };
 
-                case MediaPrivacyType.SchoolOrCompanyEmployees:
+                case MediaPrivacyType.CompanyEmployeesOnly:
                     return new PrivacyOption
                     {
-                        PrivacyOptionEnum = MediaPrivacyType.SchoolOrCompanyEmployees,
-                        PrivacyOptionName = definition.CurrentProductSku == ProductSku.PrineraEducational ? LocalizationManager.GetValue("S_PrivacyOptionMySchool") : LocalizationManager.GetValue("S_PrivacyOptionCompanyEmployeesOnly"),
-                        IsPrivacyOptionEnabled = (definition.CurrentProductSku == ProductSku.PrineraBusiness
-                                                  || definition.CurrentProductSku == ProductSku.PrineraEducational)
-                                                 || definition.CurrentProductSku == ProductSku.PrineraEnterpriseOrChurch ? true : false
+                        PrivacyOptionEnum = MediaPrivacyType.CompanyEmployeesOnly,
+                        PrivacyOptionName = definition.CurrentProductSku == ProductSku.Edu ? LocalizationManager.GetValue("S_PrivacyOptionMySchool") : LocalizationManager.GetValue("S_PrivacyOptionCompanyEmployeesOnly"),
+                        IsPrivacyOptionEnabled = (definition.CurrentProductSku == ProductSku.Business
+                                                  || definition.CurrentProductSku == ProductSku.Edu)
+                                                 || definition.CurrentProductSku == ProductSku.Enterprise ? true : false
                     };
 
                 // Only the four types listed in the constructor are built. Any other type gives

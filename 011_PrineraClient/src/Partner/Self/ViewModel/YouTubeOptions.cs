@@ -23,16 +23,13 @@ namespace Prinera.Client.Partner.Self.ViewModel
 
 		public YoutubeOptions(RecordingSessionMetadata metadata, ProductFeatureDefinition features)
 		{
-			// Reads and writes the settings key "<PRINERA_VIMEO_TOKEN>", including the angle
-			// brackets, which differs from the key the Vimeo options use.
-			token = AppSettings.Instance.GetValue<string>("<PRINERA_VIMEO_TOKEN>");
+			token = AppSettings.Instance.GetValue<string>("PRINERA_YOUTUBE_TOKEN");
             if (File.Exists(metadata.Recordings.First().GetFullFilePath()))
 	            filesize = ((new FileInfo(metadata.Recordings.First().GetFullFilePath())).Length);
             RequiresAuth = true;
             AllowUpload = false;
 
-            // Availability follows the EnableUploadToVimeo feature flag.
-            FeatureDisabled = !features.EnableUploadToVimeo;
+            FeatureDisabled = !features.EnableUploadToYoutube;
 			if (!string.IsNullOrEmpty(token))
 			{
 				Busy = true;
@@ -55,7 +52,7 @@ namespace Prinera.Client.Partner.Self.ViewModel
 
 				RequiresAuth = false;
 				token = res.access_token;
-				AppSettings.Instance["<PRINERA_VIMEO_TOKEN>"] = res.access_token;
+				AppSettings.Instance["PRINERA_YOUTUBE_TOKEN"] = res.access_token;
 				AppSettings.Instance.Save();
 				Init();
 			});

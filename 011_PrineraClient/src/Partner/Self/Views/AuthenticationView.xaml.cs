@@ -15,7 +15,7 @@ using Prinera.Contracts.Interfaces;
 
 namespace Prinera.Client.Partner.Self.Views
 {
-    [NavigationTargetView(Zone = RegionNames.MAIN, Key = "PrineraAuthenticationView")]
+    [NavigationTargetView((int)Client.Views.ViewNavigationId.AuthenticationView)]
     public partial class AuthenticationView : Window
     {
         #region [ DI IPrineraAuthenticationViewModel ]

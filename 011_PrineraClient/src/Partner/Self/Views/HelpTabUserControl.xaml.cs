@@ -10,7 +10,7 @@ using System;
 
 namespace Prinera.Client.Partner.Self.Views
 {
-    [NavigationTargetView(Zone = RegionNames.HELP, Key = "HelpTabUserControl")]
+    [NavigationTargetView((int)Client.Views.ViewNavigationId.HelpTabView)]
     public partial class HelpTabUserControl : UserControl
     {
         #region [ DI IPrineraHelpTabViewModel ]

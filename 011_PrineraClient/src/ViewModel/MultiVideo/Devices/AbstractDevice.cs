@@ -1,7 +1,6 @@
 using Prinera.Client.ViewModel.Edit;
 using Prinera.Contracts;
 using Prinera.Contracts.Metadata;
-using Prinera.Contracts.Settings;
 using Prinera.Contracts.Utilities;
 using Prinera.UI.Core;
 using System;

@@ -15,7 +15,7 @@ namespace Prinera.Client.ViewModel.MultiVideo.Devices
             : base(session)
         {
             _audioDevice = audioDevice;
-            MediaType = MediaType.Voice;
+            MediaType = MediaType.Audio;
         }
 
         protected override void OnStartRecording()

@@ -1,7 +1,6 @@
 using Prinera.Client.Model;
-using Prinera.Client.Model.RecordingPool;
+using static Prinera.Client.Model.RecordingPool;
 using Prinera.Client.Utilities;
-using Prinera.UI.Utilities;
 using System;
 
 namespace Prinera.Client.ViewModel.MultiVideo.Devices

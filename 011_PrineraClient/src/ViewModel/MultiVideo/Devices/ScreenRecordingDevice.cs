@@ -1,10 +1,10 @@
-using Prinera.Client.Model.RecordingPool;
+using static Prinera.Client.Model.RecordingPool;
+using Prinera.Client.Model;
 using Prinera.Client.Utilities;
 using Prinera.Contracts;
 using Prinera.Contracts.Interfaces;
 using Prinera.Contracts.Metadata;
 using Prinera.Contracts.Utilities;
-using Prinera.UI.Utilities;
 using Prinera.Utilities.PInvoke;
 using System;
 using System.Drawing;
@@ -36,7 +36,7 @@ namespace Prinera.Client.ViewModel.MultiVideo.Devices
         {
             _audioDevice = audioDevice;
             HighQuality = hq;
-            MediaType = webcam == -1 ? MediaType.Screen : MediaType.ScreenAndWebCam;
+            MediaType = webcam == -1 ? MediaType.Screen : MediaType.ScreenWebcam;
             Device = screen;
             DeviceName = "Screen Capture";
             // The area is taken as two corners: area[0] top-left and area[1] bottom-right; null

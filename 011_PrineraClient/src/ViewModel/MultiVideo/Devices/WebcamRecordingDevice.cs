@@ -1,9 +1,11 @@
 namespace Prinera.Client.ViewModel.MultiVideo.Devices
 {
-    using Prinera.Client.Model.RecordingPool;
+    using static Prinera.Client.Model.RecordingPool;
+    using Prinera.Client.Model;
     using Prinera.Client.Properties;
     using Prinera.Client.ViewModel.Base;
     using Prinera.Client.Views.MultiVideo;
+    using Prinera.WebcamController;
     using Prinera.Contracts;
     using Prinera.Contracts.Interfaces;
     using Prinera.Contracts.Metadata;
@@ -25,7 +27,7 @@ namespace Prinera.Client.ViewModel.MultiVideo.Devices
         public WebcamRecordingDevice(int device, WebcamResolution resolution, int audioDevice, string session, IntPtr? previewHandle = default(IntPtr?)) : base(session)
         {
             Device = device;
-            MediaType = MediaType.Camera;
+            MediaType = MediaType.Webcam;
             Resolution = resolution;
             _audioDevice = audioDevice;
             _previewHandle = previewHandle ?? IntPtr.Zero;

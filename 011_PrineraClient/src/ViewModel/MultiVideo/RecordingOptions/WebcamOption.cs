@@ -13,6 +13,7 @@ namespace Prinera.Client.ViewModel.MultiVideo.RecordingOptions
     using Prinera.Client.ViewModel.Abstraction;
     using Prinera.Client.ViewModel.Base;
     using Prinera.Client.Views.MultiVideo;
+    using Prinera.WebcamController;
 
     /// <summary>
     /// One camera slot: holds the chosen webcam and its resolutions, and runs a live preview

@@ -10,7 +10,7 @@ using Microsoft.Practices.Unity;
 
 namespace Prinera.Client.Partner.Ixnelix.Views.UploadMetadataOptionsView
 {
-    [NavigationTargetView(NavigationRole.IxnelixUploadMetadaOptions, NavigationScreen.Partner)]
+    [NavigationTargetView((int)ViewNavigationId.MediaMetadataUploadOptions, (int)ViewNavigationGroup.Ixnelix)]
     public partial class UploadMetadataUserControl : UserControl
     {
         #region View model interface

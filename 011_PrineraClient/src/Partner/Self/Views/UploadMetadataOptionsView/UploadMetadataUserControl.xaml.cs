@@ -13,7 +13,7 @@ using System.Windows.Threading;
 
 namespace Prinera.Client.Partner.Self.Views.UploadMetadataOptionsView
 {
-    [NavigationTargetView(NavigationViews.ViewUploadOptions, NavigationPanelNames.ToolWindow)]
+    [NavigationTargetView((int)ViewNavigationId.MediaMetadataUploadOptions)]
     public partial class UploadMetadataUserControl : UserControl
     {
         /// <summary>

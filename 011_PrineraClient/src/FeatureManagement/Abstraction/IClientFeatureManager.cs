@@ -1,0 +1,7 @@
+namespace Prinera.Client.FeatureManagement.Abstraction
+{
+    public interface IClientFeatureManager
+    {
+        void EnableFeatures();
+    }
+}

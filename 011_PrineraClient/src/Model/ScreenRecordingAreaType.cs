@@ -1,0 +1,8 @@
+namespace Prinera.Client.Model
+{
+    public enum ScreenRecordingAreaType
+    {
+        FullScreen,
+        SelectArea
+    }
+}
