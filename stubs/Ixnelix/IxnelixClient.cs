@@ -22,8 +22,8 @@ namespace Ixnelix
         public string Code { get; private set; }
     }
 
-    public enum IxnelixMediaType { VIDEO = 1, AUDIO = 5 }
-    public enum IxnelixThumbCuePointSubType { SLIDE = 1 }
+    public enum IxnelixMediaType { VIDEO, AUDIO }
+    public enum IxnelixThumbCuePointSubType { SLIDE }
 
     public class IxnelixUploadToken { public string Id; public string FileName; public long FileSize; }
     public class IxnelixUploadedFileTokenResource { public string Token; }
