@@ -194,6 +194,8 @@ namespace Prinera.Contracts
                     case "LICENSE_ACCESSCODE":
                     case "LICENSE_ORG":
                     case "LICENSE_PRODUCT":
+                    case "PRINERA_VIMEO_TOKEN":
+                    case "PRINERA_YOUTUBE_TOKEN":
                         Instance[x.Name.ToString()] = x.Value;
                         break;
                     case "MV_REC_SCREEN":
@@ -284,6 +286,8 @@ namespace Prinera.Contracts
                     case "LICENSE_ACCESSCODE":
                     case "LICENSE_ORG":
                     case "LICENSE_PRODUCT":
+                    case "PRINERA_VIMEO_TOKEN":
+                    case "PRINERA_YOUTUBE_TOKEN":
                         Instance[x.Name.ToString()] = x.Value;
                         break;
                     case "MV_REC_SCREEN":
@@ -606,6 +610,8 @@ namespace Prinera.Contracts
                     new XElement("APP_CAN_DISBALE_EDIT_BRANDING", Instance.GetValue<bool>("APP_CAN_DISBALE_EDIT_BRANDING")),
                     new XElement("APP_DONT_SCREEN_AREA_MSG", Instance.GetValue<bool>("APP_DONT_SCREEN_AREA_MSG")),
                     new XElement("APP_SHOW_UPDATE_NOTICE", Instance.GetValue<bool>("APP_SHOW_UPDATE_NOTICE")),
+                    new XElement("PRINERA_VIMEO_TOKEN", Instance.GetValue<string>("PRINERA_VIMEO_TOKEN")),
+                    new XElement("PRINERA_YOUTUBE_TOKEN", Instance.GetValue<string>("PRINERA_YOUTUBE_TOKEN")),
                     //multi-cam
                     new XElement("MV_CAM_1", Instance.GetValue<string>("MV_CAM_1")),
                     new XElement("MV_CAM_2", Instance.GetValue<string>("MV_CAM_2")),

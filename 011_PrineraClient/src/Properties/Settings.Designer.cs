@@ -38,5 +38,14 @@ namespace Prinera.Client.Properties {
                 return ((string)(this["PrineraLoginPageUrl"]));
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://127.0.0.1:8090/login")]
+        public string IxnelixLoginPageUrl {
+            get {
+                return ((string)(this["IxnelixLoginPageUrl"]));
+            }
+        }
     }
 }

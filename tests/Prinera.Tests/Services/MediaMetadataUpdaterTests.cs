@@ -1,5 +1,3 @@
-// Compiles once the tests reference 011 (Prinera.Client): remove this #if and its #endif then.
-#if PRINERA_CLIENT
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -73,4 +71,3 @@ namespace Prinera.Tests.Services
         }
     }
 }
-#endif
