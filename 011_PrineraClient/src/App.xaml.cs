@@ -26,13 +26,15 @@ namespace Prinera.Client
             settings.UserWorkingDirectory = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Prinera");
             AppComposer.Resolve<ILogger>().Initialize(settings.UserWorkingDirectory);
             settings.CheckProfileSettings();
-            if (settings.HasActiveProfile())
-                settings.LoadProfileData();
             settings["IXNELIX_LOGIN_URL"] = Client.Properties.Settings.Default.IxnelixLoginPageUrl;
             ExtensionManager.Instance.Init();
+            // The profile's partner values go to the partner's config manager, registered by Init.
+            if (settings.HasActiveProfile())
+                settings.LoadProfileData();
             AppComposer.Resolve<IClientFeatureManager>().EnableFeatures();
             var address = settings.GetValue<string>("PRINERA_SERVER_BASE_ADDRESS");
             AppComposer.Resolve<IServiceConnectionManager>().Initialize(string.IsNullOrEmpty(address) ? ServerEnvironmentType.Production : ServerEnvironmentType.Custom, address);
+            settings["PRINERA_LOGIN_URI"] = string.Format(Client.Properties.Settings.Default.PrineraLoginPageUrl, AppComposer.Resolve<IServiceConnectionManager>().GetWebsiteBaseUri().TrimEnd('/'));
             var security = AppComposer.Resolve<ISecurityManager>();
             if (!security.Initialize(out var securityError, settings.GetValue<string>("PRINERA_AUTH_COOKIE"), settings.GetValue<string>(AppKeys.UserAuthData)))
                 AppComposer.Resolve<ILogger>().LogError("Security", securityError);

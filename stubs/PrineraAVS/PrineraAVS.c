@@ -87,7 +87,7 @@ int CL_InitWebcamObjects(void) { return 0; }
 int CL_ReleaseFileHandles(void) { return 0; }
 int CL_SetCallback(callback_t cb) { callback = cb; return 0; }
 
-int CL_ScreenStartRecording(void *webcamHandle, const char *file, int lowQuality, int frameRate, const char *audio, int monitor, rect_t *rect,
+int CL_ScreenStartRecording(void *webcamHandle, const char *file, int lowQuality, int baselineMode, const char *audio, int monitor, rect_t *rect,
                             int webcam, int microphone, int webcamResolution, int multiStreamSync, int recordSystemAudio, const char *systemAudioFile)
 {
     start_rec(&screen[0], file, rect ? rect->right - rect->left : 1280, rect ? rect->bottom - rect->top : 720);

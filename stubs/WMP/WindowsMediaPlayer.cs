@@ -7,7 +7,6 @@ namespace WMPLib
 {
     public enum WMPPlayState
     {
-        wmppsUndefined = 0,
         wmppsStopped = 1,
         wmppsPaused = 2,
         wmppsPlaying = 3,

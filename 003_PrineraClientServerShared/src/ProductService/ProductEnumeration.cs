@@ -36,11 +36,8 @@ namespace Prinera.ClientServerShared.ProductService
         Edu,
         [LocalizedDescription("Enterprise", typeof(EnumStrings))]
         Enterprise,
-        [LocalizedDescription("Plus", typeof(EnumStrings))]
         Plus,
-        [LocalizedDescription("EnterpriseLimited", typeof(EnumStrings))]
         EnterpriseLimited,
-        [LocalizedDescription("BusinessMonthly", typeof(EnumStrings))]
         BusinessMonthly
     }
 

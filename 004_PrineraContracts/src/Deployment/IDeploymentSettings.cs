@@ -32,6 +32,7 @@ namespace Prinera.Contracts.Deployment
         Melnefen,
         Callabex,
         Other,
+        SYREVEL,
     }
 
     public interface IDeploymentSettings

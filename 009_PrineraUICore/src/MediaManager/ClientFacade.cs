@@ -511,7 +511,7 @@ namespace Prinera.UI.Core.MediaManager
             {
                 // The first token before the separator is parsed case-insensitively. If it is not
                 // a MediaType name, for example because a directory comes first, the result is
-                // Unknown.
+                // None.
                 string[] splitStrings = mediaFilename.Split(new[] { MediaFilenameSeparator }, StringSplitOptions.RemoveEmptyEntries);
 
                 try

@@ -73,7 +73,7 @@ namespace Prinera.Client.Model
 
             var appType = new DeploymentSettings().ApplicationType;
 
-            // Only the Recorder app type checks for updates. Other types never start the monitor
+            // Only the PersonalCapture app type checks for updates. Other types never start the monitor
             // or the idle timer.
             if (appType == AppType.PersonalCapture)
             {

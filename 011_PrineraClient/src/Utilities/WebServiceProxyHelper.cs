@@ -26,7 +26,7 @@ namespace Prinera.Client.Utilities
             // environment current at that moment.
             IServiceConnectionManager connMgr = AppComposer.Resolve<IServiceConnectionManager>();
 
-            // Only the Local environment asks for a plain-http login address; every other
+            // Only the Development environment asks for a plain-http login address; every other
             // environment gets the secured one.
             bool shouldUseUnsecuredHttpForLoginTestOnly =
                 connMgr.EnvironmentType == ServerEnvironmentType.Development;

@@ -193,7 +193,7 @@ namespace Prinera.Client.ViewModel
             try
             {
                 var deploymentSettings = AppComposer.Resolve<IDeploymentSettings>();
-                // The upload warning only applies to the Prinera application type. Other types
+                // The upload warning only applies to the PersonalCapture application type. Other types
                 // fall through to the recording or plain close text.
                 if (UploadManager.Instance.OnGoingUploads().Length > 0 && deploymentSettings.ApplicationType == AppType.PersonalCapture)
                 {

@@ -104,7 +104,7 @@ namespace Prinera.Client.ViewModel
                 switch(settings.Partner)
                 {
                     case PartnerNames.Ensemble:
-                        // Recorder builds use the plain resource assembly, every other application
+                        // PersonalCapture builds use the plain resource assembly, every other application
                         // type uses the lecture-capture one.
                         return (settings.ApplicationType == Contracts.Deployment.AppType.PersonalCapture ? "/Ensemble.Resources;component/Images/logo_48H.png" : "/Ensemble.LectureCapture.Resources;component/Images/logo_48H.png");
                     case PartnerNames.Galrotia:

@@ -161,7 +161,7 @@ namespace Prinera.Client.ViewModel
                 AudioDevice = audioDevice,
                 Recordings = new IRecordingDevice[]
                 {
-                    new ScreenRecordingDevice(_options.Monitor, AppSettings.Instance.GetValue<int>("SCREEN_RESOLUTION") == 1, audioDevice, session, _options.FullScreen ? null : new [] {_options.Start, _options.End }, _webcamIndex, _webcamResolution, _options.RecordWebcam ? _webcamPreview.PlayerHandle : IntPtr.Zero),
+                    new ScreenRecordingDevice(_options.Monitor, AppSettings.Instance.GetValue<int>("SCREEN_RESOLUTION") == 1, audioDevice, session, _options.FullScreen ? null : new [] {_options.Start, _options.End }, _options.RecordWebcam ? _webcamIndex : -1, _webcamResolution, _options.RecordWebcam ? _webcamPreview.PlayerHandle : IntPtr.Zero),
                 }
             };
 

@@ -35,6 +35,9 @@ namespace Prinera.Client.Views
                     case Contracts.Deployment.PartnerNames.QuareNia:
                         Logo.Height = 60;
                         break;
+                    case Contracts.Deployment.PartnerNames.SYREVEL:
+                        Logo.Height = 60;
+                        break;
                 }
             };
         }

@@ -21,8 +21,8 @@ namespace Prinera.Utilities.General
             Id = KeyInterop.VirtualKeyFromKey(key) + ((int)modifiers * 0x10000);
         }
 
-        public Key Key { get; private set; }
-        public KeyModifier Modifiers { get; private set; }
+        private Key Key { get; set; }
+        private KeyModifier Modifiers { get; set; }
         public int Id { get; private set; }
 
         public event EventHandler Triggered;

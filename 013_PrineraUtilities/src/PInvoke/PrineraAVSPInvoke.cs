@@ -86,7 +86,7 @@ namespace Prinera.Utilities.PInvoke
         [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] public static extern int CL_ReleaseFileHandles();
         [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] public static extern int CL_SetCallback(CL_Callback callback);
 
-        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] public static extern int CL_ScreenStartRecording(IntPtr webcamHandle, string file, bool lowQuality, int frameRate, string audio, int monitorIndex, LPRECT rect, int webcam, int microphone, int webcamResolution, int multiStreamSync, bool recordSystemAudio, string systemAudioFile);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] public static extern int CL_ScreenStartRecording(IntPtr webcamHandle, string file, bool lowQuality, int baselineMode, string audio, int monitorIndex, LPRECT rect, int webcam, int microphone, int webcamResolution, int multiStreamSync, bool recordSystemAudio, string systemAudioFile);
         [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] public static extern int CL_ScreenGetScreenStartStatusStart();
         [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] public static extern int CL_ScreenGetScreenStartStatusStop();
         [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] public static extern int CL_GetScreenStartStatus();

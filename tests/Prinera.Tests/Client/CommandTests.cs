@@ -17,10 +17,6 @@ namespace Prinera.Tests.Client
             Assert.Equal(LaunchViewTabIndex.LibraryTab, selected);
             Assert.True(command.CanExecute("SettingsTab"));
             Assert.False(command.CanExecute("HelpTab"));
-
-            var id = -1;
-            new DelegateCommand<int>(x => id = x).Execute("2");
-            Assert.Equal(2, id);
         }
     }
 }

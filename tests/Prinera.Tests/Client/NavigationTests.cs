@@ -66,6 +66,8 @@ namespace Prinera.Tests.Client
                 Assert.Equal("Prinera.Client." + view.Value, Target(views, "Prinera", view.Key));
             }
 
+            Assert.Equal("Prinera.Client.Partner.Ixnelix.Views.IxnelixAuthWindow", Target(views, "Ixnelix", ViewNavigationId.AuthenticationView));
+            Assert.Equal("Prinera.Client.Partner.Self.Views.AuthenticationView", Target(views, "Prinera", ViewNavigationId.AuthenticationView));
             Assert.Equal("Prinera.Client.Partner.Ixnelix.Views.IxnelixHelpTab", Target(views, "Ixnelix", ViewNavigationId.HelpTabView));
             Assert.Equal("Prinera.Client.Partner.Ixnelix.Views.UploadMetadataOptionsView.UploadMetadataUserControl", Target(views, "Ixnelix", ViewNavigationId.MediaMetadataUploadOptions));
             Assert.Equal("Prinera.Client.Partner.Ixnelix.Views.EnsembleUploadSuccessView", Target(views, "Ixnelix", ViewNavigationId.MediaUploadToPartnerSuccessView));

@@ -17,11 +17,14 @@ namespace Prinera.Tests.Security
         public TestCertificate()
         {
             var pfx = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Security", "test-client.pfx");
-            Assert.True(Certificate.ImportCertificate(pfx));
+            var cert = new X509Certificate2(pfx, (string)null, X509KeyStorageFlags.Exportable | X509KeyStorageFlags.PersistKeySet);
+            var store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
+            store.Open(OpenFlags.ReadWrite);
+            store.Add(cert);
+            store.Close();
             // Windows links an imported private key to the stored certificate; Mono's store looks for it in the key container named by the certificate's hash.
             var mono = Type.GetType("Mono.Security.X509.X509Certificate, Mono.Security, Version=4.0.0.0, Culture=neutral, PublicKeyToken=0738eb9f132ed756");
             if (mono == null) return;
-            var cert = new X509Certificate2(pfx, (string)null, X509KeyStorageFlags.Exportable);
             var container = BitConverter.ToString((byte[])mono.GetProperty("Hash").GetValue(Activator.CreateInstance(mono, cert.RawData))).Replace("-", "");
             _monoKey = new RSACryptoServiceProvider(new CspParameters { KeyContainerName = container });
             _monoKey.ImportParameters(((RSA)cert.PrivateKey).ExportParameters(true));

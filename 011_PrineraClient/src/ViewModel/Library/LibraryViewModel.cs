@@ -599,7 +599,7 @@ namespace Prinera.Client.ViewModel.Library
                     MainViewModel.Current.NavigateToView((int)ViewNavigationId.MediaUploadProgressView, overrides);
                     break;
                 default:
-                    // Any upload state other than None, Complete and Busy is not supported here.
+                    // Any upload state other than NotUploaded, Uploaded and Uploading is not supported here.
                     throw new ArgumentOutOfRangeException();
             }
         }

@@ -44,7 +44,6 @@ namespace Prinera.Client.Partner.Ixnelix.ViewModel
             // Runs synchronously on the caller's thread, which is the browser's completion
             // handler.
             var userIdentity = authenticator.Authenticate();
-            Contracts.AppSettings.Instance[Contracts.AppKeys.AuthenticationType] = userIdentity.Result.ToString();
             // The callback receives whatever Authenticate returns, and no null check is made.
             _callback.Invoke(userIdentity);
         }

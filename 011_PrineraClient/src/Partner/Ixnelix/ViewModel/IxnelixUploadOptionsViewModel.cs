@@ -98,7 +98,7 @@ namespace Prinera.Client.Partner.Ixnelix.ViewModel
             // second time.
             MainViewModel.Current.MainWindowClosing -= CurrentWindowClosing;
 
-            // Invalid metadata only raises an error notification; navigation to the metadata view
+            // Invalid metadata only raises an error notification; navigation to the upload progress view
             // still goes ahead.
             if (!_metadata.IsMetadataValid())
             {
@@ -125,7 +125,7 @@ namespace Prinera.Client.Partner.Ixnelix.ViewModel
         private bool CanSaveMediaMetadata() { return true; }
 
         /// <summary>
-        /// Saves only for Uploaded or Pending sessions; any other state saves nothing, but still
+        /// Saves only for Uploaded or NotUploaded sessions; any other state saves nothing, but still
         /// leaves the screen.
         /// </summary>
         private void SaveMediaMetadata()

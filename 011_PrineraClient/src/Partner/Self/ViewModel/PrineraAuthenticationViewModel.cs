@@ -208,7 +208,6 @@ namespace Prinera.Client.Partner.Self.ViewModel
 
             var moduleAuthentication = AppComposer.Resolve<IAuthenticateUser>();
             var authenticate = moduleAuthentication.Authenticate();
-            AppSettings.Instance[AppKeys.AuthenticationType] = authenticate.Result.ToString();
 
             _callback(authenticate);
         }

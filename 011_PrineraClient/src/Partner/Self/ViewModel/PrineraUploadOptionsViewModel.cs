@@ -152,7 +152,7 @@ namespace Prinera.Client.Partner.Self.ViewModel
 
             var definition = AppSettings.Instance.GetValue<ProductFeatureDefinition>("PRINERA_PRODUCT_DEFINITION");
 
-            // Free on the SELF partner is blocked before any validation and only gets the purchase
+            // Free on the Prinera partner is blocked before any validation and only gets the purchase
             // message, shown for 10.
             if (deploymentSettings.Partner == Prinera.Contracts.Deployment.PartnerNames.Prinera && definition.CurrentProductSku == ProductSku.Free)
             {
