@@ -16,7 +16,7 @@ namespace StandInServer
     {
         public class Item
         {
-            public string Id, Kind, User;
+            public string Id, Kind;
             public NameValueCollection Fields;
             public MemoryStream Data = new MemoryStream();
             public bool Complete;
@@ -168,7 +168,7 @@ namespace StandInServer
                     // What an item refers to must exist.
                     foreach (var r in new[] { "entryId", "parentEntryId", "cuePointId" }.Where(r => q[r] != null))
                         if (Find(q[r], r == "cuePointId" ? "cuepoint" : "media") == null) return Error("ENTRY_ID_NOT_FOUND", q[r]);
-                    item = new Item { Kind = call.Split('/')[0], User = user, Fields = new NameValueCollection(q) };
+                    item = new Item { Kind = call.Split('/')[0], Fields = new NameValueCollection(q) };
                     lock (Items) Items[item.Id = item.Kind + "_" + ++_next] = item;
                     return Id(item);
             }
