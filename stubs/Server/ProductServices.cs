@@ -9,7 +9,7 @@ using System.Xml.Linq;
 
 namespace StandInServer
 {
-    public class ProductServices : IDisposable
+    public class ProductServices : Listener
     {
         public class Record
         {
@@ -18,37 +18,15 @@ namespace StandInServer
         }
 
         private const string Ns = "http://www.prinera.com/services/namespace/", TrackingNs = "http://www.prinera.example/services/namespace/";
-        private readonly HttpListener _listener = new HttpListener();
         private readonly Dictionary<string, string> _tokens = new Dictionary<string, string>();
 
         public readonly List<Record> Records = new List<Record>();
 
-        public ProductServices(int port)
+        public ProductServices(int port) : base("http://127.0.0.1:" + port + "/WS/")
         {
-            _listener.Prefixes.Add("http://127.0.0.1:" + port + "/WS/");
         }
 
-        public void Start()
-        {
-            _listener.Start();
-            new Thread(() =>
-            {
-                while (_listener.IsListening)
-                {
-                    HttpListenerContext ctx;
-                    try { ctx = _listener.GetContext(); } catch { return; }
-                    try { Handle(ctx); } catch (Exception e) { Console.WriteLine(e.Message); }
-                    try { ctx.Response.Close(); } catch { }
-                }
-            }) { IsBackground = true }.Start();
-        }
-
-        public void Dispose()
-        {
-            _listener.Close();
-        }
-
-        private void Handle(HttpListenerContext ctx)
+        protected override void Handle(HttpListenerContext ctx)
         {
             var path = ctx.Request.Url.AbsolutePath.TrimEnd('/');
             var call = path.Substring(path.LastIndexOf('/') + 1);
@@ -110,11 +88,7 @@ namespace StandInServer
 
         private static void Send(HttpListenerContext ctx, XElement xml)
         {
-            var data = Encoding.UTF8.GetBytes(xml.ToString());
-            ctx.Response.ContentType = "text/xml; charset=utf-8";
-            ctx.Response.KeepAlive = false;
-            ctx.Response.ContentLength64 = data.Length;
-            ctx.Response.OutputStream.Write(data, 0, data.Length);
+            Send(ctx, "text/xml", xml.ToString());
         }
     }
 }
