@@ -29,7 +29,26 @@ static void start_rec(rec_t *r, const char *file, unsigned w, unsigned h)
     r->w = w; r->h = h; r->start = now();
     write_rec(r, 0);
 }
-static void stop_rec(rec_t *r) { write_rec(r, now() - r->start); r->file[0] = 0; }
+static void file_stem(char *stem, size_t size, const char *file)
+{
+    snprintf(stem, size, "%s", file);
+    char *dot = strrchr(stem, '.');
+    if (dot && !strchr(dot, '/')) *dot = 0;
+}
+static void write_jpeg(const char *path, unsigned w, unsigned h);
+/* A stopped video recording leaves its thumbnail <stem>.jpg and web thumbnail <stem>web.jpg beside it. */
+static void stop_rec(rec_t *r)
+{
+    char stem[1024], path[1100];
+    write_rec(r, now() - r->start);
+    if (r->file[0] && r->w)
+    {
+        file_stem(stem, sizeof stem, r->file);
+        snprintf(path, sizeof path, "%s.jpg", stem); write_jpeg(path, r->w, r->h);
+        snprintf(path, sizeof path, "%sweb.jpg", stem); write_jpeg(path, r->w, r->h);
+    }
+    r->file[0] = 0;
+}
 static int read_rec(const char *file, unsigned *w, unsigned *h, double *seconds)
 {
     FILE *f = file ? fopen(file, "r") : NULL;
@@ -144,9 +163,7 @@ int CL_MediaGetKeyframeTimeStamp(const char *file, double *time, double *keyfram
 int CL_MediaGenerateThumbNailSeries(const char *file, unsigned w, unsigned h, int count)
 {
     char stem[1024], path[1100];
-    snprintf(stem, sizeof stem, "%s", file);
-    char *dot = strrchr(stem, '.');
-    if (dot && !strchr(dot, '/')) *dot = 0;
+    file_stem(stem, sizeof stem, file);
     for (int i = 1; i <= count; i++) { snprintf(path, sizeof path, "%s_%d.jpg", stem, i); write_jpeg(path, w, h); }
     return 0;
 }

@@ -104,6 +104,9 @@ namespace Prinera.Tests.Recording
 
             Assert.StartsWith("PrineraAVS 1280 720 ", File.ReadAllText(screen));
             Assert.StartsWith("PrineraAVS 1280 720 ", File.ReadAllText(cam));
+            // the library's thumbnail and the upload check's web thumbnail, beside each video
+            foreach (var stem in new[] { "s", "c" })
+                Assert.True(File.Exists(Path.Combine(_f.Media, stem + ".jpg")) && File.Exists(Path.Combine(_f.Media, stem + "web.jpg")));
             Assert.Equal("PrineraAVS#camera0", RecordingPoolFixture.Call(() => channel.GetWebcamSymbolicName(0)));
             Assert.Contains("StartWebcamRecording - File = " + cam, RecordingPoolFixture.Log(log));
         }

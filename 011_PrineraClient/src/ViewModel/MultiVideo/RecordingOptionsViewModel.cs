@@ -263,7 +263,8 @@ namespace Prinera.Client.ViewModel.MultiVideo
                 recIndex++;
                 cameraWithMic = true;
             }
-            if (recordingDevices.Any(x => x.MediaType == MediaType.Audio) && !cameraWithMic)
+            // The screen or a webcam carries the microphone; with neither, audio records on its own.
+            if (Audio.RecordAudio && !addScreen && !cameraWithMic)
             {
                 recordingDevices.Add(new AudioDevice(audioDevice, _session));
             }

@@ -39,18 +39,20 @@ namespace Prinera.Client.Flows.MultVideo.FlowItems
 
         public void Activate()
         {
+            var screen = RecordingContext.Session.Recordings.FirstOrDefault(x => x.MediaType == MediaType.Screen);
             _controllerCtx = new RecordingControllerViewModel(RecordingContext.Session)
             {
                 CanCancel          = true,
                 DisplayStatus      = true,
                 AutoMinimize       = true,
-                CanDraw            = true,
+                CanDraw            = screen != null,
                 CanPause           = true
             };
-            // The draw window is resolved for the first screen-capture recording's device; with no
-            // such recording FirstOrDefault returns null and the Device access throws.
-            _drawWindow                = AppComposer.Resolve(MainViewModel.Current.GetTargetView(ViewNavigationId.DrawTools), 
-                                                             new ParameterOverrides{{"monitor", RecordingContext.Session.Recordings.FirstOrDefault(x=>x.MediaType == MediaType.Screen).Device}}) as DrawWindow;
+            // The draw window is resolved for the first screen-capture recording's device; a
+            // session without a screen recording has nothing to draw on and gets none.
+            if (screen != null)
+                _drawWindow            = AppComposer.Resolve(MainViewModel.Current.GetTargetView(ViewNavigationId.DrawTools), 
+                                                             new ParameterOverrides{{"monitor", screen.Device}}) as DrawWindow;
             _controllerCtx.Cancelled   += (sender, args) => OnFlowItemCancelled();
             _controllerCtx.Saved       += (sender, args) =>
                                           {
