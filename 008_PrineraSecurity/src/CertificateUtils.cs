@@ -12,8 +12,8 @@ namespace Prinera.Security
 		}
 
 		/// <summary>
-		/// Both return false when the certificate cannot be made or stored. The key is kept in the
-		/// named key container; szSigAlg is always SHA-1 with RSA, and no usage or CA extension is written.
+		/// Both return false when the certificate cannot be made or stored. The key is kept in its key
+		/// container, the named one or one the provider names; szSigAlg is always SHA-1 with RSA, and no usage or CA extension is written.
 		/// </summary>
 		public static bool CreateCertificate(string szX509Subject,
 															   string szX509Issuer,
@@ -33,6 +33,7 @@ namespace Prinera.Security
 			{
 				var rsa = new RSACryptoServiceProvider( 2048, new CspParameters { KeyContainerName = szContainer, KeyNumber = dwKeyType,
 					Flags = ( bSubjectUserStoreLocation ? CspProviderFlags.NoFlags : CspProviderFlags.UseMachineKeyStore ) | ( privateKeyExportable ? CspProviderFlags.NoFlags : CspProviderFlags.UseNonExportableKey ) } );
+				rsa.PersistKeyInCsp = true;
 				var request = new CertificateRequest( szX509Subject, rsa, HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1 );
 				var cert = new X509Certificate2( request.Create( new X500DistinguishedName( szX509Issuer ), X509SignatureGenerator.CreateForRSA( rsa, RSASignaturePadding.Pkcs1 ),
 					DateTimeOffset.Now, DateTimeOffset.Now.AddMonths( wMonths ), Guid.NewGuid().ToByteArray() ).RawData ) { PrivateKey = rsa };
