@@ -569,6 +569,26 @@ namespace PartnerExtensions.Ixnelix.HttpUploader
                     throw new Exception();
                 }
 
+                // The finished upload is written back to the session: its recordings are marked
+                // uploaded and its URL is the primary entry's address on the partner platform.
+                foreach (var recording in metadata.Recordings)
+                {
+                    recording.UploadState = UploadState.Uploaded;
+                }
+
+                metadata.URL = config.entryUrl + "/" + mediaId;
+
+                // The session is saved where the client reloads it. A failed save is only logged
+                // and does not fail the finished upload.
+                try
+                {
+                    RecordingSessionMetadata.SaveToFile(metadata, Path.Combine(AppSettings.Instance.GetValue<string>("MEDIA_STORAGE_LOCATION"), metadata.SessionID + ".xml"));
+                }
+                catch (Exception ex1)
+                {
+                    logger.LogError("UploadSession:: Exception when saving the session metadata", ex1);
+                }
+
                 logger.Log("UploadSession:: Upload operation is complete. Result =  Success");
                 return UploadResult.Success;
             }

@@ -154,6 +154,8 @@ namespace Prinera.Tests.Partner
             Assert.Equal(100, progress.Progress);
             var entry = Entry(session.Title);
             Assert.Equal(Sha(session.Recordings[0].GetFullFilePath()), PartnerPlatform.Sha256(entry.Data.ToArray()));
+            Assert.Equal(UploadState.Uploaded, session.UploadStatus);
+            Assert.Equal(_f.Server.BaseUrl + "/entries/" + entry.Id, session.URL);
 
             // A second video and the slides go through the same calls the session loop makes past the licence gate.
             var files = Session(20 * 1024 * 1024, 3000).Recordings.Select(x => x.GetFullFilePath()).ToArray();
@@ -193,6 +195,8 @@ namespace Prinera.Tests.Partner
             Assert.Equal(UploadResult.Cancelled, Finish(session.SessionID).Result);
             Assert.False(_uploader.IsUploading(session.SessionID));
             Assert.Null(Entry(session.Title));
+            Assert.Equal(UploadState.NotUploaded, session.UploadStatus);
+            Assert.Null(session.URL);
         }
 
         [Fact]
