@@ -55,8 +55,9 @@ namespace Prinera.Client.ViewModel.Edit
 
                 // write the new settings
                 var data = Serialization.SerializeXML<VideoTemplateCollection>( templates );
+                Directory.CreateDirectory(saveFolder);
                 // Writes list.xml before any image is fetched, so SlideCollection may read
-                // templates whose images are not yet on disk. Throws if the folder does not exist.
+                // templates whose images are not yet on disk.
                 File.WriteAllText(Path.Combine(saveFolder, "list.xml"), data );
 
                 var progress = 0.0d;

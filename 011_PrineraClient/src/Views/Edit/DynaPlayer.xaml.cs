@@ -167,8 +167,7 @@ namespace Prinera.Client.Views.Edit
 
 				// Serves only to type the variable as the anonymous type; it is cleared on the
 				// next line. The master is the non-presentation, non-webcam recording with the
-				// latest StartTime. If there is none, masterFile stays null and the presentation
-				// and comparison steps below throw.
+				// latest StartTime. If there is none, it is the first webcam recording.
 				var masterFile = info[0];
 				masterFile = null;
 				foreach (var item in info)
@@ -181,6 +180,9 @@ namespace Prinera.Client.Views.Edit
 					else if (item.StartTime > masterFile.StartTime)
 						masterFile = item;
 				}
+
+				if (masterFile == null)
+					masterFile = info.First(x => x.MediaType == MediaType.Webcam);
 
 				for (int i = 0; i < metadata.Recordings.Length; i++)
 				{
@@ -198,9 +200,9 @@ namespace Prinera.Client.Views.Edit
 
 					if (recording.MediaType == MediaType.Webcam)
 					{
-						// Uses index i directly, which matches the right player only while no
-						// presentation comes before the webcam in the list.
-						PrineraMediaElement player = _players[i];
+						// The presentation, first in the list, has no entry in _players, so the
+						// player index trails the recording index by one when it is present.
+						PrineraMediaElement player = _hasPresentation ? _players[i - 1] : _players[i];
 						string f2 = recording.GetFullFilePath();
 						player.LoadMedia(new Uri(f2, UriKind.Absolute));
 

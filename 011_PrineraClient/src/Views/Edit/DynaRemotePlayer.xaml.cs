@@ -279,7 +279,8 @@ namespace Prinera.Client.Views.Edit
 				foreach (var result in durations)
 				{
 					// The master is the non-webcam, non-presentation recording with the latest
-					// StartTime; it drives position, duration and sound.
+					// StartTime, or the first webcam recording when there is none; it drives
+					// position, duration and sound.
 					if (result.MediaType == MediaType.Presentation || result.MediaType == MediaType.Webcam) continue;
 
 					if (master == null)
@@ -294,6 +295,11 @@ namespace Prinera.Client.Views.Edit
 						}
 					}
 
+				}
+
+				if (master == null)
+				{
+					master = durations.First(x => x.MediaType == MediaType.Webcam);
 				}
 
 
