@@ -293,7 +293,7 @@ namespace Prinera.RemoteStorage
         #region Private methods
 
         /// <summary>
-        /// Builds two clients, a ThreeSharp client and an S3 client on the storage service URL setting,
+        /// Builds two clients, a ThreeSharp client and an S3 client on the storage service URL setting (S3 over HTTPS by default),
         /// both using the current credential properties. The credentials have to be set before this runs.
         /// </summary>
         private void Initialize()
@@ -306,7 +306,6 @@ namespace Prinera.RemoteStorage
 
             AmazonS3Config awsS3Config = new AmazonS3Config();
             awsS3Config.ServiceURL = Properties.Settings.Default.RemoteStorageServiceUrl;
-            awsS3Config.ForcePathStyle = true;
             // The buffer is 32 KB.
             awsS3Config.BufferSize = 32768;
 

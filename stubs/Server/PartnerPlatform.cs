@@ -12,7 +12,7 @@ using System.Xml.Linq;
 
 namespace StandInServer
 {
-    public class PartnerPlatform : Listener
+    public class PartnerPlatform : IDisposable
     {
         public class Item
         {
@@ -22,6 +22,7 @@ namespace StandInServer
             public bool Complete;
         }
 
+        private readonly HttpListener _listener = new HttpListener();
         private readonly string _updateFolder;
         private readonly Dictionary<string, string> _logins = new Dictionary<string, string>(), _apiSessions = new Dictionary<string, string>();
         private readonly List<string> _partners = new List<string>();
@@ -31,10 +32,31 @@ namespace StandInServer
         public string BaseUrl { get; private set; }
         public int ConfigRequests { get; private set; }
 
-        public PartnerPlatform(int port, string updateFolder) : base("http://127.0.0.1:" + port + "/")
+        public PartnerPlatform(int port, string updateFolder)
         {
             BaseUrl = "http://127.0.0.1:" + port;
             _updateFolder = updateFolder;
+            _listener.Prefixes.Add(BaseUrl + "/");
+        }
+
+        public void Start()
+        {
+            _listener.Start();
+            new Thread(() =>
+            {
+                while (_listener.IsListening)
+                {
+                    HttpListenerContext ctx;
+                    try { ctx = _listener.GetContext(); } catch { return; }
+                    try { Handle(ctx); } catch (Exception e) { Console.WriteLine(e.Message); }
+                    try { ctx.Response.Close(); } catch { }
+                }
+            }) { IsBackground = true }.Start();
+        }
+
+        public void Dispose()
+        {
+            _listener.Close();
         }
 
         public IEnumerable<Item> Of(string kind)
@@ -42,7 +64,7 @@ namespace StandInServer
             lock (Items) return Items.Values.Where(x => x.Kind == kind).ToList();
         }
 
-        protected override void Handle(HttpListenerContext ctx)
+        private void Handle(HttpListenerContext ctx)
         {
             var q = ctx.Request.QueryString;
             var path = ctx.Request.Url.AbsolutePath.Trim('/').Split('/');
@@ -207,45 +229,10 @@ namespace StandInServer
         {
             return new XElement("error", new XElement("code", code), new XElement("message", message));
         }
-    }
 
-    /// <summary>
-    /// An HTTP listener that hands each request to Handle, one at a time, on a background thread.
-    /// </summary>
-    public abstract class Listener : IDisposable
-    {
-        private readonly HttpListener _listener = new HttpListener();
+        private static void Send(HttpListenerContext ctx, string type, string text) { Send(ctx, type + "; charset=utf-8", Encoding.UTF8.GetBytes(text)); }
 
-        protected Listener(string prefix)
-        {
-            _listener.Prefixes.Add(prefix);
-        }
-
-        public void Start()
-        {
-            _listener.Start();
-            new Thread(() =>
-            {
-                while (_listener.IsListening)
-                {
-                    HttpListenerContext ctx;
-                    try { ctx = _listener.GetContext(); } catch { return; }
-                    try { Handle(ctx); } catch (Exception e) { Console.WriteLine(e.Message); }
-                    try { ctx.Response.Close(); } catch { }
-                }
-            }) { IsBackground = true }.Start();
-        }
-
-        public void Dispose()
-        {
-            _listener.Close();
-        }
-
-        protected abstract void Handle(HttpListenerContext ctx);
-
-        protected static void Send(HttpListenerContext ctx, string type, string text) { Send(ctx, type + "; charset=utf-8", Encoding.UTF8.GetBytes(text)); }
-
-        protected static void Send(HttpListenerContext ctx, string type, byte[] data)
+        private static void Send(HttpListenerContext ctx, string type, byte[] data)
         {
             ctx.Response.ContentType = type;
             ctx.Response.KeepAlive = false;

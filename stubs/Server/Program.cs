@@ -9,12 +9,9 @@ namespace StandInServer
         public static void Main(string[] args)
         {
             using (var platform = new PartnerPlatform(int.Parse(args[0]), args.Length > 1 ? args[1] : null))
-            using (var services = new ProductServices(int.Parse(args[0])))
             {
                 platform.Start();
-                services.Start();
                 Console.WriteLine("Partner platform stand-in at " + platform.BaseUrl + " (login page " + platform.BaseUrl + "/login)");
-                Console.WriteLine("Product services at " + platform.BaseUrl + "/WS (PRINERA_SERVER_BASE_ADDRESS " + platform.BaseUrl + ", TRACKING_SERVER " + platform.BaseUrl + "/WS/PrineraTrackingService/Service.svc)");
                 new ManualResetEvent(false).WaitOne();
             }
         }

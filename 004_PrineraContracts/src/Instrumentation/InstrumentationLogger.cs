@@ -21,7 +21,7 @@ namespace Prinera.Contracts.Instrumentation
 	{
 		private InstrumentationData _instrumentationData;
 		private InstrumentationDataSet _dataSet;
-        static string TrackingServer => AppSettings.Instance.GetValue<string>("TRACKING_SERVER") ?? "http://127.0.0.1/WS/PrineraTrackingService/Service.svc";
+        static string TrackingServer => AppSettings.Instance.GetValue<string>("TRACKING_SERVER") ?? "https://www.prinera.example/WS/PrineraTrackingService/Service.svc";
 	    
 	    #region IInstrumentation
 

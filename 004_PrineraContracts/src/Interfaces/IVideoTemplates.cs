@@ -82,7 +82,7 @@ namespace Prinera.Contracts.Interfaces
     {
         public VideoTemplateCollection GetVideoTemplates()
         {
-            HttpWebRequest request = WebRequest.Create(AppSettings.Instance.GetValue<string>("PARTNER_TEMPLATES_URL") ?? "http://127.0.0.1/partnertemplates/list2.xml") as HttpWebRequest;
+            HttpWebRequest request = WebRequest.Create(AppSettings.Instance.GetValue<string>("PARTNER_TEMPLATES_URL") ?? "https://storage.example/partnertemplates/list2.xml") as HttpWebRequest;
             
             var response = request.GetResponse();
 

@@ -11,7 +11,7 @@ namespace Prinera.RemoteStorage.Properties {
         }
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("http://127.0.0.1:4599/")]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://s3.amazonaws.com/")]
         public string RemoteStorageServiceUrl {
             get {
                 return ((string)(this["RemoteStorageServiceUrl"]));

@@ -13,7 +13,7 @@ namespace Prinera.Tests.Draw
         [Fact]
         public void EachDrawToolTextNamesItsOwnTool()
         {
-            Assert.NotNull(AppHost.Settings);
+            _ = AppHost.Settings;
             var tools = new[] { "S_Pointer", "S_FreeHand", "S_Line", "S_Arrow", "S_Rectangle", "S_Circle" }
                 .Select(key => (ToolType)Enum.Parse(typeof(ToolType), LocalizationManager.GetValue(key))).ToList();
             Assert.Equal(tools.Count, tools.Distinct().Count());

@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
@@ -12,11 +13,11 @@ using Xunit;
 namespace Prinera.Tests.RemoteStorage
 {
     /// <summary>
-    /// Runs against the local S3 (moto) at the address of 007's RemoteStorageServiceUrl setting.
+    /// Runs against the local S3 (moto) at the address this project's App.config gives 007's RemoteStorageServiceUrl setting.
     /// </summary>
     public class AmazonS3StorageTests
     {
-        private const string ServiceUrl = "http://127.0.0.1:4599/";
+        private static readonly string ServiceUrl = LocalS3();
         private readonly string _bucket = "prinera-" + Guid.NewGuid().ToString("N").Substring(0, 12);
         private readonly AmazonS3Client _s3 = new AmazonS3Client("test", "test", new AmazonS3Config { ServiceURL = ServiceUrl, ForcePathStyle = true });
         private readonly AmazonS3Storage _storage;
@@ -25,6 +26,15 @@ namespace Prinera.Tests.RemoteStorage
         {
             _s3.PutBucket(_bucket);
             _storage = new AmazonS3Storage(_bucket);
+        }
+
+        /// <summary>Mono's settings provider reads the configuration of the entry assembly, which a test run lacks, so the address is handed to 007's settings here.</summary>
+        private static string LocalS3()
+        {
+            string url = ((ClientSettingsSection)ConfigurationManager.GetSection("applicationSettings/Prinera.RemoteStorage.Properties.Settings")).Settings.Get("RemoteStorageServiceUrl").Value.ValueXml.InnerText;
+            var settings = (ApplicationSettingsBase)Type.GetType("Prinera.RemoteStorage.Properties.Settings, Prinera.RemoteStorage").GetProperty("Default").GetValue(null);
+            settings["RemoteStorageServiceUrl"] = url;
+            return url;
         }
 
         private void Store(string key, string content, RemoteStoragePermission access = RemoteStoragePermission.NoAccess)

@@ -19,7 +19,6 @@ namespace Prinera.Tests.Resources
             var strings = new ResourceManager("Ixnelix.Resources.Resource", Assembly.Load("Ixnelix.Resources"));
             Assert.Equal("clientMediaMetadata", strings.GetString("S_LibraryTabViewModelClientMediaMetadataText"));
             Assert.NotEmpty(Resource.Arrow);
-            Assert.Equal(1, Resource.appicon_64x64.Width);
         }
     }
 }

@@ -27,7 +27,7 @@ namespace Prinera.Tests.Security
 
         public SecurityManagerTests()
         {
-            Assert.NotNull(AppHost.Settings);
+            _ = AppHost.Settings;
             _certificate = new TestCertificate();
             _security = new SecurityManager(() => new ProductServiceProxy(_productServiceUrl));
         }

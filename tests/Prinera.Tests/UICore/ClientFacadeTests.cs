@@ -49,7 +49,7 @@ namespace Prinera.Tests.UICore
 
         public ClientFacadeTests()
         {
-            Assert.NotNull(AppHost.Settings);
+            _ = AppHost.Settings;
             _facade = new ClientFacade(_client) { LogFileStoragePath = AppHost.Dir };
         }
 

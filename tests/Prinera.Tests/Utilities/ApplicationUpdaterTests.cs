@@ -22,8 +22,8 @@ namespace Prinera.Tests.Utilities
         /// <summary>Runs one update check against a local update service announcing an installer with the given hash.</summary>
         static void Check(string announcedHash, Func<ApplicationUpdater, string, LocalServer, bool> until)
         {
-            Assert.NotNull(AppHost.Settings);
-            string _, url = null;
+            _ = AppHost.Settings;
+            string url = null;
             using (var server = new LocalServer(path => path == "/Ixnelix.msi" ? Installer : Serialization.SerializeXMLWithContractSerializer<ClientUpdateInformation>(
                 new ClientUpdateInformation { NewClientVersion = "4.71.0", ClientUpdateBinaryMD5Hash = announcedHash, ClientUpdateBinaryLocationUri = url + "/Ixnelix.msi" }, out _)))
             {

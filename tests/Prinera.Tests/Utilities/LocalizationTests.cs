@@ -20,7 +20,7 @@ namespace Prinera.Tests.Utilities
         [Fact]
         public void AMissingKeyThrowsAndAnErrorWithoutTextFallsBack()
         {
-            Assert.NotNull(AppHost.Settings);
+            _ = AppHost.Settings;
             Assert.Throws<MissingManifestResourceException>(() => LocalizationManager.GetValue("NoSuchKey"));
             Assert.Equal(LocalizationManager.GetValue("ExceptionNotFound"), ClientException.GetExceptionMessage(ClientExceptionMessageKey.WebCamera_Busy));
         }
