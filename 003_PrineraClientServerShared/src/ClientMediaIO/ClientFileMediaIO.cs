@@ -34,6 +34,7 @@ namespace Prinera.ClientServerShared.ClientMediaIO
             ArgumentHelper.CheckNotNullOrEmpty("destinationMediaFilePath", destinationMediaFilePath);
             ArgumentHelper.CheckNotNull("sourceStream", sourceStream);
 
+            this.SourceFileSize = sourceStream.CanSeek ? sourceStream.Length : 0;
             using (Stream fileStream = new FileStream(destinationMediaFilePath, FileMode.Create))
             {
                 PerformReadWrite(sourceStream, fileStream);
@@ -62,8 +63,9 @@ namespace Prinera.ClientServerShared.ClientMediaIO
             ArgumentHelper.CheckNotNullOrEmpty("sourceMediaFilePath", sourceMediaFilePath);
             ArgumentHelper.CheckNotNull("destinationStream", destinationStream);
 
-            using (Stream fileStream = new FileStream(sourceMediaFilePath, FileMode.Open))
+            using (Stream fileStream = new FileStream(sourceMediaFilePath, FileMode.Open, FileAccess.Read))
             {
+                this.SourceFileSize = fileStream.Length;
                 PerformReadWrite(fileStream, destinationStream);
             }
         }
@@ -109,16 +111,18 @@ namespace Prinera.ClientServerShared.ClientMediaIO
 
             byte[] buffer = new byte[_readBufferSize];
 			int read;
+			long totalRead = 0;
 			// Progress is reported only when SourceFileSize is positive, which also avoids
 			// dividing by zero below.
 			bool notifyProgress = SourceFileSize > 0;
 			while ((read = sourceStream.Read(buffer, 0, buffer.Length)) > 0)
 			{
 				destinationStream.Write(buffer, 0, read);
+				totalRead += read;
 				if (notifyProgress)
 				{
-					// Each event receives the size of the block just written, not a running total.
-					this.OnMediaOperationProgress(this.GetProgressEvetnArg(this.SourceFileSize, read));
+					// Each event receives the running total of bytes written so far.
+					this.OnMediaOperationProgress(this.GetProgressEvetnArg(this.SourceFileSize, totalRead));
 				}
 			}
         }
