@@ -5,8 +5,8 @@ using System.ServiceModel;
 namespace Prinera.ClientServerShared.MediaService.MessageContracts
 	{
 	/// <summary>
-	/// One part of a split file sent for transcoding. These three fields carry no header
-	/// attributes, so they are not sent as headers.
+	/// One part of a split file sent for transcoding. These three fields are sent as
+	/// message headers.
 	/// </summary>
 	[MessageContract]
 	public class TranscodeUploadMediaRequestMessage : UploadMediaRequestMessage
@@ -15,16 +15,19 @@ namespace Prinera.ClientServerShared.MediaService.MessageContracts
 		//
 		// Summary:
 		//     Complete source media file name with extension, eg. triangle.y4m
+		[MessageHeader]
 		public string OriginalFileName;
 
 		//
 		// Summary:
 		//     Number of the media file part in the sequential number of the split file parts
+		[MessageHeader]
 		public int FilePartNo;
 
 		//
 		// Summary:
 		//     Total number of media file parts that the original file was split into.
+		[MessageHeader]
 		public int TotalNoOfParts;
 
 		#endregion
