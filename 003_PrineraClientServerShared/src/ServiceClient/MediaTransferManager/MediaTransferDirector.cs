@@ -144,6 +144,9 @@ namespace Prinera.ClientServerShared.ServiceClient.MediaTransferManager
 
             for (int i = 0; i < this._mediaTransferMessageQueues.Length; i++)
             {
+                // register event for item progress updates ( once only )
+                this.MediaTransferQueues[i].OperationStatusChanged -= new EventHandler<MessageOperationStatusChangedEventArg<ClientMessageQueueItemBase<ServiceResponseMessage<MediaResponseMessage>>, ServiceResponseMessage<MediaResponseMessage>>>(ClientQueue_OperationStatusChanged);
+                this.MediaTransferQueues[i].OperationStatusChanged += new EventHandler<MessageOperationStatusChangedEventArg<ClientMessageQueueItemBase<ServiceResponseMessage<MediaResponseMessage>>, ServiceResponseMessage<MediaResponseMessage>>>(ClientQueue_OperationStatusChanged);
                 this.MediaTransferQueues[i].Start();
             }
 
