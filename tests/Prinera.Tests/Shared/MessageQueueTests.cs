@@ -38,6 +38,15 @@ namespace Prinera.Tests.Shared
         }
 
         [Fact]
+        public void RaisedLimitOfAnEmptyQueueSurvivesTheReload()
+        {
+            var file = Path.GetTempFileName();
+            new MediaTransferOperationQueue("MediaTransferQueue2") { QueueSizeLimit = 510 }.Save<MediaTransferOperationQueue>(file);
+
+            Assert.Equal(510, Serialization.DeSerializeXMLWithContractSerializer<MediaTransferOperationQueue>(File.ReadAllText(file)).QueueSizeLimit);
+        }
+
+        [Fact]
         public void UploadFailingItsLastAttemptLeavesTheQueueAndIsReported()
         {
             var queue = QueueWithUpload(Guid.NewGuid(), Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".mp4"));

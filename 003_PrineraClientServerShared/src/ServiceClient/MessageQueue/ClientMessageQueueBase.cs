@@ -172,14 +172,13 @@ namespace Prinera.ClientServerShared.ServiceClient.MessageQueue
                 }
 
                 // Deserialization skips constructors, so the list and the locks have to be built
-                // here before Enqueue can use them.
+                // here before the items can be added.
                 this.Initialize(true);
 
                 foreach (ClientMessageQueueItemBase<TMessageQueueItemResponse> clientMessageBase in value)
                 {
-                    // Restored items go through Enqueue, so the size limit still applies.
-                    // Reloading more items than the limit throws QueueSizeLimitReachedException.
-                    this.Enqueue(clientMessageBase,true);
+                    // Restored items are added directly, since the saved limit is read after them.
+                    this.messageQueue.Add(clientMessageBase);
                 }
             }
         }
@@ -395,15 +394,24 @@ namespace Prinera.ClientServerShared.ServiceClient.MessageQueue
 
         #region Private methods
         /// <summary>
-        /// Works through the queue from its head until it is empty or a stop is requested. The
+        /// Works through the queue from its head until it is empty or, outside a flush, a stop is requested. The
         /// first failure ends the whole cycle, and the remaining items wait for the next wake-up.
         /// </summary>
         private void DeliverMessages(bool ignoreExceptions)
         {
-            while (this.QueueMessageCount > 0 && !this.IsStopRequested)
+            while (this.QueueMessageCount > 0 && (ignoreExceptions || !this.IsStopRequested))
             {
                 // get the oldest item off the queue
-                var itemPeek = this.Peek();
+                ClientMessageQueueItemBase<TMessageQueueItemResponse> itemPeek;
+                lock (this.queueAccessSynch)
+                {
+                    itemPeek = this.messageQueue.FirstOrDefault();
+                }
+
+                if (itemPeek == null)
+                {
+                    break;
+                }
 
                 // make this local for usage in catch-blocks
                 var operationStatusNotifier = new MessageOperationStatusChangedEventArg<ClientMessageQueueItemBase<TMessageQueueItemResponse>, TMessageQueueItemResponse>
@@ -443,10 +451,13 @@ namespace Prinera.ClientServerShared.ServiceClient.MessageQueue
                         lock (this.queueAccessSynch)
                         {
                             // dequeue the failed message
-                            var failedItem = this.Dequeue();
+                            var failedItem = this.messageQueue.Remove(itemPeek) ? itemPeek : null;
 
                             // re-enqueue the item so that it is at the back of the line in case there are other items waiting        
-                            this.Enqueue(failedItem, false);
+                            if (failedItem != null)
+                            {
+                                this.Enqueue(failedItem, false);
+                            }
                         }
 
                         // fire event if at least one listener has signed up
@@ -458,7 +469,7 @@ namespace Prinera.ClientServerShared.ServiceClient.MessageQueue
 
                     // if we got here then processing of the queue item succeeded and no exception were originated at the server. we can remove the 
                     // queue item since that was the point of the exercise
-                    this.Dequeue();
+                    this.PurgeItem(itemPeek);
 
                     // fire event if at least one listener has signed up
                     this.OnOperationStatusChanged(operationStatusNotifier);
@@ -565,9 +576,12 @@ namespace Prinera.ClientServerShared.ServiceClient.MessageQueue
 
             this.messageQueue = new List<ClientMessageQueueItemBase<TMessageQueueItemResponse>>(this.queueSizeLimit);
 
-            // This overwrites any limit or interval set earlier. The int constructor assigns its
-            // values only after this method has run.
-            this.queueSizeLimit = Settings.Default.MessageQueueDefaultSizeLimit;
+            // Outside deserialization this overwrites any limit set earlier; the interval is always
+            // overwritten. The int constructor assigns its values only after this method has run.
+            if (!deserializing)
+            {
+                this.queueSizeLimit = Settings.Default.MessageQueueDefaultSizeLimit;
+            }
             this.DequeueingInvervalMillisec = Settings.Default.MessageQueueDequeueingInvervalMillisec;
             this.queueAccessSynch = new object();
             this.dequeuerThreadAccessSynch = new object();
