@@ -58,6 +58,7 @@ namespace Prinera.ClientServerShared.ServiceClient
         /// <param name="transferMode">Indicates whether the service call is a download or an upload</param>
         protected ServiceProxyBase(string endpointAddress, TransferMode transferMode)
         {
+            this.SecurityMode = endpointAddress.StartsWith("https://", System.StringComparison.InvariantCultureIgnoreCase) ? BasicHttpSecurityMode.Transport : BasicHttpSecurityMode.None;
             this.EndpointAddress = endpointAddress;
             this.ServiceTransferMode = transferMode;
             this._proxyLock = new object();
@@ -220,6 +221,8 @@ namespace Prinera.ClientServerShared.ServiceClient
                 catch (Exception)
                 {
                 }
+
+                this._proxy = default(TService);
             }
         }
 
