@@ -136,6 +136,12 @@ namespace Prinera.ClientServerShared.Utilities
             {
                 string[] parts = splitter.Split(arg, 3);
 
+                // After a switch, text without a switch prefix, or a negative number, is its value.
+                if (currentKey != null && (parts[0].Length > 0 || Regex.IsMatch(arg, @"^-\.?\d")))
+                {
+                    parts = new string[] { arg };
+                }
+
                 switch (parts.Length)
                 {
                     case 1 :
