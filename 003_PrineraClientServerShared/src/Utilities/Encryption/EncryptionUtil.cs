@@ -34,6 +34,15 @@ namespace Prinera.ClientServerShared.Utilities.Encryption
                 case HashType.SHA1:
                     formatter.SetHashAlgorithm("SHA1");
                     break;
+                case HashType.SHA256:
+                    formatter.SetHashAlgorithm("SHA256");
+                    break;
+                case HashType.SHA384:
+                    formatter.SetHashAlgorithm("SHA384");
+                    break;
+                case HashType.SHA512:
+                    formatter.SetHashAlgorithm("SHA512");
+                    break;
                 default:
                     formatter.SetHashAlgorithm("MD5");
                     break;
@@ -46,6 +55,15 @@ namespace Prinera.ClientServerShared.Utilities.Encryption
             {
                 case HashType.SHA1:
                     formatter.SetHashAlgorithm("SHA1");
+                    break;
+                case HashType.SHA256:
+                    formatter.SetHashAlgorithm("SHA256");
+                    break;
+                case HashType.SHA384:
+                    formatter.SetHashAlgorithm("SHA384");
+                    break;
+                case HashType.SHA512:
+                    formatter.SetHashAlgorithm("SHA512");
                     break;
                 default:
                     formatter.SetHashAlgorithm("MD5");
