@@ -209,7 +209,10 @@ namespace Prinera.ClientServerShared.Utilities
                     binFormatter.Serialize(memoryStream, objectToSerialize);
                     memoryStream.Seek(0, SeekOrigin.Begin);
                     var buffer = memoryStream.ToArray();
-                    return Encoding.Unicode.GetString(buffer);
+                    var chars = new char[(buffer.Length + 1) / 2];
+                    for (var i = 0; i < buffer.Length; i++)
+                        chars[i / 2] |= (char)(i % 2 == 0 ? buffer[i] : buffer[i] << 8);
+                    return new string(chars);
                 }
             }
             catch (Exception) { }
@@ -226,7 +229,13 @@ namespace Prinera.ClientServerShared.Utilities
         {
             try
             {
-                using (var memoryStream = new MemoryStream(Encoding.Unicode.GetBytes(serializedData)))
+                var bytes = new byte[serializedData.Length * 2];
+                for (var i = 0; i < serializedData.Length; i++)
+                {
+                    bytes[2 * i] = (byte)serializedData[i];
+                    bytes[2 * i + 1] = (byte)(serializedData[i] >> 8);
+                }
+                using (var memoryStream = new MemoryStream(bytes))
                 {
                     var formatter = new BinaryFormatter();
                     memoryStream.Seek(0, SeekOrigin.Begin);
