@@ -31,13 +31,13 @@ namespace Prinera.Contracts.Instrumentation
 
 				LogicalCores = Environment.ProcessorCount;
 
-				var obj = (new ManagementObjectSearcher("Select MaxProcessMemorySize from Win32_OperatingSystem")
+				var obj = (new ManagementObjectSearcher("Select TotalVisibleMemorySize from Win32_OperatingSystem")
 					.Get()
 					.Cast<ManagementObject>()
 					.First());
 				// Holds the WMI text as returned, not a number, so units and formatting come from
 				// the OS.
-				Ram = obj["MaxProcessMemorySize"].ToString();
+				Ram = obj["TotalVisibleMemorySize"].ToString();
 
 				UpdateMonitorInfo();
 			}
