@@ -91,7 +91,8 @@ namespace Prinera.Contracts.Instrumentation
                 catch (Exception)
                 {
                     // ignore any exceptions and add back stashed data
-                    _dataSet.InstrumentationData.AddRange(oldData);
+                    if (!ReferenceEquals(_dataSet.InstrumentationData, oldData))
+                        _dataSet.InstrumentationData.AddRange(oldData);
                 }
                 
                 // Set after the catch so waiters are always released.

@@ -53,9 +53,14 @@ namespace Prinera.Tests.Contracts
             File.WriteAllText(file, "<InstrumentationDataSet>");
             var instrumentation = DependencyInjector.Resolve<IInstrumentation>();
             instrumentation.LoadFile(file);
+            instrumentation.StartNewSession();
+            instrumentation.LogVideoUsage(new VideoUsage { VideoType = "Webcam", Duration = 7 });
             AppHost.Settings["TRACKING_SERVER"] = "http://127.0.0.1:" + LocalServer.FreePort();
 
             Assert.True(instrumentation.Upload().WaitOne(20000));
+            // the usage that could not be sent is kept once
+            instrumentation.Save(file);
+            Assert.Single(InstrumentationDataSet.LoadFrom(file).InstrumentationData);
         }
     }
 }
