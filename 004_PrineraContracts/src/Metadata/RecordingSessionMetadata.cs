@@ -149,7 +149,7 @@ namespace Prinera.Contracts.Metadata
             {
                 copy.Recordings = Recordings.Select(RecordingSessionMedia.CreateCopy).ToArray();
 
-                copy.ClientData = ClientData.CreateCopy();
+                copy.ClientData = ClientData != null ? ClientData.CreateCopy() : null;
             }
 
             return copy;
