@@ -719,7 +719,7 @@ namespace Prinera.Contracts
             _store["MV_CAM_1_RES_STR"] = 0;
             _store["MV_CAM_2_RES_STR"] = 0;
             _store["MV_CAM_3_RES_STR"] = 0;
-            _store["MV_REC_SCREEN"] = 0;
+            _store["MV_REC_SCREEN"] = true;
             _store["MV_SCREEN_HQ"] = false;
             _store["MV_SCREEN_IX"] = 0;
             _store["MV_REC_PPT"] = false;
@@ -806,16 +806,15 @@ namespace Prinera.Contracts
 
         /// <summary>
         /// Turns the &lt;Profiles&gt; element back into encrypted text for the root. A
-        /// &lt;Profiles&gt; element with no children gives an empty string. So does a failed
-        /// encryption, which then leaves the saved file with no profiles.
+        /// &lt;Profiles&gt; element with no children gives an empty string. A failed
+        /// encryption throws, so the caller does not save the file.
         /// </summary>
         private string GetEncryptedProfiles(XElement profileNode)
         {
             if (profileNode.HasElements)
             {
-                // newer methods of encryption, if the exceptions occur the pass through
-                try { return Encrypt(profileNode.ToString()); }
-                catch (Exception) { }
+                // newer methods of encryption, exceptions go on to the caller
+                return Encrypt(profileNode.ToString());
             }
             return string.Empty;
         }

@@ -30,6 +30,7 @@ namespace Prinera.Tests.Contracts
             settings.Logout();
             Assert.False(settings.HasActiveProfile());
             Assert.Equal(string.Empty, settings[AppKeys.UserEmail]);
+            Assert.Equal(true, settings[AppKeys.MultiVideo_RecordScreen]);
             Assert.True(settings.UserProfileExists("ann@example.test"));
         }
 
