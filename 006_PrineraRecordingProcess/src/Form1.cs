@@ -55,6 +55,7 @@ namespace Prinera.RecordingProcess
 			Process processById = Process.GetProcessById(Convert.ToInt32(text));
 			// Exited is raised only when this is true.
 			processById.EnableRaisingEvents = true;
+			processById.SynchronizingObject = this;
 			processById.Exited += delegate(object sender, EventArgs eventArgs)
 			{
 			AppContext.Logger.Log("Parent Exit Detected");
