@@ -1,6 +1,7 @@
 using Prinera.Utilities.PInvoke;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
@@ -44,6 +45,7 @@ namespace Prinera.RecordingProcess
 
                 IntPtr ptr = Marshal.AllocHGlobal(Marshal.SizeOf(param));
                 Marshal.StructureToPtr(param, ptr, true);
+                Marshal.FreeHGlobal(ptr);
                 int res = PrineraAVSPInvoke.CC_EnumerateVideoDevices(ref param);
                 // A non-zero native result gives an empty list rather than an exception. Empty
                 // names from unused slots are dropped.
@@ -92,6 +94,7 @@ namespace Prinera.RecordingProcess
 
                 IntPtr ptr = Marshal.AllocHGlobal(Marshal.SizeOf(param));
                 Marshal.StructureToPtr(param, ptr, true);
+                Marshal.FreeHGlobal(ptr);
                 int res = PrineraAVSPInvoke.CC_EnumerateAudioDevices(ref param);
                 // Audio names are read from Strings, not Devices.
                 return (res == 0)
@@ -156,13 +159,14 @@ namespace Prinera.RecordingProcess
 
                 IntPtr ptr = Marshal.AllocHGlobal(Marshal.SizeOf(param));
                 Marshal.StructureToPtr(param, ptr, true);
+                Marshal.FreeHGlobal(ptr);
                 int res = PrineraAVSPInvoke.CC_EnumerateVideoResolutions(ref param);
                 if (res != 0)
                 {
                     return new CamResolution[] { };
                 }
                 // Only stream 0 is kept. Each text is "width;height;fps;format", e.g.
-                // "1280;720;30;NV12" gives 1280, 720, 30 and "NV12". float.Parse uses the current
+                // "1280;720;30;NV12" gives 1280, 720, 30 and "NV12". float.Parse uses the invariant
                 // culture's decimal separator. A malformed entry throws and is wrapped below.
                 var rezs = param.Resolutions.Where(x => x.streamIndex == 0)   
                 .Select(x =>
@@ -172,7 +176,7 @@ namespace Prinera.RecordingProcess
                     {
                         Width = int.Parse(data[0]),
                         Height = int.Parse(data[1]),
-                        Fps = float.Parse(data[2]),
+                        Fps = float.Parse(data[2], CultureInfo.InvariantCulture),
                         Stream = (int) x.streamIndex,
                         Index = (int) x.resolutionIndex,
                         ColorFmt = data[3],
@@ -327,11 +331,20 @@ namespace Prinera.RecordingProcess
                             // 100 or more.
                             if (percentage >= 100)
                             {
-                                PrineraAVSPInvoke.CL_MediaProcessVoiceOverStop();
-                                File.Replace(tempFile, video, null);
-                                File.Delete(audio);
-                                processingComplete = true;
-                                waitForStart.Set();
+                                try
+                                {
+                                    PrineraAVSPInvoke.CL_MediaProcessVoiceOverStop();
+                                    File.Replace(tempFile, video, null);
+                                    File.Delete(audio);
+                                    processingComplete = true;
+                                }
+                                catch (Exception)
+                                {
+                                }
+                                finally
+                                {
+                                    waitForStart.Set();
+                                }
                             }
                             return 0;
                         });
