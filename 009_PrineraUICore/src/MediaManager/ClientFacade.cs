@@ -1297,6 +1297,7 @@ namespace Prinera.UI.Core.MediaManager
                 if (errorCode != 0)
                 {
                     RaiseInformationMessageEvent(InformationMessageType.Log, "Media voice-over start failed");
+                    voiceOverInProgress = false;
                 }
                 else
                 {
@@ -1319,16 +1320,30 @@ namespace Prinera.UI.Core.MediaManager
                                 // "<name>_out.mp4", for example C:\m\Screen-1.mp4 gives
                                 // C:\m\Screen-1_out.mp4. File.Replace swaps it in under the
                                 // original name, and only then is the separate wav deleted.
-                                File.Replace(Path.GetDirectoryName(videoFilePath) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(videoFilePath) + "_out.mp4", videoFilePath, null);
-                                File.Delete(audioFilePath);
+                                try
+                                {
+                                    File.Replace(Path.GetDirectoryName(videoFilePath) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(videoFilePath) + "_out.mp4", videoFilePath, null);
+                                    File.Delete(audioFilePath);
+                                }
+                                catch (Exception replaceException)
+                                {
+                                    RaiseInformationMessageEvent(InformationMessageType.Log, "Media voice-over file replace failed", replaceException);
+                                }
                                 voiceOverInProgress = false;
                             }
                             return 0;
                         };
 
-                        PrineraAVSPInvoke.CL_SetCallback(m_progressCallback);
-                        PrineraAVSPInvoke.CL_MediaProcessGetVoiceOverPercentage();
-                        GC.KeepAlive(m_progressCallback);
+                        try
+                        {
+                            PrineraAVSPInvoke.CL_SetCallback(m_progressCallback);
+                            PrineraAVSPInvoke.CL_MediaProcessGetVoiceOverPercentage();
+                            GC.KeepAlive(m_progressCallback);
+                        }
+                        finally
+                        {
+                            voiceOverInProgress = false;
+                        }
                     }));
                     RaiseInformationMessageEvent(InformationMessageType.Log, "Media voice-over percentage callback in progress.");
                 }
@@ -1347,11 +1362,12 @@ namespace Prinera.UI.Core.MediaManager
                 RaiseInformationMessageEvent(InformationMessageType.Log, "Media voice-over start failed", exception);
                 RaiseInformationMessageEvent(InformationMessageType.Error, InformationMessage.GetMessage(InformationMessageKey.StartMediaTrimFailed), exception);
             }
-            // The calling thread waits here until the progress callback sees the value "100" or
-            // the start call throws. Stop on Screen or WebcamScreen reaches this method, so that
-            // stop does not return until the merge ends.
+            // The calling thread waits here until the progress callback sees the value "100", the
+            // percentage call returns, or the start fails. Stop on Screen or WebcamScreen reaches
+            // this method, so that stop does not return until the merge ends.
             while (voiceOverInProgress)
             {
+                Thread.MemoryBarrier();
             }
         }
 
@@ -1519,6 +1535,10 @@ namespace Prinera.UI.Core.MediaManager
                                 RecordingCompleted(this, new RecordingCompletedEventArgs(false, ClientException.GetExceptionMessage(exceptionMessageKey)));
                             }
                         }
+                        else if (RecordingCompleted != null)
+                        {
+                            RecordingCompleted(this, new RecordingCompletedEventArgs(false));
+                        }
                     }
                     else
                     {
@@ -1678,9 +1698,8 @@ namespace Prinera.UI.Core.MediaManager
                 {
                     RaiseInformationMessageEvent(InformationMessageType.General, InformationMessage.GetMessage(InformationMessageKey.PauseRecordingInitiated));
                     var mediaType = _currentMediaType;
-                    // Pause and Resume also take a new output name from the client, so the failure
-                    // cleanup below deletes the file under that new name.
-                    _currentRecordedMediaFileName = _mediaPlayerClient.GetMediaOutputFilename(mediaType);
+                    // Pause and Resume keep the current output name, so the failure cleanup below
+                    // deletes the file of the ongoing recording.
                     _currentScreenVideoMediaFileName = string.Empty; // reset media filename..
                     RaiseInformationMessageEvent(InformationMessageType.Log, string.Format(InformationMessage.GetMessage(InformationMessageKey.CurrentMediaInformation), CurrentMediaType.ToString(), CurrentRecordedMediaFileName));
 
@@ -1808,7 +1827,6 @@ namespace Prinera.UI.Core.MediaManager
                 {
                     RaiseInformationMessageEvent(InformationMessageType.General, InformationMessage.GetMessage(InformationMessageKey.ResumeRecordingInitiated));
                     var mediaType = _currentMediaType;
-                    _currentRecordedMediaFileName = _mediaPlayerClient.GetMediaOutputFilename(mediaType);
                     _currentScreenVideoMediaFileName = string.Empty; // reset media filename..
                     RaiseInformationMessageEvent(InformationMessageType.Log, string.Format(InformationMessage.GetMessage(InformationMessageKey.CurrentMediaInformation), CurrentMediaType.ToString(), CurrentRecordedMediaFileName));
                     switch (mediaType)
