@@ -98,8 +98,9 @@ namespace Prinera.UI.Core.MediaManager
         /// <param name="text">String text to be added.</param>
         public static void Log(string text)
         {
-            // This overload does not check _enableLogging, so it still reaches CheckLogFile and
-            // can throw ClientException when logging is off.
+            // This overload checks _enableLogging, so nothing is written when logging is off.
+            if (!InformationMessageLogger._enableLogging) return;
+
             WriteLine(text);
         }
 
