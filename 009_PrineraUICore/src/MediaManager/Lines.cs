@@ -32,14 +32,15 @@ namespace Prinera.UI.Core.MediaManager
             // Pen style 0 is a solid pen; the colour must be in Win32 COLORREF form, which is why
             // it is converted above.
             System.IntPtr hMyPen = Gdi32.CreatePen(0, width, this._color);
-            Gdi32.SelectObject(this._hWindow, hMyPen);
+            System.IntPtr hOldPen = Gdi32.SelectObject(this._hWindow, hMyPen);
             // _point is always (0,0), so the value packed here is zero.
             Gdi32.MoveToEx(this._hWindow, x1, y1, (System.IntPtr)((_point.X << 16) | _point.Y & 0xFFFF));
             Gdi32.LineTo(this._hWindow, x2, y2);
 
-            // The DC from GetWindowDC is passed to DeleteDC; the pen is still selected into the DC
-            // when it is deleted.
-            Gdi32.DeleteDC(this._hWindow);
+            // The previous pen is restored before the DC from GetWindowDC is released and the pen
+            // is deleted.
+            Gdi32.SelectObject(this._hWindow, hOldPen);
+            User32.ReleaseDC(User32.GetDesktopWindow(), this._hWindow);
             Gdi32.DeleteObject(hMyPen);
         }
     }

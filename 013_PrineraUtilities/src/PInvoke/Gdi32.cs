@@ -21,9 +21,6 @@ namespace Prinera.Utilities.PInvoke
         public static extern bool LineTo(IntPtr hdc, int nXEnd, int nYEnd);
 
         [DllImport("gdi32.dll")]
-        public static extern bool DeleteDC(IntPtr hdc);
-
-        [DllImport("gdi32.dll")]
         public static extern bool DeleteObject(IntPtr hObject);
     }
 }
