@@ -51,9 +51,8 @@ namespace Prinera.UI.Core.MediaPlayer
             }
             set
             {
-                // The setter ignores the incoming value, so the ratio is always 1.33 whatever is
-                // assigned.
-                _aspectRatio = 1.33f;
+                // The setter stores the incoming value as the ratio to maintain.
+                _aspectRatio = value;
                 // Resetting the stored height makes MaintainAspectRatioOnResize treat the size as
                 // changed and recompute it from the current size.
                 _oldHeight = 0;
