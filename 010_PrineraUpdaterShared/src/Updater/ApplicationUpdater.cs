@@ -167,6 +167,10 @@ namespace Prinera.Updater.Shared.Updater
                 downloader.Download(msiUrl);
                 downloader.DownloadComplete += OnInstallerDownloadCompleted;
             }
+            else
+            {
+                _updateCheckTimer = new Timer(CheckForUpdates, this, UpdateCheckFrequencySec * 1000, UpdateCheckFrequencySec * 1000);
+            }
         }
 
         private void OnInstallerDownloadCompleted(object sender, DownloadCompleteEventArgs eventArg)
@@ -177,10 +181,16 @@ namespace Prinera.Updater.Shared.Updater
                 if (!isMd5Matched)
                 {
                     File.Delete(DownloadedUpdateFilePath);
+                    _updateCheckTimer = new Timer(CheckForUpdates, this, UpdateCheckFrequencySec * 1000, UpdateCheckFrequencySec * 1000);
                     return;
                 }
 
                 _idleTimeTimer = new Timer(CheckForIdleTime, this, IdleStateCheckFrequencySec * 1000, IdleStateCheckFrequencySec * 1000);
+            }
+            else
+            {
+                _lastUpdaterFileMd5Hash = null;
+                _updateCheckTimer = new Timer(CheckForUpdates, this, UpdateCheckFrequencySec * 1000, UpdateCheckFrequencySec * 1000);
             }
         }
 

@@ -59,7 +59,9 @@ namespace Prinera.Tests.Utilities
         [Fact]
         public void AnInstallerNotMatchingTheHashIsDeleted()
         {
-            Check("0123456789abcdef0123456789abcdef", (updater, msi, server) => Requested(server) && !File.Exists(msi));
+            // and the periodic check runs again
+            Check("0123456789abcdef0123456789abcdef", (updater, msi, server) => Requested(server) && !File.Exists(msi)
+                && typeof(ApplicationUpdater).GetField("_updateCheckTimer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(updater) != null);
         }
     }
 }
