@@ -38,9 +38,10 @@ namespace Prinera.Client.Partner.Ixnelix.Views
             // construction.
             this.WireEvents();
             this.CheckInternetConnection();
-            // The static event keeps a reference to this window, and the window never unsubscribes
-            // from it.
+            // The static event keeps a reference to this window until the window unsubscribes
+            // from it on close.
             ConnectionStatus.AvailabilityChanged += this.OnAvailabilityChanged;
+            this.Closed += (s, args) => ConnectionStatus.AvailabilityChanged -= this.OnAvailabilityChanged;
         }
 
 
