@@ -74,22 +74,32 @@ namespace Prinera.Client.Partner.Self.ViewModel
 		{
 			Task.Factory.StartNew(() =>
 			{
-				var svc = new AuthenticationService();
-				if (svc.VerifyToken(token))
+				try
 				{
-					InvokeUI(() => RequiresAuth = false);
-					var us = new UploadService(token);
-					var user = us.GetAccountDetails();
-					InvokeUI(() =>
+					var svc = new AuthenticationService();
+					if (svc.VerifyToken(token))
 					{
-						// Integer division rounds down, e.g. 5,767,168 bytes gives "~ 5 MB".
-						Size = String.Format("~ {0} MB", filesize / 1024 / 1024);
-						// A missing upload quota counts as no space, which blocks upload.
-						NoSpace = (null == user.upload_quota || filesize > user.upload_quota.space.free);
-						AllowUpload = !NoSpace;
-					});
+						InvokeUI(() => RequiresAuth = false);
+						var us = new UploadService(token);
+						var user = us.GetAccountDetails();
+						InvokeUI(() =>
+						{
+							// Integer division rounds down, e.g. 5,767,168 bytes gives "~ 5 MB".
+							Size = String.Format("~ {0} MB", filesize / 1024 / 1024);
+							// A missing upload quota counts as no space, which blocks upload.
+							NoSpace = (null == user.upload_quota || filesize > user.upload_quota.space.free);
+							AllowUpload = !NoSpace;
+						});
+					}
 				}
-				InvokeUI(() => Busy = false);
+				catch (Exception)
+				{
+					InvokeUI(() => MainViewModel.Current.ShowModelessNotification(UserInteractionEventArg.ModelessNotificationType.Error, "Failed to check the Vimeo account. Please retry", "Failed to check the Vimeo account. Please retry", 0, null));
+				}
+				finally
+				{
+					InvokeUI(() => Busy = false);
+				}
 			});
 		}
 	}
