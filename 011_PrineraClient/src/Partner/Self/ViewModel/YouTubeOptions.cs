@@ -65,18 +65,24 @@ namespace Prinera.Client.Partner.Self.ViewModel
 		{
 			Task.Factory.StartNew(() =>
 			{
-				var svc = new AuthenticationService();
-				if (svc.VerifyToken(token))
+				try
 				{
-					InvokeUI(() => RequiresAuth = false);
-					InvokeUI(() =>
+					var svc = new AuthenticationService();
+					if (svc.VerifyToken(token))
 					{
-						Size = String.Format("~ {0} MB", filesize / 1024 / 1024);
-						NoSpace = false;
-						AllowUpload = true;
-					});
+						InvokeUI(() => RequiresAuth = false);
+						InvokeUI(() =>
+						{
+							Size = String.Format("~ {0} MB", filesize / 1024 / 1024);
+							NoSpace = false;
+							AllowUpload = true;
+						});
+					}
 				}
-				InvokeUI(() => Busy = false);
+				finally
+				{
+					InvokeUI(() => Busy = false);
+				}
 			});
 		}
 	}
