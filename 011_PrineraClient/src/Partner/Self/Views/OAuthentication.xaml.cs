@@ -34,9 +34,14 @@ namespace Prinera.Client.Partner.Self.Views
             // window closes through the Dispatcher once it returns.
             Task.Factory.StartNew(() =>
             {
-                _authAction(_abortToken);
-
-                Dispatcher.Invoke(Close);
+                try
+                {
+                    _authAction(_abortToken);
+                }
+                finally
+                {
+                    Dispatcher.Invoke(Close);
+                }
             });
         }
         #endregion
