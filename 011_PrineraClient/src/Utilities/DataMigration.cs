@@ -164,7 +164,10 @@ namespace Prinera.Client.Utilities
                 if (!Directory.Exists(destFolderPath)) Directory.CreateDirectory(destFolderPath);
                 // The match includes the key's own .xml, which the else branch moves to the folder
                 // root.
-                string[] strings = Directory.GetFiles(sourceFolder, key + "*.*");
+                string[] strings = Directory.GetFiles(sourceFolder, key + "*.*")
+                    .Where(f => !keys.Any(k => k.Length > key.Length && k.StartsWith(key, StringComparison.OrdinalIgnoreCase)
+                        && Path.GetFileName(f).StartsWith(k, StringComparison.OrdinalIgnoreCase)))
+                    .ToArray();
                 foreach (var file in strings)
                 {
                     string ext = Path.GetExtension(file);

@@ -19,6 +19,13 @@ namespace Prinera.Tests.Client
             var session = Guid.NewGuid().ToString("N");
             File.WriteAllText(Path.Combine(legacyMedia, session + ".xml"), "<RecordingSessionMetadata />");
             File.WriteAllText(Path.Combine(legacyMedia, session + ".mp4"), "video");
+            // sessions whose names start with another one's
+            var longer = new[] { session + "2", session + "22" };
+            foreach (var key in longer)
+            {
+                File.WriteAllText(Path.Combine(legacyMedia, key + ".xml"), "<RecordingSessionMetadata />");
+                File.WriteAllText(Path.Combine(legacyMedia, key + ".mp4"), "video");
+            }
             var legacyFile = Path.Combine(AppHost.Dir, "PrineraSettings.xml");
             new XElement("Settings", new XElement("UserEmail", "old@example.test"), new XElement("Force720PResolution", "True"),
                 new XElement("CameraOutputResolution", "2"), new XElement("MediaStorageLocation", legacyMedia),
@@ -38,6 +45,7 @@ namespace Prinera.Tests.Client
             var media = settings.GetValue<string>("MEDIA_STORAGE_LOCATION");
             Assert.True(File.Exists(Path.Combine(media, session + ".xml")));
             Assert.True(File.Exists(Path.Combine(media, session, session + ".mp4")));
+            Assert.All(longer, key => Assert.True(File.Exists(Path.Combine(media, key, key + ".mp4"))));
         }
     }
 }
