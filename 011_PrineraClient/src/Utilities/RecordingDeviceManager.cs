@@ -108,6 +108,8 @@ namespace Prinera.Client.Utilities
                 //Filling the structure to the allocated memory region
                 Marshal.StructureToPtr(param, paramPtr, true);
 
+                Marshal.FreeHGlobal(paramPtr);
+
                 //Calling the enumerate function
                 int error = PrineraAVSPInvoke.CC_EnumerateVideoDevices(ref param);
 
@@ -180,6 +182,8 @@ namespace Prinera.Client.Utilities
 
                 //Filling the structure to the allocated memory region
                 Marshal.StructureToPtr(param, paramPtr, true);
+
+                Marshal.FreeHGlobal(paramPtr);
 
                 //Calling the enumerate function
                 int error = PrineraAVSPInvoke.CC_EnumerateAudioDevices(ref param);
@@ -271,6 +275,8 @@ namespace Prinera.Client.Utilities
                 //Filling the structure to the allocated memory region
                 Marshal.StructureToPtr(param, paramPtr, true);
 
+                Marshal.FreeHGlobal(paramPtr);
+
                 //Calling the enumerate function
                 int error = PrineraAVSPInvoke.CC_EnumerateVideoResolutions(ref param);
 
@@ -286,7 +292,7 @@ namespace Prinera.Client.Utilities
                     {
                         Width = int.Parse(parsed[0]),
                         Height = int.Parse(parsed[1]),
-                        Fps = float.Parse(parsed[2]),
+                        Fps = float.Parse(parsed[2], System.Globalization.CultureInfo.InvariantCulture),
                         Stream = (int)x.streamIndex,
                         Index = (int)x.resolutionIndex,
                         ColorFmt = parsed[3],
@@ -472,11 +478,21 @@ namespace Prinera.Client.Utilities
                                 // The merged temp file replaces the original video in place, then
                                 // the separate voice-over file is deleted, so afterwards only the
                                 // merged video remains.
-                                File.Replace(tempFile, video, null);
-                                File.Delete(audio);
+                                try
+                                {
+                                    File.Replace(tempFile, video, null);
+                                    File.Delete(audio);
 
-                                processingComplete = true;
-                                waitForStart.Set();
+                                    processingComplete = true;
+                                }
+                                catch (Exception ex)
+                                {
+                                    AppComposer.Resolve<ILogger>().Log("RecordingDeviceManager :: Voice-over merge failed - " + ex.Message);
+                                }
+                                finally
+                                {
+                                    waitForStart.Set();
+                                }
                             }
 
                             return 0;
