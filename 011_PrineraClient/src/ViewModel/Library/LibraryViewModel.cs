@@ -75,8 +75,8 @@ namespace Prinera.Client.ViewModel.Library
             this._uploadTimer.Elapsed += (sender, args) => this.OnUpdateProgress();
             this._completelibraryItems = new ObservableCollection<LibraryItemViewModel>();
             this.UpdateUploadProgress = false;
-            // Starts unfiltered: LibraryItems and the master list are the same instance, so
-            // SortedInsert adds to both until the first search.
+            // Starts unfiltered: LibraryItems and the master list are the same instance until
+            // the first search.
             this.LibraryItems = this._completelibraryItems;
 
             // Create commands
@@ -171,16 +171,18 @@ namespace Prinera.Client.ViewModel.Library
                         return;
                     }
 
+                    List<LibraryItemViewModel> snapshot = null;
                     Application.Current.Dispatcher.Invoke(() =>
                     {
                         // A new collection replaces LibraryItems, so from here on the view no
                         // longer shows the master list, even for an empty query.
                         this.LibraryItems = new ObservableCollection<LibraryItemViewModel>();
+                        snapshot = this._completelibraryItems.ToList();
                     });
 
-                    // Iterates the master list off the UI thread; SortedInsert or deletes running
-                    // on the UI thread at the same time can make this enumeration throw.
-                    foreach (var i in this._completelibraryItems)
+                    // Iterates a copy of the master list taken on the UI thread, so changes made
+                    // there meanwhile do not affect this enumeration.
+                    foreach (var i in snapshot)
                     {
                         if (token.IsCancellationRequested)
                         {
@@ -347,20 +349,28 @@ namespace Prinera.Client.ViewModel.Library
         /// </summary>
         private void SortedInsert(RecordingSessionMetadata data)
         {
-            if (this._libraryItems.Count != 0)
+            var newItem = new LibraryItemViewModel { RecordingInfo = data, UploadPercentage = 0, UploadStatus = data.UploadStatus, UploadTextInfo = this.GetUploadTextInfo(data) };
+            InsertByDate(this._completelibraryItems, newItem);
+
+            if (!ReferenceEquals(this._libraryItems, this._completelibraryItems) && data.Title.IndexOf(this._search ?? string.Empty, StringComparison.InvariantCultureIgnoreCase) != -1)
             {
-                for (int index = 0; index < this._libraryItems.Count; index++)
+                InsertByDate(this._libraryItems, newItem);
+            }
+        }
+
+        private static void InsertByDate(ObservableCollection<LibraryItemViewModel> items, LibraryItemViewModel item)
+        {
+            for (int index = 0; index < items.Count; index++)
+            {
+                if (items[index].RecordingInfo.LastModified < item.RecordingInfo.LastModified)
                 {
-                    if (this._libraryItems[index].RecordingInfo.LastModified < data.LastModified)
-                    {
-                        this._libraryItems.Insert(index, new LibraryItemViewModel { RecordingInfo = data, UploadPercentage = 0, UploadStatus = data.UploadStatus, UploadTextInfo = this.GetUploadTextInfo(data) });
-                        return;
-                    }
+                    items.Insert(index, item);
+                    return;
                 }
             }
 
             // Empty list, or nothing older than the new item: it goes at the end.
-            this._libraryItems.Add(new LibraryItemViewModel { RecordingInfo = data, UploadPercentage = 0, UploadStatus = data.UploadStatus, UploadTextInfo = this.GetUploadTextInfo(data) });
+            items.Add(item);
         }
 
         /// <summary>
