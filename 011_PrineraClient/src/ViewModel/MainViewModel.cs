@@ -48,6 +48,7 @@ namespace Prinera.Client.ViewModel
         /// </summary>
         private static IMainViewModel _instance;
         private bool _appShutdownRequested;
+        private bool _signoutRequested;
 
         private ICommand _closeWindowCommand;
         private ICommand _signoutCommand;
@@ -118,28 +119,14 @@ namespace Prinera.Client.ViewModel
                     if (MediaControllerInstance.IsCurrentlyRecording)
                     {
                         // Shutdown is deferred. OnRecordingEnded sees _appShutdownRequested and
-                        // closes the window once the recorder reports the end.
+                        // _signoutRequested and completes the sign-out once the recorder reports the end.
                         MediaControllerInstance.StopRecording(true);
+                        _signoutRequested = true;
                         _appShutdownRequested = true;
                     }
                     else
                     {
-                        var instrumentation = AppComposer.Resolve<IInstrumentation>();
-
-                        // Blocks for at most 60000 ms (60 s) waiting for the instrumentation
-                        // upload. Sign-out continues whether or not the upload finished.
-                        var wait = instrumentation.Upload();
-                        wait.WaitOne(60000);
-
-                        // A new session is started and saved before Logout and Exit, so the next
-                        // run finds a fresh instrumentation file in the user's working directory.
-                        instrumentation.StartNewSession();
-                        instrumentation.Save(System.IO.Path.Combine(AppSettings.Instance.UserWorkingDirectory, InstrumentationFileName));
-
-                        AppSettings.Instance.Logout();
-                        // Ends the process directly. Window Closing handlers and MainWindowClosing
-                        // are not raised on this path, unlike CloseWindow.
-                        Environment.Exit(-9);
+                        CompleteSignout();
                     }
                 }
             });
@@ -918,8 +905,35 @@ namespace Prinera.Client.ViewModel
             // first.
             if (_appShutdownRequested)
             {
-                CloseApplication();
+                if (_signoutRequested)
+                {
+                    CompleteSignout();
+                }
+                else
+                {
+                    CloseApplication();
+                }
             }
+        }
+
+        private void CompleteSignout()
+        {
+            var instrumentation = AppComposer.Resolve<IInstrumentation>();
+
+            // Blocks for at most 60000 ms (60 s) waiting for the instrumentation
+            // upload. Sign-out continues whether or not the upload finished.
+            var wait = instrumentation.Upload();
+            wait.WaitOne(60000);
+
+            // A new session is started and saved before Logout and Exit, so the next
+            // run finds a fresh instrumentation file in the user's working directory.
+            instrumentation.StartNewSession();
+            instrumentation.Save(System.IO.Path.Combine(AppSettings.Instance.UserWorkingDirectory, InstrumentationFileName));
+
+            AppSettings.Instance.Logout();
+            // Ends the process directly. Window Closing handlers and MainWindowClosing
+            // are not raised on this path, unlike CloseWindow.
+            Environment.Exit(-9);
         }
 
         private void OnAfterRecordingCountDown(object sender, EventArgs e)
