@@ -150,18 +150,18 @@ namespace Prinera.Client.ViewModel
 
         #region Sharing Commands
 
-        public bool EnableShareToFacebook => _productDefinition.EnableShareToFacebook;
+        public bool EnableShareToFacebook => _productDefinition?.EnableShareToFacebook ?? false;
 
-        public bool EnableShareToGoogle => _productDefinition.EnableShareToGoogle;
+        public bool EnableShareToGoogle => _productDefinition?.EnableShareToGoogle ?? false;
 
-        public bool EnableShareToTwitter => _productDefinition.EnableShareToTwitter;
+        public bool EnableShareToTwitter => _productDefinition?.EnableShareToTwitter ?? false;
 
-        public bool EnableShareToLinkedIn => _productDefinition.EnableShareToLinkedIn;
+        public bool EnableShareToLinkedIn => _productDefinition?.EnableShareToLinkedIn ?? false;
 
         /// <summary>
         /// Sharing as a whole is shown when at least one network is enabled for this product.
         /// </summary>
-        public bool EnableShare => _productDefinition.EnableShareToFacebook || _productDefinition.EnableShareToGoogle || _productDefinition.EnableShareToTwitter || _productDefinition.EnableShareToLinkedIn;
+        public bool EnableShare => _productDefinition != null && (_productDefinition.EnableShareToFacebook || _productDefinition.EnableShareToGoogle || _productDefinition.EnableShareToTwitter || _productDefinition.EnableShareToLinkedIn);
         #endregion
 
         public ICommand CloseWindowCommand
@@ -207,7 +207,7 @@ namespace Prinera.Client.ViewModel
         {
             //Update channels with the media as authorized user
 
-            if (!string.IsNullOrEmpty(_metadata.URL) && _isAuthorizedBusinessSku)
+            if (!string.IsNullOrEmpty(_metadata.URL) && _isAuthorizedBusinessSku && _existingChannels != null && ChannelData.Channels != null)
             {
                 // The update runs only for an uploaded recording and a business SKU, the same
                 // conditions under which the channel list was loaded.
@@ -372,6 +372,12 @@ namespace Prinera.Client.ViewModel
                         catch(Exception ex)
                         {
                             _logger.LogError("Error when fetching channel data - " + ex.Message, ex);
+                            UIAccessHelper.SafeInvoke(
+                                    () =>
+                                    {
+                                        ChannelData.IsLoading = false;
+                                        MainViewModel.Current.ShowModelessNotification(UserInteractionEventArg.ModelessNotificationType.Error, "Error when fetching channel data", "Error when fetching channel data", 0);
+                                    });
                         }
 
                     });
