@@ -60,8 +60,8 @@ namespace Prinera.Client.ViewModel.MultiVideo
                 _countdown = value;
                 FirePropertyChangedEvent("Countdown");
 
-                // StopCountdown resets Countdown to the duration, so a non-positive duration would
-                // make this setter call StopCountdown again without end.
+                // StopCountdown resets the backing field to the duration without coming back
+                // through this setter, so a non-positive duration completes only once.
                 if (_countdown <= 0)
                 {
                     StopCountdown();
@@ -113,15 +113,16 @@ namespace Prinera.Client.ViewModel.MultiVideo
         // Public Methods
         public void StartCountdown()
         {
-            Countdown = _duration;
             _timer.Start();
+            Countdown = _duration;
         }
 
         public void StopCountdown()
         {
-            // Resetting goes through the property setter, so bound views see the full duration
-            // again after a stop or a completion.
-            Countdown = _duration;
+            // Resetting writes the field and raises the change notification, so bound views see
+            // the full duration again after a stop or a completion.
+            _countdown = _duration;
+            FirePropertyChangedEvent("Countdown");
             _timer.Stop();
         }
 
