@@ -627,6 +627,7 @@ namespace Prinera.Client.ViewModel.MultiVideo
             MainViewModel.Current.MediaControllerInstance.RecordingStopped -= OnMediaControllerRecordingStopped;
             RecordingDeviceManager.MuteAudio(false, _recordings.AudioDevice);
             _ramTimer.Stop();
+            _recordingTimer.Stop();
             UnregisterHotkeys();
 
             var title = LocalizationManager.GetValue("S_Cancel") + LocalizationManager.GetValue("S_SpaceText") + LocalizationManager.GetValue("S_Recoding");
@@ -1029,7 +1030,7 @@ namespace Prinera.Client.ViewModel.MultiVideo
 
                 _logger.Log($"RecordingControllerViewModel:DeviceLost - Checking for audio device loss...");
 
-                return webcams.First().IsAudioDeviceLost();
+                return webcams.FirstOrDefault()?.IsAudioDeviceLost() ?? false;
             };
         }
         #endregion
