@@ -52,9 +52,9 @@ namespace Prinera.Client.ViewModel.MultiVideo.RecordingOptions
             set
             {
                 this._presentation = value;
-                // Raises "PresentationSlides", not "Presentation", so bindings on the Presentation
-                // property name get no notice from this call.
-                this.FirePropertyChangedEvent("PresentationSlides");
+                // Raises "Presentation" so bindings on the Presentation property name get notice
+                // from this call.
+                this.FirePropertyChangedEvent("Presentation");
                 // Validation runs before the preview because UpdatePreview only renders a
                 // presentation already marked valid.
                 this.ValidatePpt();
