@@ -134,6 +134,7 @@ namespace Prinera.Client.ViewModel.MultiVideo.RecordingOptions
                 {
                     this.Resolutions = null;
                     this.SelectedResolution = null;
+                    this.ValidSelection = false;
                 }
 
                 this.FirePropertyChangedEvent("Webcam");
