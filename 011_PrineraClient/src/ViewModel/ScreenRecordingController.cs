@@ -74,11 +74,11 @@ namespace Prinera.Client.ViewModel
                 var webcamDevResult = RecordingDeviceManager.EnumerateVideoDevicesFiltered().ToArray();
                 if (webcamDevResult.Any())
                 {
-                    // A negative index means no preference: the first device's name is used while
-                    // _webcamIndex stays 0.
+                    // A negative index means no preference: the first device's name and index are used.
                     if (_options.Webcam < 0)
                     {
                         _webcamName = webcamDevResult.First().Name;
+                        _webcamIndex = webcamDevResult.First().Index;
                     }
                     else
                     {
