@@ -185,7 +185,18 @@ namespace Prinera.Client.ViewModel
 
             RecordingDeviceManager.WebcamEnumeration cam = cams.FirstOrDefault(x => x.Index == _selectedWebcamIndex);
 
-            // cams.First() throws when no camera is enumerated at all.
+            // With no camera enumerated at all, an error is shown and cancel runs.
+            if (cams.Length == 0)
+            {
+                MainViewModel.Current.ShowModelessNotification(
+                    UserInteractionEventArg.ModelessNotificationType.Error,
+                    string.Format(LocalizationManager.GetValue("WebcamOption_BusyNotResponding"), prefCam),
+                    string.Format(LocalizationManager.GetValue("WebcamOption_BusyNotResponding"), prefCam), 0);
+
+                CmdCancel.Execute(null);
+                return;
+            }
+
             if (cam == null)
             {
                 cam = cams.First();
@@ -297,8 +308,8 @@ namespace Prinera.Client.ViewModel
             else
             {
                 // -2 and -1 are the added SD and HD entries, so their ratios are fixed at 1.33 and
-                // 1.77. Any other index is used to look up the list, which assumes the device's
-                // indices match their list positions. For example, 1280x720 gives 1.777.
+                // 1.77. Any other index is looked up in the list by its index and stream.
+                // For example, 1280x720 gives 1.777.
                 if (_webcamResolution == -2)
                 {
                     AspectRatio = 1.33f;
@@ -309,9 +320,13 @@ namespace Prinera.Client.ViewModel
                 }
                 else if (_webcamResolution >= 0)
                 {
-                    var res = list[_webcamResolution];
+                    int pos = list.FindIndex(x => x.Index == _webcamResolution && x.Stream == _webcamResolutionStream);
+                    if (pos >= 0)
+                    {
+                        var res = list[pos];
 
-                    AspectRatio = (float) res.Width / (float) res.Height;
+                        AspectRatio = (float) res.Width / (float) res.Height;
+                    }
                 }
             }
         }
