@@ -87,7 +87,11 @@ namespace Prinera.Client.Views.Edit
 						}
 						CheckMediaEnded();
 					};
-					player.MediaFailed += (sender, args) => _logger.Trace("DynaPlayer: Loading video failed - " + currentBit);
+					player.MediaFailed += (sender, args) =>
+					{
+						_logger.Trace("DynaPlayer: Loading video failed - " + currentBit);
+						loadEvent.Set();
+					};
 					// Only media players add a wait handle; the presentation's load event is
 					// created and set but never awaited by Load.
 					_events.Add(loadEvent);
@@ -230,10 +234,9 @@ namespace Prinera.Client.Views.Edit
 			ThreadPool.QueueUserWorkItem(a =>
 			{
 				_logger.Trace("DynaPlayer: Waiting for media to load");
-				//The wait can hang forever if media fails for some reason so don't be too quick about it
+				//Give the players a moment to start loading so don't be too quick about it
 				Thread.Sleep(1000);
-				// Blocks a pool thread until every player has raised MediaOpened; a player that
-				// fails never sets its event, so MediaLoaded is then never raised.
+				// Blocks a pool thread until every player has raised MediaOpened or MediaFailed.
 				WaitHandle.WaitAll(_events.ToArray());
 				_logger.Trace("DynaPlayer: All media loaded");
 				// MediaLoaded is raised on the UI thread so handlers may touch controls.
