@@ -264,13 +264,13 @@ namespace Prinera.Client.Views.Edit
             DescrGrid.SetValue( Canvas.LeftProperty, left );
             // The description sits 10 units below the title and takes the remaining height minus
             // 40. With a panel height of 600, top = 60 and height = 100, it starts at 170 and is
-            // 400 high. If top + height + 40 exceeds the panel height, the value is negative,
-            // which WPF rejects for Height.
+            // 400 high. If top + height + 40 exceeds the panel height, the height is held at 0,
+            // since WPF rejects a negative Height.
             DescrGrid.SetValue( Canvas.TopProperty, top + height + 10 );
             DescrGrid.Width = width;
-            DescrGrid.Height = (Richtextpanel.ActualHeight - top - height - 40) ;
-            DescTextBox.Height = Richtextpanel.ActualHeight - top - height - 40;
-            DescPlaceHolder.Height = Richtextpanel.ActualHeight - top - height - 40;
+            DescrGrid.Height = Math.Max(0, Richtextpanel.ActualHeight - top - height - 40) ;
+            DescTextBox.Height = Math.Max(0, Richtextpanel.ActualHeight - top - height - 40);
+            DescPlaceHolder.Height = Math.Max(0, Richtextpanel.ActualHeight - top - height - 40);
             // Description font is half the title's size, at 30% of the title area height.
             DescTextBox.Document.FontSize = height * 0.3;
             DescTextBox.Document.FontFamily = viewModel.FontInfo.Family;
