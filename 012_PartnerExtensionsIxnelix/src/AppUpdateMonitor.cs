@@ -145,31 +145,40 @@ namespace PartnerExtensions.Ixnelix
             }
             _downloadTask = Task.Factory.StartNew(() =>
             {
-                logger.Log("Update download will start now");
-
-                if (!Directory.Exists(updateDetails.DownloadFolder))
+                try
                 {
-                    Directory.CreateDirectory(updateDetails.DownloadFolder);
+                    logger.Log("Update download will start now");
+
+                    if (!Directory.Exists(updateDetails.DownloadFolder))
+                    {
+                        Directory.CreateDirectory(updateDetails.DownloadFolder);
+                    }
+
+                    string localFile = Path.Combine(updateDetails.DownloadFolder, updateDetails.LocalFilename);
+                    WebClient client = new WebClient();
+                    client.DownloadFile(updateDetails.Url, localFile);
+
+                    logger.Log("Update Download complete");
+
+                    string downloadedHash = GetSHA256FileHash(localFile);
+                    if (string.Compare(updateDetails.Hash, downloadedHash, StringComparison.InvariantCultureIgnoreCase) != 0)
+                    {
+                        logger.Log("ERROR - Update Hash mismatch. Update will not be applied");
+                        File.Delete(localFile);
+                    }
+                    else
+                    {
+                        onDownloadComplete();
+                    }
                 }
-
-                string localFile = Path.Combine(updateDetails.DownloadFolder, updateDetails.LocalFilename);
-                WebClient client = new WebClient();
-                client.DownloadFile(updateDetails.Url, localFile);
-
-                logger.Log("Update Download complete");
-
-                string downloadedHash = GetSHA256FileHash(localFile);
-                if (string.Compare(updateDetails.Hash, downloadedHash, StringComparison.InvariantCultureIgnoreCase) != 0)
+                catch (Exception ex)
                 {
-                    logger.Log("ERROR - Update Hash mismatch. Update will not be applied");
-                    File.Delete(localFile);
+                    logger.LogError("Exception when downloading update", ex);
                 }
-                else
+                finally
                 {
-                    onDownloadComplete();
+                    _downloadTask = null;
                 }
-
-                _downloadTask = null;
             });
         }
 
