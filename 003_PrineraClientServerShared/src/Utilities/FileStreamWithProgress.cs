@@ -32,7 +32,7 @@ namespace Prinera.ClientServerShared.Utilities
         private long bytesReadSofar = 0;
 
         public FileStreamWithProgress(string filePath, FileMode fileMode)
-            : base(filePath, fileMode)
+            : base(filePath, fileMode, FileAccess.Read)
         {
             bytesReadSofar = 0;
        }
