@@ -51,6 +51,7 @@ namespace Prinera.Client.Partner.Self.Views
             InitializeComponent();
             CheckInternetConnection();
             ConnectionStatus.AvailabilityChanged += OnAvailabilityChanged;
+            Closed += (s, args) => ConnectionStatus.AvailabilityChanged -= OnAvailabilityChanged;
 
             // Set after CheckInternetConnection has already run, so this default applies only to
             // later page loads.
