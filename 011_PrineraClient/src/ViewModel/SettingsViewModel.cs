@@ -112,7 +112,6 @@ namespace Prinera.Client.ViewModel
                     break;
             }
             EnableSystemAudio = true;
-            // EnableSystemAudio Relates to bug 4357
             // Audio codec does not work on windows 7 login (which has a version of 6.1)
             // Disable audio mixing for Windows 7
             Version groundUp = Environment.OSVersion.Version;
@@ -390,7 +389,7 @@ namespace Prinera.Client.ViewModel
         ///   <c>true</c> if [enable system audio]; otherwise, <c>false</c>.
         /// </value>
         /// <remarks>
-        /// EnableSystemAudio Relates to bug 4357 Audio codec does not work on windows 7 login
+        /// Audio codec does not work on windows 7 login
         /// (which has a version of 6.1) Disable mixing for Windows 7.
         /// </remarks>
         public bool EnableSystemAudio
