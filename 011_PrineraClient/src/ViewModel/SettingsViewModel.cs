@@ -114,9 +114,9 @@ namespace Prinera.Client.ViewModel
             EnableSystemAudio = true;
             // Audio codec does not work on windows 7 login (which has a version of 6.1)
             // Disable audio mixing for Windows 7
-            Version groundUp = Environment.OSVersion.Version;
+            Version osVersion = Environment.OSVersion.Version;
             // Windows 7 reports OS version 6.1.
-            if (groundUp.Major == 6 && groundUp.Minor == 1)
+            if (osVersion.Major == 6 && osVersion.Minor == 1)
             {
                 EnableSystemAudio = false;
             }
