@@ -3,7 +3,7 @@ using System.Windows.Forms;
 namespace Prinera.RecordingProcess
 {
     /// <summary>
-    /// Process-wide shared state. Form1's constructor sets both properties before anything else
+    /// Process-wide shared state. ServerForm's constructor sets both properties before anything else
     /// uses them.
     /// </summary>
     public static class AppContext

@@ -10,8 +10,8 @@ namespace Prinera.RecordingProcess
 		{
 			System.Windows.Forms.Application.EnableVisualStyles();
 			System.Windows.Forms.Application.SetCompatibleTextRenderingDefault(false);
-			// Runs until Form1 closes, which happens when the parent process exits.
-			System.Windows.Forms.Application.Run(new Form1());
+			// Runs until ServerForm closes, which happens when the parent process exits.
+			System.Windows.Forms.Application.Run(new ServerForm());
 		}
 	}
 }

@@ -498,7 +498,7 @@ namespace Prinera.RecordingProcess
 
         
         /// <summary>
-        /// Form1 calls this before any enumeration. qtPath is qt-faststart.exe beside this
+        /// ServerForm calls this before any enumeration. qtPath is qt-faststart.exe beside this
         /// assembly.
         /// </summary>
         public static void Init(string logFolder, string mediaDir, string qtPath)

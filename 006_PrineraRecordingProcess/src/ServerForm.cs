@@ -11,13 +11,13 @@ namespace Prinera.RecordingProcess
 	/// <summary>
 	/// Invisible window that hosts the IPC server and lives until the parent process exits.
 	/// </summary>
-	public class Form1 : Form
+	public class ServerForm : Form
 	{
 		private IContainer components;
 
 		private preview preview;
 
-		public Form1()
+		public ServerForm()
 		{
 			InitializeComponent();
             // Zero opacity and no taskbar button keep the window unseen until Shown hides it.
@@ -118,7 +118,7 @@ namespace Prinera.RecordingProcess
 			this.preview.Name = "preview";
 			this.preview.Size = new System.Drawing.Size(274, 172);
 			this.preview.TabIndex = 0;
-			// Form1
+			// ServerForm
 			this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
 			base.ClientSize = new System.Drawing.Size(274, 172);
@@ -126,9 +126,9 @@ namespace Prinera.RecordingProcess
 			base.Controls.Add(this.preview);
 			base.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
 			base.MinimizeBox = false;
-			base.Name = "Form1";
+			base.Name = "ServerForm";
 			base.SizeGripStyle = System.Windows.Forms.SizeGripStyle.Hide;
-			base.Text = "Form1";
+			base.Text = "ServerForm";
 			base.TopMost = true;
 			base.ResumeLayout(false);
 		}
