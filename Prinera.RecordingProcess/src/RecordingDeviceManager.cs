@@ -320,7 +320,7 @@ namespace Prinera.RecordingProcess
                 {
                     bool processingComplete = false;
                     
-                    var waitForStart = new ManualResetEvent(false);
+                    var mergeDone = new ManualResetEvent(false);
                     ThreadPool.QueueUserWorkItem(delegate
                     {
                         var cb = new PrineraAVSPInvoke.CL_Callback((IntPtr val) =>
@@ -343,7 +343,7 @@ namespace Prinera.RecordingProcess
                                 }
                                 finally
                                 {
-                                    waitForStart.Set();
+                                    mergeDone.Set();
                                 }
                             }
                             return 0;
@@ -353,7 +353,7 @@ namespace Prinera.RecordingProcess
                         GC.KeepAlive(cb);
                     });
                     // Blocks with no timeout until the merge reports completion.
-                    waitForStart.WaitOne();
+                    mergeDone.WaitOne();
                     return processingComplete;
                 }
                 else

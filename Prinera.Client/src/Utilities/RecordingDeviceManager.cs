@@ -462,7 +462,7 @@ namespace Prinera.Client.Utilities
                 {
                     bool processingComplete = false;
 
-                    var waitForStart = new ManualResetEvent(false);
+                    var mergeDone = new ManualResetEvent(false);
                     ThreadPool.QueueUserWorkItem((a) =>
                     {
                         var successStartMicrophone = new PrineraAVSPInvoke.CL_Callback((val) =>
@@ -491,7 +491,7 @@ namespace Prinera.Client.Utilities
                                 }
                                 finally
                                 {
-                                    waitForStart.Set();
+                                    mergeDone.Set();
                                 }
                             }
 
@@ -507,7 +507,7 @@ namespace Prinera.Client.Utilities
 
                     // Waits with no timeout for the completion report; the return value is set
                     // only by the callback before the event is signalled.
-                    waitForStart.WaitOne();
+                    mergeDone.WaitOne();
 
                     return processingComplete;
                 }
