@@ -57,11 +57,9 @@ namespace Prinera.ClientServerShared.ServiceClient
         /// <param name="endpointAddress">Endpoint address of the service</param>
         /// <param name="transferMode">Indicates whether the service call is a download or an upload</param>
         protected ServiceProxyBase(string endpointAddress, TransferMode transferMode)
+            : this(endpointAddress)
         {
-            this.SecurityMode = endpointAddress.StartsWith("https://", System.StringComparison.InvariantCultureIgnoreCase) ? BasicHttpSecurityMode.Transport : BasicHttpSecurityMode.None;
-            this.EndpointAddress = endpointAddress;
             this.ServiceTransferMode = transferMode;
-            this._proxyLock = new object();
         }
 
         /// <summary>
