@@ -128,7 +128,7 @@ namespace Prinera.Updater.Shared.Updater
                 ApplyUpdate();
             }
 
-            _updateCheckTimer = new Timer(CheckForUpdates, this, UpdateCheckFrequencySec * 1000, UpdateCheckFrequencySec * 1000);
+            StartUpdateCheckTimer();
         }
 
         public void StopWatch()
@@ -169,7 +169,7 @@ namespace Prinera.Updater.Shared.Updater
             }
             else
             {
-                _updateCheckTimer = new Timer(CheckForUpdates, this, UpdateCheckFrequencySec * 1000, UpdateCheckFrequencySec * 1000);
+                StartUpdateCheckTimer();
             }
         }
 
@@ -181,7 +181,7 @@ namespace Prinera.Updater.Shared.Updater
                 if (!isMd5Matched)
                 {
                     File.Delete(DownloadedUpdateFilePath);
-                    _updateCheckTimer = new Timer(CheckForUpdates, this, UpdateCheckFrequencySec * 1000, UpdateCheckFrequencySec * 1000);
+                    StartUpdateCheckTimer();
                     return;
                 }
 
@@ -190,7 +190,7 @@ namespace Prinera.Updater.Shared.Updater
             else
             {
                 _lastUpdaterFileMd5Hash = null;
-                _updateCheckTimer = new Timer(CheckForUpdates, this, UpdateCheckFrequencySec * 1000, UpdateCheckFrequencySec * 1000);
+                StartUpdateCheckTimer();
             }
         }
 
@@ -326,6 +326,11 @@ namespace Prinera.Updater.Shared.Updater
                 _idleTimeTimer.Dispose();
             }
             _idleTimeTimer = null;
+        }
+
+        private void StartUpdateCheckTimer()
+        {
+            _updateCheckTimer = new Timer(CheckForUpdates, this, UpdateCheckFrequencySec * 1000, UpdateCheckFrequencySec * 1000);
         }
 
         private void StopUpdateCheckTimer()
