@@ -13,7 +13,7 @@ namespace Prinera.Tests.Shared
         [InlineData(TextProtector.ProtectionAlgorithm.WCFService, "0123456789abc")]
         public void TextProtectorDecryptsWhatItGenerated(TextProtector.ProtectionAlgorithm algorithm, string data)
         {
-            var texts = new List<string> { "user=ann", "password=s3cret!" };
+            var texts = new List<string> { "user=ann", "password=s3cret!", "", "name=Zoë" };
 
             var encrypted = TextProtector.GenerateEncryptedText(algorithm, texts, data);
 

@@ -422,7 +422,7 @@ namespace Prinera.ClientServerShared.Utilities.Encryption
                         break;
                 }
 
-                byte[] clearTextByte = Encoding.ASCII.GetBytes(lText);
+                byte[] clearTextByte = Encoding.UTF8.GetBytes(lText);
 
                 ICryptoTransform cryptoEncryptor = cryptoService.CreateEncryptor();
 
@@ -457,7 +457,7 @@ namespace Prinera.ClientServerShared.Utilities.Encryption
                 case ProtectionAlgorithm.Default:
                 case ProtectionAlgorithm.FixedKey:
                     {
-                        if (adjustedText.Length > 1)
+                        if (adjustedText.Length > 0)
                         {
                             lActualText = adjustedText.Substring(1);
                         }
