@@ -142,9 +142,8 @@ namespace Prinera.UI.Core.MediaPlayer
             Left = screenBounds.Left;
             Visible = true;
             TopMost = true;
-            // Whatever location is passed in, the player is placed at the top-right corner of the
-            // chosen screen's working area.
-            Location = new System.Drawing.Point(screenBounds.Right - Width, screenBounds.Top);
+            // Now on the chosen screen, the player is placed at the location passed in.
+            WindowHandler.SetLocation(this, webCamPreviewLocation);
             return true;
         }
 
