@@ -46,13 +46,12 @@ namespace Prinera.UI.Core.MediaManager
             if (_webClient == null)
             {
                 _webClient = new WebClient();
+                // Handlers are added once per client, which is disposed after every completion.
+                _webClient.UploadProgressChanged += this.FileUploadProgressChanged;
+                _webClient.UploadFileCompleted += this.FileUploadCompleted;
+                _webClient.Disposed += this.WebClientDisposed;
             }
 
-            // Handlers are added on every call but removed only on completion, so calling this
-            // again before completion subscribes twice.
-            _webClient.UploadProgressChanged += this.FileUploadProgressChanged;
-            _webClient.UploadFileCompleted += this.FileUploadCompleted;
-            _webClient.Disposed += this.WebClientDisposed;
             _webClient.Credentials = new NetworkCredential(Server_Default_LoginID, Server_Default_Password);
             this._mediaContent = mediaContent;
             
@@ -103,9 +102,9 @@ namespace Prinera.UI.Core.MediaManager
             {
                 ((MediaContent)this._mediaContent).SetMediaServerFileLink = Server_Default_Filepath_Url + Path.GetFileName(this._mediaContent.MediaFile);
             }
-            // _webClient can already be null here if it was disposed before the upload completed.
-            _webClient.UploadProgressChanged -= this.FileUploadProgressChanged;
-            _webClient.UploadFileCompleted -= this.FileUploadCompleted;
+            // The sender is the client that ran the upload; _webClient is null once it is disposed.
+            ((WebClient)sender).UploadProgressChanged -= this.FileUploadProgressChanged;
+            ((WebClient)sender).UploadFileCompleted -= this.FileUploadCompleted;
 
             // Raise event to client
             if (this.UploadFileCompleted != null)
