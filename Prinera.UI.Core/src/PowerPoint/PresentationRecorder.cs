@@ -41,6 +41,7 @@ namespace Prinera.UI.Core.PowerPoint
         public static BitmapImage GetPreview(string presentationFile, int captureWidth, int captureHeight)
         {
             Presentation presentation = OpenPresentation(presentationFile);
+            Application application = presentation.Application;
 
             if (presentation.Slides.Count > 0)
             {
@@ -48,6 +49,8 @@ namespace Prinera.UI.Core.PowerPoint
                 string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".jpg");
 
                 presentation.Slides[1].Export(file, "jpg", captureWidth, (int) (captureWidth/ratio));
+                presentation.Close();
+                application.Quit();
 
                 // Read the bytes of the image into a bitmap image and return it.
                 BitmapImage thumb = new BitmapImage();
@@ -62,6 +65,8 @@ namespace Prinera.UI.Core.PowerPoint
                 return thumb;
             }
 
+            presentation.Close();
+            application.Quit();
             return null;
         }
 
@@ -73,7 +78,11 @@ namespace Prinera.UI.Core.PowerPoint
         public static bool CanRecord(string presentationFile)
         {
             Presentation presentation = OpenPresentation(presentationFile);
-            return presentation.Slides.Count > 0;
+            Application application = presentation.Application;
+            bool canRecord = presentation.Slides.Count > 0;
+            presentation.Close();
+            application.Quit();
+            return canRecord;
         }
 
         /// <summary>
@@ -178,7 +187,7 @@ namespace Prinera.UI.Core.PowerPoint
                     _presentation.SlideShowSettings.ShowPresenterView = _revertPresenterView;
                 }
                 _presentation.Close();
-                _presentation.Application.Quit();
+                _ppApp.Quit();
             }
             catch (Exception)
             {
