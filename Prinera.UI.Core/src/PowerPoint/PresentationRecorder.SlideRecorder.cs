@@ -200,8 +200,9 @@ namespace Prinera.UI.Core.PowerPoint
 
                     Rectangle cropRect = new Rectangle(0, (int)((img.Height - newheight) / 2), img.Width, (int)newheight);
 
-                    Bitmap src = new Bitmap(img);
-                    src.Clone(cropRect, img.PixelFormat).Save(file, ImageFormat.Jpeg);
+                    using (Bitmap src = new Bitmap(img))
+                    using (Bitmap cropped = src.Clone(cropRect, img.PixelFormat))
+                        cropped.Save(file, ImageFormat.Jpeg);
                 }
                 else
                 {
@@ -209,8 +210,9 @@ namespace Prinera.UI.Core.PowerPoint
 
                     Rectangle cropRect = new Rectangle((int)((img.Width - newWidth) / 2), 0, (int)newWidth, img.Height);
 
-                    Bitmap src = new Bitmap(img);
-                    src.Clone(cropRect, img.PixelFormat).Save(file, ImageFormat.Jpeg);
+                    using (Bitmap src = new Bitmap(img))
+                    using (Bitmap cropped = src.Clone(cropRect, img.PixelFormat))
+                        cropped.Save(file, ImageFormat.Jpeg);
                 }
             }
         }
