@@ -65,12 +65,14 @@ namespace Prinera.Client.Views.ScreenDrawView
 				this.Top = location.Y - (this.Height + (int)Application.Current.MainWindow.ActualHeight - 5);
 
 				// The window covers the full bounds of the chosen monitor so that drawing can span
-				// the whole screen.
+				// the whole screen; the bounds are in device pixels, turned into WPF units here.
 				this.selectedBounds = this.screen.Bounds;
-				this.Top = this.selectedBounds.Top;
-				this.Left = this.selectedBounds.Left;
-				this.Width = this.selectedBounds.Width;
-				this.Height = this.selectedBounds.Height;
+				pt = RealPixelsToWpf(Application.Current.MainWindow, new System.Windows.Point(this.selectedBounds.Left, this.selectedBounds.Top));
+				System.Windows.Point size = RealPixelsToWpf(Application.Current.MainWindow, new System.Windows.Point(this.selectedBounds.Width, this.selectedBounds.Height));
+				this.Top = pt.Y;
+				this.Left = pt.X;
+				this.Width = size.X;
+				this.Height = size.Y;
 				this.Closing += OnScreenDrawWindowClosing;
 
 				this.ViewModel.OnDrawWindowCloseRequested += OnDrawWindowCloseRequested;
@@ -257,8 +259,8 @@ namespace Prinera.Client.Views.ScreenDrawView
 
 				// Size grows by the movement since the last event, and then delta is rebased. For
 				// example, a cursor moving from 100 to 104 widens the editor by 4.
-				this.textEditor.Width += cursorPos.X - this.delta.X;
-				this.textEditor.Height += cursorPos.Y - this.delta.Y;
+				this.textEditor.Width = Math.Max(0, this.textEditor.Width + cursorPos.X - this.delta.X);
+				this.textEditor.Height = Math.Max(0, this.textEditor.Height + cursorPos.Y - this.delta.Y);
 
 				this.delta = cursorPos;
 			}
