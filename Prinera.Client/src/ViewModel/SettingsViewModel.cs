@@ -770,10 +770,10 @@ namespace Prinera.Client.ViewModel
                     // that pair, SelectedResolution becomes null.
                     this.Webcam.SelectedResolution = this.Webcam.Resolutions.FirstOrDefault(x => x.Index == camResIndex && x.Stream == camResStream);
                 }
-
-                // also, config screen resolution..
-                this.HQScreenRecording = AppSettings.Instance.GetValue<int>("SCREEN_RESOLUTION") == 1;
             }
+
+            // also, config screen resolution..
+            this.HQScreenRecording = AppSettings.Instance.GetValue<int>("SCREEN_RESOLUTION") == 1;
 
             // preferred mic ..
             var correctMicArrayIndex = false;
