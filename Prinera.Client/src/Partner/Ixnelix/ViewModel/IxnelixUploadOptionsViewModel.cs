@@ -195,6 +195,7 @@ namespace Prinera.Client.Partner.Ixnelix.ViewModel
         private void CancelUploadMedia()
         {
             MainViewModel.Current.MediaControllerInstance.SaveMediaMetadata(MediaMetadata);
+            MainViewModel.Current.MainWindowClosing -= CurrentWindowClosing;
             LaunchViewModel.AutoTabSelectedProperty = (int)LaunchViewTabIndex.LibraryTab;
             MainViewModel.Current.NavigateToView((int)ViewNavigationId.MainLaunchView, null);
         }

@@ -397,6 +397,7 @@ namespace Prinera.Client.Partner.Self.ViewModel
         {
             // Cancel still keeps the edited details locally. It only skips the upload.
             MainViewModel.Current.MediaControllerInstance.SaveMediaMetadata(MediaMetadata);
+            MainViewModel.Current.MainWindowClosing -= CurrentWindowClosing;
 
             LaunchViewModel.AutoTabSelectedProperty = (int)LaunchViewTabIndex.LibraryTab;
 
@@ -428,6 +429,7 @@ namespace Prinera.Client.Partner.Self.ViewModel
             MainViewModel.Current.MediaControllerInstance.SaveMediaMetadata(MediaMetadata);
             // Clears any notification still marked as shown before the edit flow starts.
             MainViewModel.Current.IsModelessNotificationShown = false;
+            MainViewModel.Current.MainWindowClosing -= CurrentWindowClosing;
 
             var editFlowItem = EditFlowItem.CreateFlow(MediaMetadata);
             editFlowItem.Activate();
