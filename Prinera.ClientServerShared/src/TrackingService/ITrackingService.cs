@@ -9,10 +9,7 @@ namespace Prinera.ClientServerShared.TrackingService
     [ServiceContract]
     public interface ITrackingService
     {
-        /// <summary>
-        /// Without OperationContract this method is not exposed as a service operation, even with
-        /// WebGet.
-        /// </summary>
+        [OperationContract]
         [WebGet(BodyStyle = WebMessageBodyStyle.WrappedRequest, UriTemplate = "ping?pingContext={pingContext}")]
         SimpleServiceResponse Ping(string pingContext);
 
